@@ -1,0 +1,777 @@
+using Android.App;
+using Android.Content;
+using Android.Media;
+using Android.OS;
+using Android.Runtime;
+using Android.Provider;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+using Mono.Data.Sqlite;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Plugin.DeviceInfo;
+
+namespace ERP_CONNECT
+{
+    [Activity(Label = "TabActivity")]
+    public class TabActivity : Activity
+    {
+        private ListView ls;
+        private LinearLayout idlinbillAmount;
+        private EditText txteditcustomername;
+        private EditText txtqty;
+        private EditText txtRate;
+        private EditText txtdisc;
+        private EditText txtdiscper;
+        private TextView txtKFC;
+        private TextView txtgross;
+        private TextView txtdiscdispaly;
+        private TextView txttaxableamount;
+        private TextView txttaxamount;
+        private TextView txtcgstdisplay;
+        private TextView txtsgstdisplay;
+        private TextView txtigstdisplay;
+        private TextView txtNetAmt;
+        private decimal rate;
+        public static string ItemName;
+        public static decimal Rate;
+        public static int ItemID;
+        public static decimal MRP;
+        public static string hsncode;
+        public static int QtyEdit;
+        public static decimal tax;
+        public static decimal KFC;
+        public static decimal TaxKFC;
+        public static string RateInclusive;
+        public static decimal FloodCessPer;
+        public static int FloodCessInclusive;
+        public static string Batchunique;
+        public static string qty;
+        public static string edit;
+        public static int TaxClassID;
+        private TextView txtOrderNo;
+        private TextView txtCustomer;
+        private TextView txtCustomerBalnce;
+        private TextView txtviewHeading;
+        private TextView txtBillAmount;
+        private ImageButton btnAdd;
+        private decimal originalrate;
+        private decimal gross;
+        private decimal discount;
+        private decimal discper;
+        private decimal taxable;
+        private decimal taxAmt;
+        private bool interstate;
+        private int flag;
+        private int cartcount;
+        private List<Model6Returns> Model6Returnss;
+       
+        public void ordernofn()
+        {
+            try
+            {
+                string mOrderNoPrefix;
+                using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                {
+                    string mOrderno = string.Empty;
+                    string mOrderNoMax = string.Empty;
+                    bll.connection.Open();
+                    // OrderNo+1 is the counter stored for this voucher type; a missing row makes
+                    // r.Read() false and r[0] throws, which lands in the catch below and leaves
+                    // the order number fields unset.
+                    cmd2.CommandText = "SELECT OrderNo+1,Prefix FROM vouchertable where VchID=@VchID";
+                    cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
+                    SqliteDataReader r = cmd2.ExecuteReader();
+                    r.Read();
+                    mOrderno = r[0].ToString();
+                    mOrderNoPrefix = r[1].ToString();
+                    // A NULL OrderNo gives an empty string here, so numbering starts at 1 instead
+                    // of failing the Int16 conversion further down.
+                    if (mOrderno == "")
+                    {
+                        mOrderno = "1";
+                    }
+                    cmd2.Dispose();
+                    bll.connection.Close();
+                    // The connection is reopened because the first reader was never disposed; the
+                    // second query runs on a fresh open.
+                    bll.connection.Open();
+                    // Each voucher family keeps its running number in its own column: receipts
+                    // (parent 7) use ReceiptNo, parent 14 uses OrderNo1, all others orderno.
+                    if (bll.mParentID == "7")
+                    {
+                        cmd2.CommandText = "SELECT max(ReceiptNo)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+                    }
+                    else if (bll.mParentID == "14")
+                    {
+                        cmd2.CommandText = "SELECT max(OrderNo1)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+
+                    }
+                    else
+                    {
+                        cmd2.CommandText = "SELECT max(orderno)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+                    }
+                    // Parameters must be cleared before re-adding @VchID, otherwise the command
+                    // would carry the name twice.
+                    cmd2.Parameters.Clear();
+                    cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
+                    SqliteDataReader reader = cmd2.ExecuteReader();
+                    // An aggregate over no rows still yields one row with NULL, so this loop runs
+                    // once and an empty table gives "1".
+                    while (reader.Read())
+                    {
+                        string mOrderNomax = reader["MaxOrderNo"].ToString();
+                        if (mOrderNomax == "")
+                        {
+                            mOrderNoMax = "1";
+                        }
+                        else
+                        {
+                            mOrderNoMax = reader["MaxOrderNo"].ToString();
+                        }
+
+
+                    }
+                    // The next number is the larger of the stored counter+1 and the column max+1,
+                    // so a counter that lags the saved rows cannot reuse a number. Example:
+                    // counter 41 gives 42, max 45 gives 46, so 46 is used. Both go through Int16,
+                    // so values above 32767 throw and land in the catch.
+                    bll.mNo = Convert.ToInt16(mOrderNoMax.ToString());
+                    if (Convert.ToInt16(mOrderNoMax.ToString()) > Convert.ToInt16(mOrderno.ToString()))
+                    {
+                        bll.mNo = Convert.ToInt16(mOrderNoMax.ToString());
+                    }
+                    else
+                    {
+                        bll.mNo = Convert.ToInt16(mOrderno.ToString());
+                    }
+                    bll.mNo = Convert.ToInt16(bll.mNo.ToString());
+                    // The shown and stored order number is the voucher prefix followed by the
+                    // number, e.g. prefix "SO" and 46 give "SO46".
+                    txtOrderNo.Text = mOrderNoPrefix + bll.mNo.ToString();
+                    bll.mOrderNo = mOrderNoPrefix + bll.mNo.ToString();
+                    txtCustomer.Text = bll.mLname.ToString();
+                    decimal lmbal = Convert.ToDecimal(bll.mCurrentbalance);
+                    // Balance is rounded to the company's decimal places before display; a
+                    // non-numeric mCurrentbalance throws into the catch.
+                    lmbal = Math.Round(lmbal, bll.decimalpoint);
+                    txtCustomerBalnce.Text = lmbal.ToString();
+                    bll.connection.Close();
+                    cmd2.Dispose();
+
+                }
+
+                // For parent 14 the bill amount row is shown and filled from the private rate
+                // field, which this class never assigns here, so it shows whatever rate holds at
+                // this point.
+                if (bll.mParentID == "14")
+                {
+                    idlinbillAmount.Visibility = ViewStates.Visible;
+                    txtBillAmount.Text = rate.ToString();
+
+                }
+
+            }
+            catch (Exception ex)
+            {
+                // Any failure is swallowed: the order number, customer and balance fields keep
+                // their previous text.
+                string mInnerException = ex.Message;
+
+            }
+           
+        }
+        /// <summary>
+        /// Shows the cart only once a customer is chosen; viewcart is set to "1" only when the cart
+        /// is non-empty or an exception was caught, and the return paths leave it unchanged or
+        /// cleared.
+        /// </summary>
+        private void BtnCart_Click(object sender, EventArgs e)
+        {
+           
+            try
+            {
+                if (txteditcustomername.Text != "")
+                {
+                    // getAllList() is expected to set cartcount as a side effect; the check below
+                    // reads it right after the adapter is built.
+                    ls.Adapter  = new CartViewModelAdapter(this ,Resource.Layout.InventoryListView, getAllList());
+                
+                    if (cartcount != 0)
+                    {
+                        savevisibility();
+                    }
+                    else
+                    {
+                        Toast.MakeText(this, "You Have An Empty Cart", ToastLength.Long).Show();
+                        return;
+                    }
+                }
+                else
+                {
+                    // Clearing viewcart makes the next list tap treat rows as catalogue items
+                    // rather than cart lines.
+                    bll.viewcart = "";
+                    Toast.MakeText(this, "Please select customer", ToastLength.Long).Show();
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+            }
+            // Reached after the catch too, so an exception while loading still switches taps into
+            // cart-edit mode.
+            bll.viewcart = "1";
+        }
+        /// <summary>
+        /// A list tap means different things by mode: with viewcart "1" it edits a cart line;
+        /// otherwise the branch is picked by mParentID and mviewVchID. Order matters: the cart
+        /// check runs first, and offline sale/order rows are only reached when no earlier branch
+        /// matched. mview == 1 disables all taps.
+        /// </summary>
+        private void Ls_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            try
+            {
+                if (bll.mview != 1)
+                {
+                    if (bll.viewcart == "1")
+                    {
+                        bll.edit = "1";
+                        var listitem = ls.GetItemAtPosition(e.Position);
+                        // Cart mode reads from bll.CartViewModels by tap position, so the adapter
+                        // must have been built from that same list in the same order.
+                        ItemName = bll.CartViewModels[e.Position].Name.ToString();
+                        ItemID = Convert.ToInt16(bll.CartViewModels[e.Position].itemid.ToString());
+                        QtyEdit = Convert.ToInt16(bll.CartViewModels[e.Position].qty.ToString());
+                        Rate = Convert.ToDecimal(bll.CartViewModels[e.Position].rate.ToString());
+                        RateInclusive = bll.CartViewModels[e.Position].RateInclusive.ToString();
+                        FloodCessPer = Convert.ToDecimal(bll.CartViewModels[e.Position].FloodCessPer.ToString());
+                        FloodCessInclusive = Convert.ToInt16(bll.CartViewModels[e.Position].FloodCessInclusive.ToString());
+
+                        // Parent 14 cart lines keep the TaxClassID already set, since it is not
+                        // taken from the cart row.
+                        if (bll.mParentID != "14")
+                        {
+                            TaxClassID = Convert.ToInt16(bll.CartViewModels[e.Position].TaxClassID.ToString());
+                        }
+                        
+                        dialoguedisplay();
+
+                        Window.SetSoftInputMode(SoftInput.StateHidden);
+                    }
+                    else if (bll.mParentID == "1" && bll.mviewVchID != "offlinesale")
+                    {
+                        if (txteditcustomername.Text == "")
+                        {
+                            Toast.MakeText(this, "Please select the customer", ToastLength.Long).Show();
+                            return;
+                        }
+
+                        var listitem = ls.GetItemAtPosition(e.Position);
+                        ItemName = Model6Returnss[e.Position].Name.ToString();
+                        ItemID = Convert.ToInt16(Model6Returnss[e.Position].code.ToString());
+                        tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
+                        Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
+                        RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
+                        // An empty FloodCessPer means no cess. The value goes through Int16, so a
+                        // fractional percentage such as 1.5 throws and the tap shows the error
+                        // toast.
+                        if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
+                        {
+                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                        }
+                        else
+                        {
+                            FloodCessPer = 0;
+                        }
+                        FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
+                        Batchunique = Model6Returnss[e.Position].BatchUnique.ToString();
+                        MRP = Convert.ToDecimal(Model6Returnss[e.Position].mrp.ToString());
+                        hsncode = Model6Returnss[e.Position].hsncode.ToString();
+                        // If this item is already in the sales table for this customer and
+                        // voucher, its saved quantity prefills the dialog; otherwise it defaults
+                        // to 1. With several matching rows the last one read wins.
+                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        {
+                            bll.connection.Open();
+                            cmd2.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
+                            cmd2.Parameters.AddWithValue("@ItemId", ItemID);
+                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
+                            cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
+                            SqliteDataReader reader = cmd2.ExecuteReader();
+                            QtyEdit = 1;
+                            while (reader.Read())
+                            {
+                                QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                            }
+                            cmd2.Dispose();
+                            bll.connection.Close();
+                        }
+
+                        TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                        dialoguedisplay();
+                        Window.SetSoftInputMode(SoftInput.StateHidden);
+                    }
+                    else if (bll.mParentID == "3")
+                    {
+                        if (txteditcustomername.Text == "")
+                        {
+                            Toast.MakeText(this, "Please select the customer", ToastLength.Long).Show();
+                            return;
+                        }
+                        var listitem = ls.GetItemAtPosition(e.Position);
+                        ItemName = Model6Returnss[e.Position].Name.ToString();
+                        ItemID = Convert.ToInt16(Model6Returnss[e.Position].code.ToString());
+                        tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
+                        Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
+                        RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
+                        if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
+                        {
+                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                        }
+                        else
+                        {
+                            FloodCessPer = 0;
+                        }
+                        FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
+                        TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        {
+                            bll.connection.Open();
+                            cmd2.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
+                            cmd2.Parameters.AddWithValue("@ItemId", ItemID);
+                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
+                            cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
+                            SqliteDataReader reader = cmd2.ExecuteReader();
+                            QtyEdit = 1;
+                            while (reader.Read())
+                            {
+                                QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                            }
+                            cmd2.Dispose();
+                            bll.connection.Close();
+                        }
+                        dialoguedisplay();
+                        Window.SetSoftInputMode(SoftInput.StateHidden);
+                    }
+                    else if (bll.mParentID == "7")
+                    {
+                        
+                        var listitem = ls.GetItemAtPosition(e.Position);
+                        ItemName = Model6Returnss[e.Position].Name.ToString();
+                        ItemID = Convert.ToInt16(Model6Returnss[e.Position].code.ToString());
+                        tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
+                        Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
+                        RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
+                        FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
+                        FloodCessPer = Convert.ToDecimal(Model6Returnss[e.Position].FloodCessPer.ToString());
+                        TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                        dialoguedisplay();
+                        Window.SetSoftInputMode(SoftInput.StateHidden);
+                    }
+                    else if (bll.mParentID == "14" && bll.mviewVchID != "offlineorder")
+                    {
+                        if (txteditcustomername.Text == "")
+                        {
+                            Toast.MakeText(this, "Please select the customer", ToastLength.Long).Show();
+                            return;
+                        }
+                        var listitem = ls.GetItemAtPosition(e.Position);
+                        ItemName = Model6Returnss[e.Position].Name.ToString();
+                        ItemID = Convert.ToInt16(Model6Returnss[e.Position].code.ToString());
+                        tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
+                        Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
+                        RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
+                        if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
+                        {
+                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                        }
+                        else
+                        {
+                            FloodCessPer = 0;
+                        }
+                        FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
+                        TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                        QtyEdit = 1;
+                        dialoguedisplay();
+                        Window.SetSoftInputMode(SoftInput.StateHidden);
+                    }
+                    else if (bll.mviewVchID=="offlineorder")
+                    {
+                        bll.mLID = Convert.ToInt16(bll.CartViewModels[e.Position].id.ToString());
+                        bll.mOrderNo = bll.CartViewModels[e.Position].qty.ToString();
+                        bll.mLname = bll.CartViewModels[e.Position].Name.ToString();
+                        txtviewHeading.Visibility = ViewStates.Gone;
+                        btnAdd.Visibility = ViewStates.Gone;
+                        try
+                        {
+                            bll.msyncsale = "2";
+                            try
+                            {
+                                ls.Adapter = new CartViewModelAdapter(this, Resource.Layout.InventoryListView, getAllList());
+                                if (cartcount != 0)
+                                {
+                                    savevisibility();
+                                }
+                                else
+                                {
+                                    Toast.MakeText(this, "You Have An Empty Cart", ToastLength.Long).Show();
+                                    // This return skips the resets below, so mviewVchID and
+                                    // mParentID stay "offlineorder" when the cart is empty.
+                                    return;
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                            }
+                            bll.mviewVchID = "";
+                            bll.mParentID = "";
+                        }
+                        catch (Exception ex)
+                        {
+                            Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                        }
+                    }
+
+                    //Offline Sale
+                    else if (bll.mviewVchID=="offlinesale")
+                    {
+                        // For offline sales the row fields also carry header data: itemid holds
+                        // the mode of payment, TaxPer the invoice id and TaxAmount the cash
+                        // discount.
+                        bll.mLID = Convert.ToInt16(bll.CartViewModels[e.Position].id.ToString());
+                        bll.mOrderNo = bll.CartViewModels[e.Position].qty.ToString();
+                        bll.mLname = bll.CartViewModels[e.Position].Name.ToString();
+                        bll.mMOP = bll.CartViewModels[e.Position].itemid.ToString();
+                        bll.mInvId = bll.CartViewModels[e.Position].TaxPer.ToString();
+                        bll.mCashDiscount = bll.CartViewModels[e.Position].TaxAmount.ToString();
+                        txtviewHeading.Visibility = ViewStates.Gone;
+                       
+                        // mviewVchID is cleared before getAllList() and set to "offlinesaleedit"
+                        // afterwards, so the next tap enters the edit/delete branch. An empty cart
+                        // returns early and leaves mviewVchID empty.
+                        flag = 1;
+                        txteditcustomername.Text = bll.mLname;
+                        try
+                        {
+                            bll.msyncsale = "2";
+                            bll.mviewVchID = "";
+                            
+
+                            try
+                            {
+                                ls.Adapter = new CartViewModelAdapter(this, Resource.Layout.InventoryListView, getAllList());
+                                if (cartcount != 0)
+                                {
+                                    savevisibility();
+                                }
+                                else
+                                {
+                                    Toast.MakeText(this, "You Have An Empty Cart", ToastLength.Long).Show();
+                                    return;
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                            }
+                            bll.mParentID = "";
+                            bll.mviewVchID = "offlinesaleedit";
+                        }
+                        catch (Exception ex)
+                        {
+                            Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                        }
+                    }
+                    else if (bll.mviewVchID=="offlinesaleedit")
+                    {
+                        // In edit mode a tap asks to delete the line unless addEdit is "1", which
+                        // means new items are being added to the saved invoice.
+                        if (bll.addEdit != "1")
+                        {
+                            AlertDialog.Builder alert = new AlertDialog.Builder(this);
+                            alert.SetTitle("EVSAVEL ERP CONNECT");
+                            // ItemName is from the last item loaded, not the tapped row, so the
+                            // prompt may name a different item.
+                            alert.SetMessage("Are you sure you want to delete " + ItemName);
+                            alert.SetPositiveButton("Yes", (senderAlert, args) =>
+                            {
+                                // The item id is read when Yes is pressed, using the position
+                                // captured at tap time.
+                                ItemID =Convert.ToInt16(bll.CartViewModels[e.Position].itemid.ToString());
+                                deleteitem(ItemID.ToString());
+                                // cartcount is the value from the last cart load; deleteitem must
+                                // refresh it for this check to reflect the deletion. Either way
+                                // the activity restarts; an empty cart also clears mview and
+                                // msave.
+                                if (cartcount != 0)
+                                {
+                                    
+                                    bll.msave = 1;
+                                    bll.edit = "0";
+                                    Intent intent = new Intent(this, typeof(TabActivity));
+                                    this.Finish();
+                                    StartActivity(intent);
+                                }
+                                else
+                                {
+                                    bll.mview = 0;
+                                    bll.msave = 0;
+                                    bll.edit = "0";
+                                    Intent intent = new Intent(this, typeof(TabActivity));
+                                    this.Finish();
+                                    StartActivity(intent);
+                                }
+
+                            }
+                            );
+                            alert.SetNegativeButton("Cancel", (senderAlert, args) =>
+                            {
+                                return;
+                            }
+                            );
+                            Dialog dialog = alert.Create();
+                            dialog.Show();
+                        }
+                        else
+                        {
+                            // Items can be added only while the customer field is visible;
+                            // otherwise the tap does nothing.
+                            if (txteditcustomername.Visibility == ViewStates.Visible)
+                            {
+                                if (txteditcustomername.Text == "")
+                                {
+                                    Toast.MakeText(this, "Please select the customer", ToastLength.Long).Show();
+                                    return;
+                                }
+
+                                var listitem = ls.GetItemAtPosition(e.Position);
+                                ItemName = Model6Returnss[e.Position].Name.ToString();
+                                ItemID = Convert.ToInt16(Model6Returnss[e.Position].code.ToString());
+                                tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
+                                Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
+                                RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
+                                if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
+                                {
+                                    FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                                }
+                                else
+                                {
+                                    FloodCessPer = 0;
+                                }
+                                FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
+                                Batchunique = Model6Returnss[e.Position].BatchUnique.ToString();
+                               
+                                using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                                {
+                                    bll.connection.Open();
+                                    // Saved offline invoices are read from TABLESALESITEMTOSYNC by
+                                    // invoice number, which the offlinesale branch placed in
+                                    // mOrderNo.
+                                    cmd2.CommandText = "select * from  TABLESALESITEMTOSYNC  where ItemId=@ItemId and InvNo=@InvNo";
+                                    cmd2.Parameters.AddWithValue("@ItemId", ItemID);
+                                    cmd2.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
+                                    SqliteDataReader reader = cmd2.ExecuteReader();
+                                    QtyEdit = 1;
+                                    while (reader.Read())
+                                    {
+                                        QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                                    }
+                                    cmd2.Dispose();
+                                    bll.connection.Close();
+                                }
+
+                                TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                                dialoguedisplay();
+                                Window.SetSoftInputMode(SoftInput.StateHidden);
+
+
+                            }
+                        }
+
+
+                    }
+                    
+                }
+            }
+            catch(Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+            }
+
+        }
+
+        
+        /// <summary>
+        /// Recomputes one line from the dialog fields. Nothing happens until a quantity is entered;
+        /// non-numeric input throws and shows the toast.
+        /// </summary>
+        public void display()
+        {
+            try
+            {
+                if (txtqty.Text != "")
+                {
+                    if (txtdiscper.Text == "")
+                    {
+                        discper = 0;
+                    }
+                    else
+                    {
+                        discper = Convert.ToDecimal(txtdiscper.Text);
+                    }
+
+                    // A new line derives the discount from the percentage; when editing, the
+                    // discount keeps its current value and only the rate is taken from the rate
+                    // box. Example: rate 100, qty 3, 10% gives 100*3/100*10 = 30.
+                    if (bll.edit != "1")
+                    {
+                        discount = originalrate * Convert.ToDecimal(txtqty.Text.ToString()) / 100 * discper;
+                        discount = Math.Round(discount, bll.decimalpoint);
+                    }
+                    
+                    if (bll.edit == "1")
+                    {
+                        originalrate = Convert.ToDecimal(txtRate.Text);
+                    }
+                    txtdisc.Text = discount.ToString();
+                    txtdiscdispaly.Text = discount.ToString();
+                    // Gross is quantity times rate less discount: 3*100-30 = 270.
+                    gross = Convert.ToDecimal(txtqty.Text) * originalrate;
+                    gross -= discount;
+                    txtgross.Text = Math.Round(gross, bll.decimalpoint).ToString();
+                    // Flood cess applies only to intra-state sales to customers without a GSTIN;
+                    // registered or inter-state sales use plain GST below.
+                    if (bll.mGSTIN == "" && interstate == false)
+                    {
+                        if (FloodCessInclusive == 1)
+                        {
+                            // For an inclusive rate with cess included, gross is split in the
+                            // ratio 100 : tax : cess. Example: gross 270, tax 12, cess 1 gives
+                            // taxable 270/113*100 = 238.94, tax 28.67, cess 2.39.
+                            if (RateInclusive == "1")
+                            {
+                                TaxKFC = ((gross / (100 + (tax + FloodCessPer))) * (tax));
+                                KFC = ((gross / (100 + (tax + FloodCessPer))) * (FloodCessPer));
+                                taxable = (gross / (100 + (tax + FloodCessPer))) * (100);
+                                taxable = Math.Round(taxable, bll.decimalpoint);
+                                txttaxableamount.Text = taxable.ToString();
+                                taxAmt = (Math.Round(TaxKFC, bll.decimalpoint));
+                                txttaxamount.Text = taxAmt.ToString();
+                                // The net amount adds the rounded taxable, rounded tax and
+                                // unrounded cess, so it can differ from gross by a rounding step.
+                                decimal NetAmt = Math.Round((taxable + taxAmt + KFC), bll.decimalpoint);
+                                txtNetAmt.Text = NetAmt.ToString();
+                                txtKFC.Text = Math.Round(KFC, bll.decimalpoint).ToString();
+                            }
+                            else
+                            {
+                                // With an exclusive rate, cess is added to gross to form the shown
+                                // taxable value, and tax is still charged on gross alone. Example:
+                                // gross 270, cess 1%, tax 12% gives taxable 272.70, tax 32.40, net
+                                // 305.10.
+                                KFC = (FloodCessPer / 100) * gross;                            
+                                taxable = gross + KFC;
+                                taxable = Math.Round(taxable, bll.decimalpoint);
+                                txttaxableamount.Text = taxable.ToString();
+
+                                taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                                taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
+                                txttaxamount.Text = taxAmt.ToString();
+                                txtNetAmt.Text = (taxable + taxAmt).ToString();
+                                txtKFC.Text = Math.Round(KFC, bll.decimalpoint).ToString();                            
+                            }
+                        }
+                        else
+                        {
+                            if (RateInclusive == "1")
+                            {
+                                // Here cess is not counted in the divisor, so gross is split as
+                                // 100 : tax and cess is an extra share on top. Example: gross 224,
+                                // tax 12, cess 1 gives taxable 200, tax 24, cess 2, net 226.
+                                TaxKFC = ((gross / (100 + tax)) * (tax));
+                                KFC = ((gross / (100 + tax)) * (FloodCessPer));
+                                taxable = (gross / (100 + tax)) * (100);
+                                taxable = Math.Round(taxable, bll.decimalpoint);
+                                txttaxableamount.Text = taxable.ToString();
+                                taxAmt = (Math.Round(TaxKFC, bll.decimalpoint));
+                                txttaxamount.Text = taxAmt.ToString();
+                                decimal NetAmt = Math.Round((taxable + taxAmt + KFC), bll.decimalpoint);
+                                txtNetAmt.Text = NetAmt.ToString();
+                                txtKFC.Text = Math.Round(KFC, bll.decimalpoint).ToString();
+                            }
+                            else
+                            {
+                                KFC = (FloodCessPer / 100) * gross;                            
+                                taxable = gross + KFC;
+                                taxable = Math.Round(taxable, bll.decimalpoint);
+                                txttaxableamount.Text = taxable.ToString();
+
+                                taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                                taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
+                                txttaxamount.Text = taxAmt.ToString();
+                                txtNetAmt.Text = (taxable + taxAmt).ToString();
+                                txtKFC.Text = Math.Round(KFC, bll.decimalpoint).ToString();                            
+                            }
+                        }
+
+                    }
+                    else
+                    {
+                        if (RateInclusive == "1")
+                        {
+                            // Without cess an inclusive rate strips GST from gross: 270 at 12%
+                            // gives taxable 241.07 and tax 28.93. The net amount is the displayed
+                            // gross.
+                            taxable = gross / (100 + Convert.ToDecimal(tax)) * 100;
+                            taxable = Math.Round(taxable, bll.decimalpoint);
+                            txttaxableamount.Text = taxable.ToString();
+                            taxAmt = gross - (gross / (100 + Convert.ToDecimal(tax)) * 100);
+                            taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
+                            txttaxamount.Text = taxAmt.ToString();
+                            txtNetAmt.Text = Convert.ToDecimal(txtgross.Text).ToString();
+                        }
+                        else
+                        {
+                            taxable = gross;
+                            taxable = Math.Round(taxable, bll.decimalpoint);
+                            txttaxableamount.Text = taxable.ToString();
+
+                            // An exclusive rate charges GST on gross: 270 at 12% gives tax 32.40
+                            // and net 302.40.
+                            taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                            taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
+                            txttaxamount.Text = taxAmt.ToString();
+                            txtNetAmt.Text = (taxable + taxAmt).ToString();
+                        }
+                    }
+                   
+                    // Intra-state tax is split equally into central and state halves, unrounded,
+                    // so 32.41 shows as 16.205 each. Inter-state tax goes entirely to IGST; the
+                    // other boxes keep their old text.
+                    if (interstate == false)
+                    {
+                        txtcgstdisplay.Text = (taxAmt / 2).ToString();
+                        txtsgstdisplay.Text = (taxAmt / 2).ToString();
+                    }
+                    else
+                    {
+                        txtigstdisplay.Text = taxAmt.ToString();
+                    }
+                    
+                }
+            }
+            catch(Exception e)
+            {
+                Toast.MakeText(this, e.Message, ToastLength.Long).Show();
+            }
+            
+        }
+        
+    }
+}
