@@ -325,8 +325,8 @@ namespace ERP_CONNECT
                 prefs.Edit().PutString("CompanyName", dr11["CompanyName"].ToString()).Commit();
                 prefs.Edit().PutString("Address", dr11["Address"].ToString()).Commit();
                 prefs.Edit().PutString("Phone", dr11["Phone"].ToString()).Commit();
-                prefs.Edit().PutString("Footer", dr11["SalesMan"].ToString()).Commit();
-                prefs.Edit().PutString("SalesMan", dr11["PrintCopies"].ToString()).Commit();
+                prefs.Edit().PutString("Footer", dr11["Footer"].ToString()).Commit();
+                prefs.Edit().PutString("SalesMan", dr11["SalesMan"].ToString()).Commit();
                 prefs.Edit().PutString("ItemNameSearch", dr11["ItemNameSearch"].ToString()).Commit();
             }
         }

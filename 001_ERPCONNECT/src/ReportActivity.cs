@@ -372,10 +372,8 @@ namespace ERP_CONNECT
                         {
                             // Only i is printed, as TotalQty. For the item and category tabs it
                             // sums the Name column, which holds the quantity. A non-numeric value
-                            // throws, and the catch shows a toast with the text built so far. j is
-                            // summed but never used.
+                            // throws, and the catch shows a toast with the text built so far.
                             i += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
-                            j += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
                         }
                         else
                         {
@@ -589,6 +587,8 @@ namespace ERP_CONNECT
                         }
                         printBuilder.Append(CartViewModels[k].Name.ToString());
                     }
+                    else
+                        printBuilder.Append(CartViewModels[k].itemid.ToString());
                     if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() != "Summary On Device")
                     {
                         // A quantity or amount that is not numeric throws. The catch then shows a

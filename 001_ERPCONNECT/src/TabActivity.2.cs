@@ -13,7 +13,6 @@ using PALMBINDING;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static ERP_CONNECT.apiservice;
 using static ERP_CONNECT.bll;
 namespace ERP_CONNECT
 {
@@ -206,7 +205,7 @@ namespace ERP_CONNECT
                 progressDialog.SetProgressStyle(Android.App.ProgressDialogStyle.Spinner);
                 progressDialog.Indeterminate = true;
 
-                    addorder();
+                    InsertAndSaveTask(this, EventArgs.Empty);
                 progressDialog.Dismiss();
             }
             catch (Exception ex) { Toast.MakeText(this, ex.Message, ToastLength.Long).Show(); }

@@ -111,7 +111,7 @@ namespace ERP_CONNECT
                 { printBuilder.Append("Trn No    : " + bll.mGSTIN + ""); printBuilder.Append("\n"); }
                 if (bll.mtaxmode != "3")
                 {
-                    string mst = bll.mstate;
+                    string mst = bll.mstate.ToString();
                     printBuilder.Append("StateCode : " + bll.mstate + "");
                     printBuilder.Append("\n");
                 }
@@ -682,7 +682,7 @@ namespace ERP_CONNECT
                 { printBuilder.Append("Trn No    : " + bll.mGSTIN + ""); printBuilder.Append("\n"); }
                 if (bll.mtaxmode != "3")
                 {
-                    string mst = bll.mstate;
+                    string mst = bll.mstate.ToString();
                     printBuilder.Append("StateCode : " + bll.mstate + "");
                     printBuilder.Append("\n");
                 }

@@ -15,58 +15,8 @@ using Plugin.DeviceInfo;
 
 namespace ERP_CONNECT
 {
-    [Activity(Label = "TabActivity")]
-    public class TabActivity : Activity
+    public partial class TabActivity : Activity
     {
-        private ListView ls;
-        private LinearLayout idlinbillAmount;
-        private EditText txteditcustomername;
-        private EditText txtqty;
-        private EditText txtRate;
-        private EditText txtdisc;
-        private EditText txtdiscper;
-        private TextView txtKFC;
-        private TextView txtgross;
-        private TextView txtdiscdispaly;
-        private TextView txttaxableamount;
-        private TextView txttaxamount;
-        private TextView txtcgstdisplay;
-        private TextView txtsgstdisplay;
-        private TextView txtigstdisplay;
-        private TextView txtNetAmt;
-        private decimal rate;
-        public static string ItemName;
-        public static decimal Rate;
-        public static int ItemID;
-        public static decimal MRP;
-        public static string hsncode;
-        public static int QtyEdit;
-        public static decimal tax;
-        public static decimal KFC;
-        public static decimal TaxKFC;
-        public static string RateInclusive;
-        public static decimal FloodCessPer;
-        public static int FloodCessInclusive;
-        public static string Batchunique;
-        public static string qty;
-        public static string edit;
-        public static int TaxClassID;
-        private TextView txtOrderNo;
-        private TextView txtCustomer;
-        private TextView txtCustomerBalnce;
-        private TextView txtviewHeading;
-        private TextView txtBillAmount;
-        private ImageButton btnAdd;
-        private decimal originalrate;
-        private decimal gross;
-        private decimal discount;
-        private decimal discper;
-        private decimal taxable;
-        private decimal taxAmt;
-        private bool interstate;
-        private int flag;
-        private int cartcount;
-        private List<Model6Returns> Model6Returnss;
        
         public void ordernofn()
         {

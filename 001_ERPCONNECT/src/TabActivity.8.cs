@@ -640,18 +640,16 @@ namespace ERP_CONNECT
                     {
                         // Orders have no stored invoice total, so BillAmt is qty × rate summed per
                         // order. MOP and InvId are returned as 0.
-                        getcommand.CommandText = "SELECT s.LID as LedgerID,OrderNo as InvNo,Date  as Date,0 as MOP,c.Lname,sum(qty*rate)  as BillAmt,0 as InvId " +
+                        getcommand.CommandText = "SELECT s.LID as LedgerID,OrderNo as InvNo,Date  as Date,0 as MOP,c.Lname,sum(qty*rate)  as BillAmt,0 as InvId,0 as CashDiscount " +
                            "from  ordertable s inner join customertable c on s.LID=c.LID group by s.LID,orderno,date,lname";
                     } 
                     else if(bll.mviewVchID == "offlinereceipt")
                     {
                         getcommand.CommandText = "SELECT s.DrLID as LedgerID,VchNo as InvNo,VchDate  as Date,c.Lname,Amount as BillAmt,0 as MOP," +
-                           "0 as InvId from  TABLERECEIPT s inner join customertable c on s.DrLID=c.LID order by Vchdate desc";
+                           "0 as InvId,0 as CashDiscount from  TABLERECEIPT s inner join customertable c on s.DrLID=c.LID order by Vchdate desc";
                     }
                     else
                     {
-                        // Only this sales query returns CashDiscount. Reading dt["CashDiscount"]
-                        // for order or receipt rows throws, and that is caught below.
                         getcommand.CommandText = "SELECT s.LedgerID as LedgerID,s.InvNo,s._Id as InvId,s.InvDate as Date,c.Lname,BillAmt,s.MOP,s.CashDiscount from " +
                    "TABLESALES  s inner join customertable c on s.LedgerId=c.LID inner join vouchertable v on s.VchType=v.VchID where v.parentID=@ParentID order by InvNo DESC";
                         getcommand.Parameters.AddWithValue("@ParentID", bll.mParentID);
@@ -664,13 +662,12 @@ namespace ERP_CONNECT
                         
                             using (SqliteCommand getcommand1 = bll.connection.CreateCommand())
                             {
-                                // Each header is listed only if matching rows exist in
-                                // TABLESALESITEMTOSYNC. Orders and receipts are checked against
-                                // this same table.
+                                // A sales header is listed only if matching rows exist in
+                                // TABLESALESITEMTOSYNC. Orders and receipts have no lines there.
                                 getcommand1.CommandText = "SELECT * from TABLESALESITEMTOSYNC  where InvNo=@InvNo";
                                 getcommand1.Parameters.AddWithValue("@InvNo", dt["InvNo"].ToString());
                                 SqliteDataReader dr = getcommand1.ExecuteReader();
-                                if (dr.HasRows)
+                                if (dr.HasRows || bll.mviewVchID == "offlineorder" || bll.mviewVchID == "offlinereceipt")
                                 {
                                     decimal Amt = Convert.ToDecimal(dt["BillAmt"].ToString());
                                     this.dt = dt["Date"].ToString();

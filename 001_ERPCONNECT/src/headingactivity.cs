@@ -21,8 +21,6 @@ using Android;
 using Android.Graphics.Drawables;
 using ERP_CONNECT;
 using Android.Support.V4.Content;
-using ERPConnectDll.Entities;
-using ERPConnectDll.BLL;
 using Android.Hardware.Usb;
 using Android.Hardware.Camera2;
 using Android.Support.Design.Widget;

@@ -972,7 +972,7 @@ namespace ERP_CONNECT
                                     nextVchId = 1;
                                 }
                                 string InvDate = reader["VchDate"].ToString();
-                                string InvDate1 = reader["VchDate"].ToString();
+                                string InvDate1 = reader["ChequeDate"].ToString();
                                 string ChqStatus="";
                                 if(reader["ChequeNo"].ToString()!="")
                                 {

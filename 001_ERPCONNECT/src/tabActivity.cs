@@ -20,9 +20,6 @@ using Java.Util;
 using Android.Support.Design.Widget;
 using Android.Graphics;
 using Android.Hardware.Fingerprints;
-using Org.Apache.Http.Params;
-using SaleReturnPalm;
-using Xamarin.Android.NotificationActionCompat.Sample;
 using static Android.Provider.MediaStore;
 using Android.Runtime;
 using System.Timers;
@@ -707,7 +704,7 @@ namespace ERP_CONNECT
                     {
                         if (bll.mPrint != "offlineorder")
                         {
-                            addorder();
+                            InsertAndSaveTask(this, EventArgs.Empty);
                         }
                         else
                         {

@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Prilaria.Palmtecandro {
+namespace PALMBINDING {
 
 	// Metadata.xml XPath class reference: path="/api/package[@name='com.prilaria.palmtecandro']/class[@name='palmtecandro']"
 	[global::Android.Runtime.Register ("com/prilaria/palmtecandro/palmtecandro", DoNotGenerateAcw=true)]

@@ -1,0 +1,23 @@
+// Stand-in for Android (not the real Mono.Android): namespaces the app only imports (`using X;`) and takes nothing from. A namespace exists in an assembly only through a type, hence one internal marker each.
+namespace Android.Content.Res { internal sealed class ImportOnly { } }
+namespace Android.Database { internal sealed class ImportOnly { } }
+namespace Android.Database.Sqlite { internal sealed class ImportOnly { } }
+namespace Android.Graphics.Drawables { internal sealed class ImportOnly { } }
+namespace Android.Hardware { internal sealed class ImportOnly { } }
+namespace Android.Hardware.Camera2 { internal sealed class ImportOnly { } }
+namespace Android.Hardware.Fingerprints { internal sealed class ImportOnly { } }
+namespace Android.Hardware.Usb { internal sealed class ImportOnly { } }
+namespace Android.Icu.Text { internal sealed class ImportOnly { } }
+namespace Android.Icu.Util { internal sealed class ImportOnly { } }
+namespace Android.Locations { internal sealed class ImportOnly { } }
+namespace Android.Media { internal sealed class ImportOnly { } }
+namespace Android.Speech { internal sealed class ImportOnly { } }
+namespace Android.Support.V4.Widget { internal sealed class ImportOnly { } }
+namespace Android.Support.V7.Widget { internal sealed class ImportOnly { } }
+namespace Android.Text.Util { internal sealed class ImportOnly { } }
+namespace Android.Util { internal sealed class ImportOnly { } }
+namespace Android.Views.Animations { internal sealed class ImportOnly { } }
+namespace Android.Views.InputMethods { internal sealed class ImportOnly { } }
+namespace Android.Webkit { internal sealed class ImportOnly { } }
+namespace Java.Net { internal sealed class ImportOnly { } }
+namespace Org.Xmlpull.V1 { internal sealed class ImportOnly { } }
