@@ -33,7 +33,8 @@ namespace ERPConnect.Tests
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
-            return output.Split("\n> ").ToList();
+            // After the first screen, each screen follows the echo of its input line.
+            return output.Split("\n> ").Select((screen, i) => i == 0 ? screen : screen.Substring(screen.IndexOf('\n') + 1)).ToList();
         }
 
         /// <summary>The first value of a query on the app's local database.</summary>
@@ -47,6 +48,19 @@ namespace ERPConnect.Tests
                 command.Parameters.AddWithValue("@p" + i, values[i]);
             return command.ExecuteScalar();
         }
+
+        /// <summary>The lines that register this phone to the tests' company (client 2002).</summary>
+        public static string[] Registration(Company company) => new[]
+        {
+            "type txtcloudname " + company.CloudName, "type txtclientid 2002", "type txtmobile 5550100",
+            "type txtfullname sales@test.example", "tap select", "tap ok",
+        };
+
+        /// <summary>The lines that sign in as the tests' user on the sign-in screen.</summary>
+        public static readonly string[] SignIn = { "type edtUname sales", "type edtPwd pass", "tap btnLogin" };
+
+        /// <summary>The saved preferences of the app.</summary>
+        public string Preferences => File.ReadAllText(Path.Combine(DataFolder, "shared_prefs.json"));
 
         public string Printed(string file) => File.ReadAllText(Path.Combine(DataFolder, file));
 
