@@ -633,6 +633,7 @@ namespace ERP_CONNECT
                             bll.mApplicationID = dr["ApplicationID"].ToString();
                             bll.mMobile = dr["mobile"].ToString();
                             bll.mExist = "1";
+                            bll.mIMEI = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_" + ((TelephonyManager)GetSystemService(Context.TelephonyService)).Line1Number;
 
                             try
                             {

@@ -82,15 +82,17 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
             string device = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_";
 
-            var screens = phone.Run(SignedIn(company, "tap btnSettings", "pick tabLayout 1", "type txtPrintCopies 2", "pick spnsalesprint 2",
+            phone.Run(Phone.Registration(company));
+            // Saved after a restart: the settings row is still keyed by this device.
+            var screens = phone.Run(Phone.SignIn.Concat(new[] { "tap btnSettings", "pick tabLayout 1", "type txtPrintCopies 2", "pick spnsalesprint 2",
                 "pick spnReceiptprint 1", "tap btnSaveSetting", "tap btnSettings", "pick tabLayout 1",
-                "type txtPrintCopies 5", "tap btnCancelSetting", "tap btnSettings", "pick tabLayout 1"));
+                "type txtPrintCopies 5", "tap btnCancelSetting", "tap btnSettings", "pick tabLayout 1" }).ToArray());
 
-            Assert.Contains("TOAST: Settings Saved", screens[15]);
-            Assert.Contains("txtPrintCopies EditText \"2\"", screens[17]);
-            Assert.Contains("spnsalesprint Spinner [2] \"Scheme2(3 Inch)\"", screens[17]);
-            Assert.Contains("spnReceiptprint Spinner [1] \"Scheme2(3 Inch)\"", screens[17]);
-            Assert.Contains("txtPrintCopies EditText \"2\"", screens[21]);
+            Assert.Contains("TOAST: Settings Saved", screens[9]);
+            Assert.Contains("txtPrintCopies EditText \"2\"", screens[11]);
+            Assert.Contains("spnsalesprint Spinner [2] \"Scheme2(3 Inch)\"", screens[11]);
+            Assert.Contains("spnReceiptprint Spinner [1] \"Scheme2(3 Inch)\"", screens[11]);
+            Assert.Contains("txtPrintCopies EditText \"2\"", screens[15]);
             Assert.Contains("\"PrintCopies\": \"2\"", phone.Preferences);
             Assert.Equal("2", company.Query("TESTCO", "select PrintCopies from tblAndroidSettings where IMEI=@p0", device));
             Assert.Equal("Scheme2(3 Inch)", company.Query("TESTCO", "select PrintScheme from tblAndroidSettings where IMEI=@p0", device));
