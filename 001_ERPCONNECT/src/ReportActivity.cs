@@ -366,6 +366,8 @@ namespace ERP_CONNECT
                             printBuilder.Append(CartViewModels[k].itemid.ToString());
                         }
                     }
+                    else
+                        printBuilder.Append(CartViewModels[k].itemid.ToString());
                     if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() != "Stock On Device")
                     {
                         if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() != "Summary On Device")
