@@ -87,7 +87,7 @@ namespace ERP_CONNECT
                 cmd.CommandText = "Insert into TABLERECEIPT(VchNo,VchDate,CrLID,DrLID,Amount,SalesManID,Narration,VchType,VchTypeID,DrCr,ChequeNo,ChequeDate,BankName,ccid,Transtype) Values (@VchNo,@VchDate,@CrLID,@DrLID,@Amount,@SalesManID,@Narration,@VchType,@VchTypeID,@DrCr,@ChequeNo,@ChequeDate,@BankName,@ccid,@Transtype)";
                 cmd.Parameters.AddWithValue("@VchNo", bll.mOrderNo);
                 cmd.Parameters.AddWithValue("@VchDate", dt);
-                cmd.Parameters.AddWithValue("@CrLID", bll.mDrlid);
+                cmd.Parameters.AddWithValue("@CrLID", mode == "BANK" ? bll.mDrlid : "");
                 cmd.Parameters.AddWithValue("@DrLID", bll.mLID.ToString());
                 cmd.Parameters.AddWithValue("@Amount", txtReceiptAmount.Text);
                 cmd.Parameters.AddWithValue("@SalesManID", bll.mUID.ToString());
