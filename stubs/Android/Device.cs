@@ -326,7 +326,9 @@ namespace Android.StandIn
             if (top == null) { Event("DEVICE: no activity on the screen"); return; }
             int id = Layouts.IdOf(name);
             if (id == 0) { Event("DEVICE: no id named " + name); return; }
-            foreach (var root in Roots(top))
+            // then the rows of the shown lists, topmost first, as Android holds them as the list's children
+            var rows = Roots(top).SelectMany(Shown).OfType<ListView>().SelectMany(l => l.rows).ToList();
+            foreach (var root in Roots(top).Concat(rows))
             {
                 var v = root.FindViewById(id);
                 if (v == null) continue;
@@ -513,6 +515,8 @@ namespace Android.StandIn
                     return "[" + s.SelectedItemPosition + "] " + Quote(s.SelectedItem?.ToString()) + " of " + string.Join(" | ", items);
                 case ListView l:
                     return (l.Adapter?.Count ?? 0) + " rows";
+                case ImageView iv:
+                    return iv.bitmap?.ToString() ?? "";
                 case TabLayout t:
                     return t.TabCount == 0 ? "(no tabs)" : "[" + t.SelectedTabPosition + "] " + string.Join(" | ", t.tabs.Select(x => Quote(x.Text)));
                 case ViewPager p:
@@ -526,10 +530,11 @@ namespace Android.StandIn
         {
             var adapter = list.Adapter;
             int count = adapter?.Count ?? 0;
+            list.rows.Clear();
             for (int i = 0; i < count && i < 200; i++)
             {
                 string row;
-                try { row = RowText(adapter.GetView(i, null, list)); }
+                try { var view = adapter.GetView(i, null, list); if (view != null) list.rows.Add(view); row = RowText(view); }
                 catch (Exception e) { row = "CRASH in GetView: " + e.GetType().FullName + ": " + e.Message; }
                 sb.Append(indent).Append('[').Append(i).Append("] ").AppendLine(row);
             }
@@ -545,6 +550,7 @@ namespace Android.StandIn
                 string name = Layouts.IdName(v);
                 string prefix = name != null ? name + "=" : "";
                 if (v is CompoundButton cb) parts.Add(prefix + "[" + (cb.Checked ? "x" : " ") + "]");
+                else if (v is ImageView iv && iv.bitmap != null) parts.Add(prefix + iv.bitmap);
                 else if (v is TextView tv && tv.Text.Length > 0) parts.Add(prefix + Quote(tv.Text));
             }
             return string.Join(" ", parts);

@@ -136,6 +136,11 @@ namespace Android.Graphics
 
         public Bitmap Copy(Config config, bool isMutable) => new Bitmap(data);
 
+        /// <summary>How the screen shows it: a PNG with its size, other formats as a picture.</summary>
+        public override string ToString() => data.Length >= 24 && data[0] == 0x89 && data[1] == 'P'
+            ? "(picture " + System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)) + "x" + System.Buffers.Binary.BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20)) + ")"
+            : "(picture)";
+
         public sealed class Config : Java.Lang.Object
         {
             Config() { }
@@ -151,7 +156,11 @@ namespace Android.Graphics
         {
             var copy = new MemoryStream();
             @is.CopyTo(copy);
-            return new Bitmap(copy.ToArray());
+            // As on Android, data that is not an image (PNG, JPEG, GIF, BMP, WebP) decodes to null.
+            byte[] d = copy.ToArray();
+            string head = d.Length >= 4 ? System.Text.Encoding.Latin1.GetString(d, 0, 4) : "";
+            bool image = head == "\x89PNG" || head.StartsWith("\xFF\xD8") || head.StartsWith("GIF8") || head.StartsWith("BM") || head == "RIFF";
+            return image ? new Bitmap(d) : null;
         }
     }
 

@@ -105,8 +105,10 @@ namespace Android.Widget
         public ImageView(Context context) : base(context) { }
 
         public void SetAdjustViewBounds(bool adjustViewBounds) { }
-        public void SetImageBitmap(Bitmap bm) { }
-        public void SetImageResource(int resId) { }
+        internal Bitmap bitmap;
+
+        public void SetImageBitmap(Bitmap bm) => bitmap = bm;
+        public void SetImageResource(int resId) => bitmap = null;
         public void SetScaleType(ScaleType scaleType) { }
 
         public sealed class ScaleType : Java.Lang.Object
@@ -219,6 +221,9 @@ namespace Android.Widget
     public class ListView : AdapterView
     {
         IListAdapter adapter;
+
+        /// <summary>The rows built at the last layout, as Android keeps them as the list's children.</summary>
+        internal readonly List<View> rows = new List<View>();
 
         internal ListView(Context context) : base(context) { }
 

@@ -175,6 +175,9 @@ namespace SqlServerStandIn
                 s = Regex.Replace(s, @"(PRIMARY KEY AUTOINCREMENT)(\s+NOT\s+NULL)?\s+PRIMARY\s+KEY\b", "$1$2", I);
             }
 
+            // binary constants: 0x0A1B (odd digits get a leading 0, as SQL Server pads them)
+            s = Regex.Replace(s, @"(?<![\w@$#.])0x([0-9A-F]*)\b", m => "X'" + (m.Groups[1].Length % 2 == 1 ? "0" : "") + m.Groups[1].Value + "'", I);
+
             // functions and variables
             s = Regex.Replace(s, @"\bISNULL\s*\(", "IFNULL(", I);
             s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)|\bCURRENT_TIMESTAMP\b|\bSYSDATETIME\s*\(\s*\)", "(datetime('now','localtime'))", I);

@@ -69,6 +69,10 @@ INSERT INTO vwItemsForMobApp (ItemID, ItemName, ItemCode, CategoryID, Srate, tax
  (4, 'COFFEE 200G', 'COF200', 2, 180, 3, 18, 0,   1, 0, '', '', 195, 0, 0, '0901'),
  (5, 'NOTEBOOK',    'NB100',  3, 40,  2, 12, 200, 1, 0, '', '', 45,  0, 0, '4820');
 
+-- One item picture (a 1x1 PNG), shown in the item list and enlarged by a tap on it.
+INSERT INTO tblImageData (TemplateID, Picture) VALUES
+ (3, 0x89504E470D0A1A0A0000000D4948445200000001000000010802000000907753DE0000000C49444154789C633890A000000324014149D4C9250000000049454E44AE426082);
+
 INSERT INTO tblItemMaster (ItemID, ItemCode, ItemName, CategoryID, Srate) VALUES
  (1, 'SUG1', 'SUGAR 1KG', 1, 45), (2, 'RIC5', 'RICE 5KG', 1, 260), (3, 'TEA250', 'TEA 250G', 2, 120),
  (4, 'COF200', 'COFFEE 200G', 2, 180), (5, 'NB100', 'NOTEBOOK', 3, 40);
