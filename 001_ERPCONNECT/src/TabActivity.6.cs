@@ -202,11 +202,15 @@ namespace ERP_CONNECT
                         FloodCessPer = Convert.ToDecimal(bll.CartViewModels[e.Position].FloodCessPer.ToString());
                         FloodCessInclusive = Convert.ToInt16(bll.CartViewModels[e.Position].FloodCessInclusive.ToString());
 
-                        // Parent 14 cart lines keep the TaxClassID already set, since it is not
-                        // taken from the cart row.
+                        // Parent 14 cart lines keep the TaxClassID, tax, MRP, HSN code and batch
+                        // already set, since order rows do not carry them.
                         if (bll.mParentID != "14")
                         {
                             TaxClassID = Convert.ToInt16(bll.CartViewModels[e.Position].TaxClassID.ToString());
+                            tax = Convert.ToDecimal(bll.CartViewModels[e.Position].TaxPer.ToString());
+                            MRP = Convert.ToDecimal(bll.CartViewModels[e.Position].mrp.ToString());
+                            hsncode = bll.CartViewModels[e.Position].hsncode.ToString();
+                            Batchunique = bll.CartViewModels[e.Position].BatchUnique.ToString();
                         }
                         
                         dialoguedisplay();
