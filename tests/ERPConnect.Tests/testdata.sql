@@ -24,3 +24,6 @@ INSERT INTO vwItemsForMobApp (ItemID, ItemName, ItemCode, CategoryID, Srate, tax
 INSERT INTO vwStockQty (taxclassid, categoryid, active, cessper, cgsttaxper, sgsttaxper, igsttaxper, cessper1, gstcesssale, itemmrp, blnexpiryitem, ccid, itemid, activestatus, batchcode, expiry, srate, prate, mrp, qoh, itemname, itemcode, FloodCessPer, FloodCessInclusive, RateInclusive, gstper, cstper, blncessontax, crate) VALUES
  (1, 1, 1, 0, 2.5, 2.5, 5, 0, 0, 22, 0, 1, 21, 1, '', NULL, 20, 15, 22, 50, 'SALT', 'S1', 0, 0, 0, 5, 0, 0, 20),
  (1, 1, 1, 0, 2.5, 2.5, 5, 0, 0, 160, 0, 1, 22, 1, '', NULL, 150, 120, 160, 10, 'OIL', 'O1', 0, 0, 0, 5, 0, 0, 150);
+-- catalog: TESTCO
+-- Billing: a 1x1 PNG for SALT (the item picture).
+INSERT INTO tblImageData (TemplateID, Picture) VALUES (21, 0x89504E470D0A1A0A0000000D4948445200000001000000010802000000907753DE0000000C49444154789C633890A000000324014149D4C9250000000049454E44AE426082);
