@@ -29,3 +29,5 @@ INSERT INTO tblItemMaster (ItemID, ItemCode, ItemName, CategoryID, Srate) VALUES
 INSERT INTO tblSales (InvId, InvNo, InvDate, Cancelled, CashDiscount, RoundOff, BillAmt) VALUES
  (1, 'B1', CONVERT(date, GETDATE()), 0, 0, 0, 210), (2, 'B2', CONVERT(date, GETDATE()), 0, 0, 0, 40), (3, 'B3', CONVERT(date, GETDATE()), 1, 0, 0, 10);
 INSERT INTO tblSalesItem (InvID, ItemId, Qty, INetAmount) VALUES (1, 21, 3, 60), (1, 22, 1, 150), (2, 21, 2, 40), (3, 23, 1, 10);
+-- Billing: a 1x1 PNG for SALT (the item picture).
+INSERT INTO tblImageData (TemplateID, Picture) VALUES (21, 0x89504E470D0A1A0A0000000D4948445200000001000000010802000000907753DE0000000C49444154789C633890A000000324014149D4C9250000000049454E44AE426082);
