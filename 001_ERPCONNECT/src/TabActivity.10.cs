@@ -153,32 +153,45 @@ namespace ERP_CONNECT
                 string[] when = (dt ?? DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss")).Split(' ');
                 string date = when[0], time = when.Length > 1 ? when[1] : "";
                 bool receipt = bll.mParentID == "7";
+                // The document's own number as shown: an online save leaves bll.mOrderNo at the
+                // server's row number (sqconnection.maxorderno), and an opened offline sale shows
+                // the number of the tapped row.
+                string no = txtOrderNo.Text;
                 StringBuilder[] builders = { printBuilder0, printBuilder, printBuilder1, printBuilder2, printBuilder3, printBuilder4, printBuilder5 };
                 foreach (StringBuilder b in builders)
                     b.Clear();
                 if (scheme == "Scheme1(2 Inch)")
                 {
-                    if (receipt) getPrintReceipt2Inch(bll.mOrderNo, bll.mLname, date);
-                    else getPrint2Inch(bll.mOrderNo, bll.mLname, date, time);
+                    if (receipt) getPrintReceipt2Inch(no, bll.mLname, date);
+                    else getPrint2Inch(no, bll.mLname, date, time);
                 }
                 else if (scheme == "Scheme1(2 Inch With Rate)")
-                    getPrint2InchWithRate(bll.mOrderNo, bll.mLname, date, time);
+                    getPrint2InchWithRate(no, bll.mLname, date, time);
                 else if (scheme == "Scheme2(3 Inch)")
                 {
-                    if (receipt) getPrintReceipt(bll.mOrderNo, bll.mLname, date);
-                    else getPrintItemVAT(bll.mOrderNo, bll.mLname, date, time);
+                    if (receipt) getPrintReceipt(no, bll.mLname, date);
+                    else getPrintItemVAT(no, bll.mLname, date, time);
                 }
                 else if (scheme == "Scheme3(Palmtec)")
                 {
-                    if (receipt) getPrintPalmReceipt(bll.mOrderNo, bll.mLname, date);
-                    else getPrintPalm(bll.mOrderNo, bll.mLname, date, time);
+                    if (receipt) getPrintPalmReceipt(no, bll.mLname, date);
+                    else getPrintPalm(no, bll.mLname, date, time);
                 }
                 else if (scheme == "Scheme4(3 Inch ItemSplit)")
-                    getPrintItemVATItemSplit(bll.mOrderNo, bll.mLname, date, time);
+                    getPrintItemVATItemSplit(no, bll.mLname, date, time);
                 else
                     return;
                 string large = printBuilder0.ToString();
-                string normal = printBuilder.ToString() + printBuilder1 + printBuilder2 + printBuilder3 + printBuilder4 + printBuilder5;
+                // The builders leave the header, the title and the tax lines open, so each part
+                // starts on a line of its own.
+                string Lines(StringBuilder[] parts)
+                {
+                    string text = "";
+                    foreach (StringBuilder b in parts)
+                        text += (text == "" || text.EndsWith("\n") ? "" : "\n") + b;
+                    return text;
+                }
+                string normal = Lines(builders[1..]);
                 int count = copies == "" ? 1 : Convert.ToInt16(copies);
                 await Task.Run(() =>
                 {
@@ -186,7 +199,7 @@ namespace ERP_CONNECT
                     {
                         if (scheme == "Scheme3(Palmtec)")
                         {
-                            byte[] data = Encoding.ASCII.GetBytes(large + normal);
+                            byte[] data = Encoding.ASCII.GetBytes(Lines(builders));
                             Palmtecandro.JnidevOpen(0);
                             Palmtecandro.JnidevDataByteWrite(data, data.Length);
                             Palmtecandro.JnidevPrint();

@@ -293,6 +293,8 @@ namespace ERP_CONNECT
                         }
                         FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
                         TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
+                        MRP = Convert.ToDecimal(Model6Returnss[e.Position].mrp.ToString());
+                        hsncode = Model6Returnss[e.Position].hsncode.ToString();
                         using (SqliteCommand cmd2 = bll.connection.CreateCommand())
                         {
                             bll.connection.Open();

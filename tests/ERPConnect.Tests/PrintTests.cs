@@ -1,0 +1,137 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace ERPConnect.Tests
+{
+    public class PrintTests
+    {
+        const string Bluetooth = "bluetooth-printer.txt", Palmtec = "palmtec-printer.txt";
+
+        // MEENA STORES buys one OIL (150) and two SALT (20) and the sale is saved with MOP CASH.
+        static readonly string[] Sale =
+        {
+            "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
+            "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave",
+        };
+
+        /// <summary>Settings' print tab: the copies and each spinner's item given (sales, return, order, receipt; -1 keeps it).</summary>
+        static string[] Settings(string copies, int sales, int ret, int order, int receipt) =>
+            new[] { "tap btnSettings", "type txtcompanyname MY SHOP", "type txtAddress 1 MAIN ROAD", "type txtphone 0484 222",
+                "pick tabLayout 1", "type txtPrintCopies " + copies }
+            .Concat(new[] { ("spnsalesprint", sales), ("spnreturnprint", ret), ("spnorderprint", order), ("spnReceiptprint", receipt) }
+                .Where(s => s.Item2 >= 0).Select(s => "pick " + s.Item1 + " " + s.Item2))
+            .Append("tap btnSaveSetting").ToArray();
+
+        /// <summary>Registers and signs in, then types the lines.</summary>
+        static void Run(Phone phone, Company company, params string[] lines) =>
+            phone.Run(Phone.Registration(company).Concat(Phone.SignIn).Concat(lines).ToArray());
+
+        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+        [Fact]
+        public void ASaleAnsweredYesPrintsTwoCopiesOfThe3InchBillOnTheBluetoothPrinter()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            Run(phone, company, Settings("2", 2, -1, -1, -1).Concat(Sale).Append("dialog Yes").ToArray());
+
+            string printed = phone.Printed(Bluetooth);
+            Assert.Equal(2, Count(printed, "\u001B! \n\n MY SHOP\n\u001B!\0"));
+            Assert.Equal(2, Count(printed, "     1 MAIN ROAD\n     0484 222\n"));
+            Assert.Equal(2, Count(printed, "InvNo     : B1\n"));
+            Assert.Equal(2, Count(printed, "Phone     : 9000000001\n      TAX INVOICE\n____"));
+            Assert.Equal(2, Count(printed, " 1 OIL                  1  150.00    157.50\n"));
+            Assert.Equal(2, Count(printed, " 2 SALT                 2  20.00     42.00\n"));
+            Assert.Equal(2, Count(printed, "\n   Bill Amt :  199.50\n"));
+            Assert.False(File.Exists(Path.Combine(phone.DataFolder, Palmtec)));
+        }
+
+        [Fact]
+        public void WithThePalmtecSchemeTheBillGoesToThePalmtecPrinter()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            Run(phone, company, Settings("1", 3, -1, -1, -1).Concat(Sale).Append("dialog Yes").ToArray());
+
+            string printed = phone.Printed(Palmtec);
+            Assert.Equal(1, Count(printed, " MY SHOP\n"));
+            Assert.Contains("InvNo : B1\n", printed);
+            Assert.Contains(" 1 OIL      1 157.50\n\n 2 SALT     2 42.00\n", printed);
+            Assert.Contains("BillAmt  :199.50", printed);
+            Assert.False(File.Exists(Path.Combine(phone.DataFolder, Bluetooth)));
+        }
+
+        [Fact]
+        public void AReturnAndAnOrderSavedOnlinePrintWithTheirSchemesAndOwnNumbers()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            // The return's item is the first tapped after the start: its MRP and HSN code must be its own.
+            Run(phone, company, Settings("1", -1, 4, 4, -1).Concat(new[] {
+                "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3", "tap btnupdatecart",
+                "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Yes", "back",
+                "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Yes" }).ToArray());
+
+            string[] bills = phone.Printed(Bluetooth).Split("\u001B! ");
+            Assert.Equal(3, bills.Length);
+            Assert.Contains("InvNo     : R1\n", bills[1]);
+            Assert.Contains("\n      SALES RETURN\n", bills[1]);
+            Assert.Contains(" 1 SALT\n   2501       5     22.00  3   20.00  63.00\n", bills[1]);
+            // After the online save the order's number in bll is the server's row number ("1").
+            Assert.Contains("InvNo     : O1\n", bills[2]);
+            Assert.Contains("\n      SALES ORDER\n", bills[2]);
+        }
+
+        [Fact]
+        public void ABankReceiptSavedOnlinePrintsItsNumberCustomerAndAmount()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            Run(phone, company, Settings("1", -1, -1, -1, 1).Concat(new[] {
+                "tap btnReceipt", "tap txtCustomerSearchReceipt", "pick lv 1", "pick MOPpinner 1", "type txtChecqueNo 445566",
+                "type txtReceiptAmount 250", "tap imgcartsave", "dialog Yes" }).ToArray());
+
+            string printed = phone.Printed(Bluetooth);
+            Assert.Contains("InvNo : C1\n", printed);
+            Assert.Contains("\n       RECEIPT\n", printed);
+            Assert.Contains("MEENA STORES                     250\n", printed);
+        }
+
+        [Fact]
+        public void AnOpenedOfflineSaleSavedAgainIsReprintedWithItsNumber()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            Run(phone, company, Settings("1", 0, -1, -1, -1).Append("network off").Concat(Sale).Append("dialog Cancel").ToArray());
+            var s = phone.Run(Phone.SignIn.Concat(new[] { "network off", "tap btnofflineSale", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Yes" }).ToArray());
+
+            Assert.Contains("Do you want to print?", s[8]);
+            string printed = phone.Printed(Bluetooth);
+            Assert.Equal(1, Count(printed, "InvNo     : B1\n"));
+            Assert.Contains(" 1 OIL", printed);
+            Assert.Contains(" 2 SALT", printed);
+        }
+
+        [Fact]
+        public void ReportPrintReachesTheBluetoothPrinterWithTheDeviceSummaryAmounts()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+
+            Run(phone, company, new[] { "network off" }.Concat(Sale).Concat(new[] { "dialog Cancel", "back",
+                "tap imgbtnreport", "tap btnPrint", "pick idtab 1", "tap btnPrint" }).ToArray());
+
+            string[] reports = phone.Printed(Bluetooth).Split("***!Thank You!***");
+            Assert.Contains("1  OIL                              9\n\n2  SALT                             48\n", reports[0]);
+            Assert.Contains(" CashSales                    199.5\n", reports[1]);
+            Assert.Contains("Total :  199.5", reports[1]);
+        }
+    }
+}
