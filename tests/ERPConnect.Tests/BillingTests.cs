@@ -7,29 +7,13 @@ namespace ERPConnect.Tests
 {
     public class BillingTests
     {
-        // On the item list (FOOD tab: [0] OIL 150, [1] SALT 20, both 5% tax): MEENA STORES buys two SALT
-        // and one OIL; then the cart, the save dialog (MOP CASH) and Save.
-        static readonly string[] Sale =
-        {
-            "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
-            "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave",
-        };
-
-        /// <summary>Registers the phone once; later runs sign in, then type the lines. Screen [0] follows the first line.</summary>
-        static List<string> SignedIn(Phone phone, Company company, params string[] lines)
-        {
-            if (!File.Exists(Path.Combine(phone.Home, "Documents", "cloud.db3")))
-                phone.Run(Phone.Registration(company));
-            return phone.Run(Phone.SignIn.Concat(lines).ToArray()).Skip(4).ToList();
-        }
-
         [Fact]
         public void ASaleOfTwoItemsIsSavedUploadedAndListedOnline()
         {
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, Sale.Concat(new[] { "dialog Cancel", "back", "tap btnsaveSale" }).ToArray());
+            var s = phone.SignedIn(company, Phone.Sale.Concat(new[] { "dialog Cancel", "back", "tap btnsaveSale" }).ToArray());
 
             Assert.Contains("txtOrderNo TextView \"B1\"", s[8]);
             Assert.Contains("txtNetAmtSave TextView \"199.5\"", s[9]);
@@ -51,8 +35,8 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, new[] { "network off" }.Concat(Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSale", "pick lv 0" }).ToArray());
-            var after = SignedIn(phone, company, "tap btnUpdate", "tap btnofflineSale");
+            var s = phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSale", "pick lv 0" }).ToArray());
+            var after = phone.SignedIn(company, "tap btnUpdate", "tap btnofflineSale");
 
             Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[14]);
             Assert.Contains("t23=\"BillAmount:199.5\"", s[14]);
@@ -68,9 +52,9 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
-            SignedIn(phone, company, new[] { "network off" }.Concat(Sale).Append("dialog Cancel").ToArray());
+            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Append("dialog Cancel").ToArray());
 
-            var s = SignedIn(phone, company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes",
+            var s = phone.SignedIn(company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes",
                 "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnupdatecart");
 
             Assert.Contains("DIALOG \"EVSAVEL ERP CONNECT\": Are you sure you want to delete", s[3]);
@@ -85,7 +69,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3", "tap btnupdatecart",
+            var s = phone.SignedIn(company, "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "dialog Cancel", "back", "tap btnonlineOrder");
 
             Assert.Contains("txtBillAmount TextView \"60\"", s[6]);
@@ -103,9 +87,9 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "network off", "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart",
+            var s = phone.SignedIn(company, "network off", "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "dialog Cancel", "back", "tap btnofflineOrder", "pick lv 0");
-            var after = SignedIn(phone, company, "tap btnUpdate", "tap btnofflineOrder");
+            var after = phone.SignedIn(company, "tap btnUpdate", "tap btnofflineOrder");
 
             Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: O1\"", s[10]);
             Assert.Contains("t23=\"BillAmount:20\"", s[10]);
@@ -120,9 +104,9 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "network off", "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3",
+            var s = phone.SignedIn(company, "network off", "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3",
                 "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel", "back", "tap btnofflineSaleReturn");
-            var after = SignedIn(phone, company, "tap btnUpdate", "tap btnonlineSaleReturn");
+            var after = phone.SignedIn(company, "tap btnUpdate", "tap btnonlineSaleReturn");
 
             Assert.Contains("txtOrderNo TextView \"R1\"", s[7]);
             Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: R1\"", s[12]);
@@ -137,9 +121,9 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var stock = SignedIn(phone, company, "tap btnSettings", "check switchzerostock", "tap btnSaveSetting", "tap btnsales", "tap txteditcustomername",
+            var stock = phone.SignedIn(company, "tap btnSettings", "check switchzerostock", "tap btnSaveSetting", "tap btnsales", "tap txteditcustomername",
                 "pick lv 1", "pick lv 0", "type txtqty 11", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave");
-            var credit = SignedIn(phone, company, "tap btnsales", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart",
+            var credit = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "pick idspinnerMOP 1", "tap btnSave");
 
             Assert.Contains("TOAST: Insufficient stock for the Item :   <OIL> Please update stock", stock[11]);
@@ -154,9 +138,9 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
-            SignedIn(phone, company, Sale.Take(8).ToArray());
+            phone.SignedIn(company, Phone.Sale.Take(8).ToArray());
 
-            var s = SignedIn(phone, company, "tap btnsales", "tap txteditcustomername", "pick lv 1", "tap btnCart", "pick lv 1", "type txtqty 4",
+            var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 1", "tap btnCart", "pick lv 1", "type txtqty 4",
                 "tap btnupdatecart", "tap btnCart", "pick lv 0", "tap btndelete", "dialog Yes", "tap btnCart");
 
             Assert.Contains("TOAST: Item is opening in editmode", s[4]);
@@ -171,7 +155,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "tap btnsales", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer",
+            var s = phone.SignedIn(company, "tap btnsales", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer",
                 "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer");
 
             Assert.Contains("txteditcustomername EditText \"RAJ STORES\"", s[4]);
@@ -186,7 +170,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "network off", "tap btnsaveSale", "tap btnonlineSaleReturn", "tap btnonlineOrder");
+            var s = phone.SignedIn(company, "network off", "tap btnsaveSale", "tap btnonlineSaleReturn", "tap btnonlineOrder");
 
             foreach (var screen in s.Skip(1).Take(3))
             {
@@ -201,7 +185,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = SignedIn(phone, company, "tap btnsales", "type txteditItemname SALT", "tap Model6Pic", "tap close");
+            var s = phone.SignedIn(company, "tap btnsales", "type txteditItemname SALT", "tap Model6Pic", "tap close");
 
             Assert.Contains("[0] Model6Pic=(picture 1x1) Model6Name=\"SALT\"", s[1]);
             Assert.Contains("DIALOG \"\"\n  close ImageButton\n  Model6Pic ImageButton (picture 1x1)", s[2]);

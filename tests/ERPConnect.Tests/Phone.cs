@@ -59,6 +59,24 @@ namespace ERPConnect.Tests
         /// <summary>The lines that sign in as the tests' user on the sign-in screen.</summary>
         public static readonly string[] SignIn = { "type edtUname sales", "type edtPwd pass", "tap btnLogin" };
 
+        /// <summary>
+        /// On the home screen: MEENA STORES buys two SALT and one OIL (FOOD tab: [0] OIL 150, [1] SALT 20,
+        /// both 5% tax); then the cart, the save dialog (MOP CASH) and Save.
+        /// </summary>
+        public static readonly string[] Sale =
+        {
+            "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
+            "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave",
+        };
+
+        /// <summary>Registers the phone once; later runs sign in, then type the lines. Screen [0] follows the first line.</summary>
+        public List<string> SignedIn(Company company, params string[] lines)
+        {
+            if (!File.Exists(Path.Combine(Home, "Documents", "cloud.db3")))
+                Run(Registration(company));
+            return Run(SignIn.Concat(lines).ToArray()).Skip(SignIn.Length + 1).ToList();
+        }
+
         /// <summary>The saved preferences of the app.</summary>
         public string Preferences => File.ReadAllText(Path.Combine(DataFolder, "shared_prefs.json"));
 

@@ -9,13 +9,6 @@ namespace ERPConnect.Tests
     {
         const string Bluetooth = "bluetooth-printer.txt", Palmtec = "palmtec-printer.txt";
 
-        // MEENA STORES buys one OIL (150) and two SALT (20) and the sale is saved with MOP CASH.
-        static readonly string[] Sale =
-        {
-            "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
-            "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave",
-        };
-
         /// <summary>Settings' print tab: the copies and each spinner's item given (sales, return, order, receipt; -1 keeps it).</summary>
         static string[] Settings(string copies, int sales, int ret, int order, int receipt) =>
             new[] { "tap btnSettings", "type txtcompanyname MY SHOP", "type txtAddress 1 MAIN ROAD", "type txtphone 0484 222",
@@ -23,10 +16,6 @@ namespace ERPConnect.Tests
             .Concat(new[] { ("spnsalesprint", sales), ("spnreturnprint", ret), ("spnorderprint", order), ("spnReceiptprint", receipt) }
                 .Where(s => s.Item2 >= 0).Select(s => "pick " + s.Item1 + " " + s.Item2))
             .Append("tap btnSaveSetting").ToArray();
-
-        /// <summary>Registers and signs in, then types the lines.</summary>
-        static void Run(Phone phone, Company company, params string[] lines) =>
-            phone.Run(Phone.Registration(company).Concat(Phone.SignIn).Concat(lines).ToArray());
 
         static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
@@ -36,7 +25,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            Run(phone, company, Settings("2", 2, -1, -1, -1).Concat(Sale).Append("dialog Yes").ToArray());
+            phone.SignedIn(company, Settings("2", 2, -1, -1, -1).Concat(Phone.Sale).Append("dialog Yes").ToArray());
 
             string printed = phone.Printed(Bluetooth);
             Assert.Equal(2, Count(printed, "\u001B! \n\n MY SHOP\n\u001B!\0"));
@@ -55,7 +44,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            Run(phone, company, Settings("1", 3, -1, -1, -1).Concat(Sale).Append("dialog Yes").ToArray());
+            phone.SignedIn(company, Settings("1", 3, -1, -1, -1).Concat(Phone.Sale).Append("dialog Yes").ToArray());
 
             string printed = phone.Printed(Palmtec);
             Assert.Equal(1, Count(printed, " MY SHOP\n"));
@@ -72,7 +61,7 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
 
             // The return's item is the first tapped after the start: its MRP and HSN code must be its own.
-            Run(phone, company, Settings("1", -1, 4, 4, -1).Concat(new[] {
+            phone.SignedIn(company, Settings("1", -1, 4, 4, -1).Concat(new[] {
                 "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Yes", "back",
                 "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Yes" }).ToArray());
@@ -93,7 +82,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            Run(phone, company, Settings("1", -1, -1, -1, 1).Concat(new[] {
+            phone.SignedIn(company, Settings("1", -1, -1, -1, 1).Concat(new[] {
                 "tap btnReceipt", "tap txtCustomerSearchReceipt", "pick lv 1", "pick MOPpinner 1", "type txtChecqueNo 445566",
                 "type txtReceiptAmount 250", "tap imgcartsave", "dialog Yes" }).ToArray());
 
@@ -109,7 +98,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            Run(phone, company, Settings("1", 0, -1, -1, -1).Append("network off").Concat(Sale).Append("dialog Cancel").ToArray());
+            phone.SignedIn(company, Settings("1", 0, -1, -1, -1).Append("network off").Concat(Phone.Sale).Append("dialog Cancel").ToArray());
             var s = phone.Run(Phone.SignIn.Concat(new[] { "network off", "tap btnofflineSale", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Yes" }).ToArray());
 
             Assert.Contains("Do you want to print?", s[8]);
@@ -125,7 +114,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            Run(phone, company, new[] { "network off" }.Concat(Sale).Concat(new[] { "dialog Cancel", "back",
+            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back",
                 "tap imgbtnreport", "tap btnPrint", "pick idtab 1", "tap btnPrint" }).ToArray());
 
             string[] reports = phone.Printed(Bluetooth).Split("***!Thank You!***");

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -13,20 +12,13 @@ namespace ERPConnect.Tests
             new[] { "tap btnReceipt", "tap txtCustomerSearchReceipt", "pick lv 1" }.Concat(lines)
                 .Concat(new[] { "type txtReceiptAmount " + amount, "tap imgcartsave" }).ToArray();
 
-        /// <summary>Registers, signs in and runs the lines; returns the screen after each of them.</summary>
-        static List<string> SignedIn(Company company, Phone phone, params IEnumerable<string>[] lines)
-        {
-            var start = Phone.Registration(company).Concat(Phone.SignIn).ToArray();
-            return phone.Run(start.Concat(lines.SelectMany(l => l)).ToArray()).Skip(start.Length + 1).ToList();
-        }
-
         [Fact]
         public void ACashReceiptSavedOnlineGoesUpAndLeavesThePhone()
         {
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = SignedIn(company, phone, Receipt("120.50", "type txtNarration PART"), new[] { "dialog Cancel" });
+            var screens = phone.SignedIn(company, Receipt("120.50", "type txtNarration PART").Concat(new[] { "dialog Cancel" }).ToArray());
 
             Assert.Contains("txtOrderNo TextView \"C1\"", screens[5]);
             Assert.Contains("DIALOG \"EVSAVEL ERP CONNECT\": Do you want to print? [Yes] [Cancel]", screens[5]);
@@ -43,8 +35,8 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = SignedIn(company, phone, new[] { "network off" }, Receipt("250.00", Bank), new[] { "dialog Cancel" },
-                Receipt("40", "type txtNarration SMALL"), new[] { "dialog Cancel", "back", "tap btnofflinereceipt" });
+            var screens = phone.SignedIn(company, new[] { "network off" }.Concat(Receipt("250.00", Bank)).Concat(new[] { "dialog Cancel" })
+                .Concat(Receipt("40", "type txtNarration SMALL")).Concat(new[] { "dialog Cancel", "back", "tap btnofflinereceipt" }).ToArray());
 
             Assert.Contains("txtHeading TextView \"OFFLINE RECEIPT\"", screens[^2]);
             Assert.Contains("lv ListView 2 rows", screens[^2]);
@@ -62,8 +54,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = SignedIn(company, phone, new[] { "network off" }, Receipt("250.00", Bank),
-                new[] { "dialog Cancel", "back", "network on", "tap btnUpdate" });
+            var screens = phone.SignedIn(company, new[] { "network off" }.Concat(Receipt("250.00", Bank)).Concat(new[] { "dialog Cancel", "back", "network on", "tap btnUpdate" }).ToArray());
 
             Assert.Contains("TOAST: Sync Done", screens[^2]);
             Assert.Equal("250|2001|4|BANK|445566|STATE BANK|Collected", company.Query("TESTCO",
@@ -80,7 +71,7 @@ namespace ERPConnect.Tests
             company.Query("TESTCO", "INSERT INTO tblAndroidNotes (VchId, VchNo, VchDate, CrLID, DrLID, amount, VchTypeID, TransType) VALUES " +
                 "(1, 'C7', '2025-03-05', 2001, 4, 310, 14, 'BANK'), (2, 'X1', '2025-03-06', 2001, 4, 99, 15, 'CASH')");
 
-            var screens = SignedIn(company, phone, new[] { "tap btnupload" });
+            var screens = phone.SignedIn(company, "tap btnupload");
 
             Assert.Contains("txtHeading TextView \"ONLINE RECEIPT\"", screens[0]);
             Assert.Contains("lv ListView 1 rows", screens[0]);
