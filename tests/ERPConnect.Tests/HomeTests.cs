@@ -6,9 +6,6 @@ namespace ERPConnect.Tests
 {
     public class HomeTests
     {
-        static string[] SignedIn(Company company, params string[] lines) =>
-            Phone.Registration(company).Concat(Phone.SignIn).Concat(lines).ToArray();
-
         [Fact]
         public void SigningInOpensHomeAndRememberMeFillsTheFieldsAtTheNextStart()
         {
@@ -52,14 +49,14 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = phone.Run(SignedIn(company, "tap btnrefresh", "tap updateBtn"));
+            var screens = phone.SignedIn(company, "tap btnrefresh", "tap updateBtn");
 
-            string summary = screens[10];
+            string summary = screens[0];
             foreach (string field in new[] { "NewTotalItem TextView \"3\"", "NewStockItem TextView \"2\"", "NewZeroStockItem TextView \"1\"", "NewLedger TextView \"3\"",
                                              "OldTotalItem TextView \"3\"", "OldStockItem TextView \"2\"", "OldZeroStockItem TextView \"1\"", "OldLedger TextView \"3\"" })
                 Assert.Contains("txt" + field, summary);
             Assert.Contains("txtcom TextView \"TESTCO\"", summary);
-            Assert.StartsWith("[loginactivity]", screens[11]);
+            Assert.StartsWith("[loginactivity]", screens[1]);
         }
 
         [Fact]
@@ -68,11 +65,11 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = phone.Run(SignedIn(company, "tap btnUpdate", "network off", "tap btnUpdate"));
+            var screens = phone.SignedIn(company, "tap btnUpdate", "network off", "tap btnUpdate");
 
-            Assert.Contains("TOAST: Sync Done", screens[10]);
-            Assert.DoesNotContain("TOAST", screens[12]);
-            Assert.DoesNotContain("DIALOG", screens[12]);
+            Assert.Contains("TOAST: Sync Done", screens[0]);
+            Assert.DoesNotContain("TOAST", screens[2]);
+            Assert.DoesNotContain("DIALOG", screens[2]);
         }
 
         [Fact]
@@ -104,7 +101,7 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = phone.Run(SignedIn(company, "back", "back", "dialog Logout"));
+            var screens = phone.SignedIn(company, "back", "back", "dialog Logout");
             var again = phone.Run("menu 1", "back");
 
             Assert.StartsWith("[loginactivity]", screens[^3]);

@@ -9,10 +9,6 @@ namespace ERPConnect.Tests
 {
     public class ReportTests
     {
-        // Registration (6 lines) and sign-in (3), so the report screen is screens[10].
-        static string[] ToReports(Company company, params string[] lines) =>
-            Phone.Registration(company).Concat(Phone.SignIn).Append("tap imgbtnreport").Concat(lines).ToArray();
-
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("dd-MM-yyyy");
 
         /// <summary>Uploaded cash and credit sales (today, and a cash sale 3 days ago) and a cash receipt.</summary>
@@ -39,18 +35,18 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
             Uploads(company);
 
-            var screens = phone.Run(ToReports(company, "pick idtab 3", "tap txtFromDate", "date txtFromDate " + Day(-3),
-                "tap txtToDate", "date txtToDate " + Day(-3), "tap imgrefresh"));
+            var screens = phone.SignedIn(company, "tap imgbtnreport", "pick idtab 3", "tap txtFromDate", "date txtFromDate " + Day(-3),
+                "tap txtToDate", "date txtToDate " + Day(-3), "tap imgrefresh");
 
-            Assert.Contains("ls ListView 2 rows\n  [0] t0=\"O1\" t3=\"1\" t2=\"150\"\n  [1] t0=\"S1\" t3=\"5\" t2=\"100\"\n", screens[10]);
-            Assert.Contains("txttotal TextView \"250\"", screens[10]);
-            Assert.Contains("tt1=\"CashSales\" tt4=\"120\"", screens[11]);
-            Assert.Contains("tt1=\"CreditSales\" tt4=\"80\"", screens[11]);
-            Assert.Contains("tt1=\"Cashreceipt\" tt4=\"300\"", screens[11]);
-            Assert.Contains("txtParticulars TextView \"Total Cash  : \"\ntxttotal TextView \"420\"", screens[11]);
-            Assert.Contains("txtToDate EditText \"" + DateTime.Today.AddDays(-3).ToString("dd-MMM-yyyy") + "\"", screens[15]);
-            Assert.Contains("tt1=\"CashSales\" tt4=\"999\"", screens[16]);
-            Assert.Contains("txttotal TextView \"1299\"", screens[16]);
+            Assert.Contains("ls ListView 2 rows\n  [0] t0=\"O1\" t3=\"1\" t2=\"150\"\n  [1] t0=\"S1\" t3=\"5\" t2=\"100\"\n", screens[0]);
+            Assert.Contains("txttotal TextView \"250\"", screens[0]);
+            Assert.Contains("tt1=\"CashSales\" tt4=\"120\"", screens[1]);
+            Assert.Contains("tt1=\"CreditSales\" tt4=\"80\"", screens[1]);
+            Assert.Contains("tt1=\"Cashreceipt\" tt4=\"300\"", screens[1]);
+            Assert.Contains("txtParticulars TextView \"Total Cash  : \"\ntxttotal TextView \"420\"", screens[1]);
+            Assert.Contains("txtToDate EditText \"" + DateTime.Today.AddDays(-3).ToString("dd-MMM-yyyy") + "\"", screens[5]);
+            Assert.Contains("tt1=\"CashSales\" tt4=\"999\"", screens[6]);
+            Assert.Contains("txttotal TextView \"1299\"", screens[6]);
         }
 
         [Fact]
@@ -74,9 +70,9 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var screens = phone.Run(ToReports(company, "tap fab"));
+            var screens = phone.SignedIn(company, "tap imgbtnreport", "tap fab");
 
-            Assert.Contains("SNACKBAR: Report Saved In Download Folder", screens[11]);
+            Assert.Contains("SNACKBAR: Report Saved In Download Folder", screens[1]);
             string pdf = Pdf(phone);
             Assert.Contains("No ItemName Qty Amount", pdf);
             Assert.Contains("1 O1 1 150 2 S1 5 100", pdf);
@@ -90,9 +86,9 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
             Uploads(company);
 
-            var screens = phone.Run(ToReports(company, "pick idtab 3", "tap fab"));
-            Assert.DoesNotContain("TOAST", screens[12]);
-            Assert.Contains("SNACKBAR: Report Saved In Download Folder", screens[12]);
+            var screens = phone.SignedIn(company, "tap imgbtnreport", "pick idtab 3", "tap fab");
+            Assert.DoesNotContain("TOAST", screens[2]);
+            Assert.Contains("SNACKBAR: Report Saved In Download Folder", screens[2]);
             Assert.Contains("3 CashSales 120 4 Cashreceipt 300", Pdf(phone));
 
             phone.Local("INSERT INTO TABLESALES (InvNo, VchType, BillAmt, MOP) VALUES ('B1', 11, 150, 'CASH')");
