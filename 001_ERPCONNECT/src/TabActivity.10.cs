@@ -141,7 +141,8 @@ namespace ERP_CONNECT
         /// <summary>
         /// Prints the document just saved or opened with the builder of the scheme chosen in
         /// Settings for its kind, PrintCopies times: Scheme3 on the Palmtec printer, the others on
-        /// the bonded Bluetooth printer with printBuilder0 in large type.
+        /// the bonded Bluetooth printer with printBuilder0 in large type. With no scheme saved it
+        /// takes the first of Settings' list, Scheme1(2 Inch), as Settings shows it chosen.
         /// </summary>
         public async Task printAsync()
         {
@@ -160,7 +161,7 @@ namespace ERP_CONNECT
                 StringBuilder[] builders = { printBuilder0, printBuilder, printBuilder1, printBuilder2, printBuilder3, printBuilder4, printBuilder5 };
                 foreach (StringBuilder b in builders)
                     b.Clear();
-                if (scheme == "Scheme1(2 Inch)")
+                if (scheme == "Scheme1(2 Inch)" || scheme == "")
                 {
                     if (receipt) getPrintReceipt2Inch(no, bll.mLname, date);
                     else getPrint2Inch(no, bll.mLname, date, time);

@@ -745,6 +745,7 @@ namespace ERP_CONNECT
                         bll.mpartyaddress = bll.mpartyaddress.Replace("\n", "");
                     }
                     printBuilder.Append("Addres:" + bll.mpartyaddress.ToString());
+                    printBuilder.Append("\n");
                 }
                 if (bll.mpartyphone != null)
                 {

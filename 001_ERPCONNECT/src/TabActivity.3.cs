@@ -124,11 +124,15 @@ namespace ERP_CONNECT
                 {
                     printBuilder1.Append(" ");
                 }
-                // Only mParentID "1" prints TAX INVOICE; any other value, null included, prints
-                // SALES RETURN.
+                // mParentID "1" prints TAX INVOICE and "14" SALES ORDER; any other value, null
+                // included, prints SALES RETURN.
                 if (bll.mParentID == "1")
                 {
                     printBuilder1.Append("TAX INVOICE");
+                }
+                else if (bll.mParentID == "14")
+                {
+                    printBuilder1.Append("SALES ORDER");
                 }
                 else
                 {
@@ -290,9 +294,7 @@ namespace ERP_CONNECT
                     printBuilder2.Append(" ");
                 }
                 printBuilder2.Append(tax1);
-                // The newline goes into printBuilder3 ahead of "BillAmt :", so the Tax line
-                // directly follows Taxable on the same printed line in printBuilder2.
-                printBuilder3.Append("\n");
+                printBuilder2.Append("\n");
                 for (int i = 0; i < 10; i++)
                 {
                     printBuilder2.Append(" ");
@@ -306,7 +308,14 @@ namespace ERP_CONNECT
                     printBuilder2.Append(" ");
                 }
                 printBuilder2.Append(tax2);
+                printBuilder2.Append("\n");
                 printBuilder3.Append("BillAmt :");
+                // Order rows carry the rate in Amount's place, so an order's bill is its line
+                // totals.
+                if (bll.mParentID == "14")
+                {
+                    amt = tot;
+                }
                 var am = amt.ToString();
                 am = decimal.Parse(am).ToString(bll.mBIZAMT);
                 // BillAmt = sum of item Amount + printed tax - printed cash discount, each first
@@ -441,6 +450,10 @@ namespace ERP_CONNECT
                 if (bll.mParentID == "1")
                 {
                     printBuilder1.Append("TAX INVOICE");
+                }
+                else if (bll.mParentID == "14")
+                {
+                    printBuilder1.Append("SALES ORDER");
                 }
                 else
                 {
@@ -637,7 +650,7 @@ namespace ERP_CONNECT
                     printBuilder2.Append(" ");
                 }
                 printBuilder2.Append(tax1);
-                printBuilder3.Append("\n");
+                printBuilder2.Append("\n");
                 for (int i = 0; i < 10; i++)
                 {
                     printBuilder2.Append(" ");
@@ -651,7 +664,14 @@ namespace ERP_CONNECT
                     printBuilder2.Append(" ");
                 }
                 printBuilder2.Append(tax2);
+                printBuilder2.Append("\n");
                 printBuilder3.Append("BillAmt :");
+                // Order rows carry the rate in Amount's place, so an order's bill is its line
+                // totals.
+                if (bll.mParentID == "14")
+                {
+                    amt = tot;
+                }
                 var am = amt.ToString();
                 am = decimal.Parse(am).ToString(bll.mBIZAMT);
                 am = (Convert.ToDecimal(am) + Convert.ToDecimal(tax2) - Convert.ToDecimal(d1)).ToString();

@@ -313,8 +313,11 @@ namespace ERP_CONNECT
                     string mrp = bll.CartViewModels[i].mrp.ToString();
                     // MRP, rate and total are reparsed and formatted with the business amount
                     // format before padding, so the padding counts the formatted length. Tax% and
-                    // HSN print as stored.
-                    mrp = decimal.Parse(mrp).ToString(bll.mBIZAMT);
+                    // HSN print as stored. Order lines carry no MRP and leave the column blank.
+                    if (bll.mParentID != "14")
+                    {
+                        mrp = decimal.Parse(mrp).ToString(bll.mBIZAMT);
+                    }
 
                     printBuilder2.Append(mrp);
                     int mrpcount = mrp.Length;
@@ -952,10 +955,10 @@ namespace ERP_CONNECT
                             printBuilder2.Append(" ");
                             printBuilder2.Append(" ");
                             printBuilder2.Append(bll.CartViewModels[i].hsncode.ToString());
-                            printBuilder2.Append("\n");
 
 
                         }
+                        printBuilder2.Append("\n");
                     
                 }
                 printBuilder2.Append("\n");

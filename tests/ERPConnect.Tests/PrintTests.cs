@@ -61,10 +61,12 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
 
             // The return's item is the first tapped after the start: its MRP and HSN code must be its own.
-            phone.SignedIn(company, Settings("1", -1, 4, 4, -1).Concat(new[] {
+            // The order (2 SALT at 20.00, 1 OIL at 150.00) prints under Scheme1(2 Inch With Rate).
+            phone.SignedIn(company, Settings("1", -1, 4, 1, -1).Concat(new[] {
                 "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 3", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Yes", "back",
-                "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Yes" }).ToArray());
+                "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
+                "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Yes" }).ToArray());
 
             string[] bills = phone.Printed(Bluetooth).Split("\u001B! ");
             Assert.Equal(3, bills.Length);
@@ -73,7 +75,11 @@ namespace ERPConnect.Tests
             Assert.Contains(" 1 SALT\n   2501       5     22.00  3   20.00  63.00\n", bills[1]);
             // After the online save the order's number in bll is the server's row number ("1").
             Assert.Contains("InvNo     : O1\n", bills[2]);
-            Assert.Contains("\n      SALES ORDER\n", bills[2]);
+            Assert.Contains("\n  SALES ORDER\n", bills[2]);
+            Assert.Contains(" 1             2 20.00  40.00\n\n 2             1 150.00 150.00\n", bills[2]);
+            // BillAmt is the sum of the line amounts (40.00 + 150.00), not of the rates.
+            Assert.Contains("\n                  3     190.00\n", bills[2]);
+            Assert.Contains("\n====================================\nBillAmt :190.00\n", bills[2]);
         }
 
         [Fact]
@@ -93,19 +99,25 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
-        public void AnOpenedOfflineSaleSavedAgainIsReprintedWithItsNumber()
+        public void WithNoSchemeSavedASaleAndItsReopeningPrintOnThe2InchBillWithItsNumber()
         {
             using var company = new Company();
             using var phone = new Phone();
 
-            phone.SignedIn(company, Settings("1", 0, -1, -1, -1).Append("network off").Concat(Phone.Sale).Append("dialog Cancel").ToArray());
+            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Append("dialog Yes").ToArray());
             var s = phone.Run(Phone.SignIn.Concat(new[] { "network off", "tap btnofflineSale", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Yes" }).ToArray());
 
             Assert.Contains("Do you want to print?", s[8]);
-            string printed = phone.Printed(Bluetooth);
-            Assert.Equal(1, Count(printed, "InvNo     : B1\n"));
-            Assert.Contains(" 1 OIL", printed);
-            Assert.Contains(" 2 SALT", printed);
+            string[] bills = phone.Printed(Bluetooth).Split("\u001B! ");
+            Assert.Equal(3, bills.Length);
+            Assert.Contains("\n  TAX INVOICE\n", bills[1]);
+            Assert.Contains(" 1 OIL              1  157.50\n\n\n 2 SALT             2   42.00\n", bills[1]);
+            // Taxable 40.00 + 150.00 and tax 2.00 + 7.50, each on its own line; BillAmt 190.00 + 9.50.
+            Assert.Contains("\n                    3  199.50\n", bills[1]);
+            Assert.Contains("\n   Taxable :           190.00\n          Tax :             9.50\n===============================\nBillAmt :199.50\n", bills[1]);
+            Assert.Contains("InvNo     : B1\n", bills[2]);
+            Assert.Contains(" 1 OIL", bills[2]);
+            Assert.Contains(" 2 SALT", bills[2]);
         }
 
         [Fact]
