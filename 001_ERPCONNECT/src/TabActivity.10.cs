@@ -4,9 +4,6 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Bluetooth;
 using Android.Content;
-using Android.Content.PM;
-using Android.Net;
-using Android.Support.V4.App;
 using Android.Widget;
 using Java.IO;
 using Java.Util;
@@ -105,8 +102,7 @@ namespace ERP_CONNECT
                 bll.connection.Close();
                 try
                 {
-                    ConnectivityManager connectivityManager = (ConnectivityManager)GetSystemService(Context.ConnectivityService);
-                    if (connectivityManager.ActiveNetworkInfo.IsConnected)
+                    if (IsConnected)
                     {
                         new sqconnection().syncReceipt(bll.mCloudName, bll.mCompanyCode, bll.mVchID, bll.mUserName.ToString());
                     }
@@ -151,8 +147,8 @@ namespace ERP_CONNECT
                 string key = bll.mParentID == "3" ? "PrintSchemeReturn" : bll.mParentID == "14" ? "PrintSchemeOrder" : bll.mParentID == "7" ? "PrintSchemeReceipt" : "PrintScheme";
                 string scheme = prefsq.GetString(key, "");
                 string copies = prefsq.GetString("PrintCopies", "");
-                string[] when = (dt ?? DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss")).Split(' ');
-                string date = when[0], time = when.Length > 1 ? when[1] : "";
+                string[] when = dt.Split(' ');
+                string date = when[0], time = when[1];
                 bool receipt = bll.mParentID == "7";
                 // The document's own number as shown: an online save leaves bll.mOrderNo at the
                 // server's row number (sqconnection.maxorderno), and an opened offline sale shows
@@ -184,15 +180,10 @@ namespace ERP_CONNECT
                     return;
                 string large = printBuilder0.ToString();
                 // The builders leave the header, the title and the tax lines open, so each part
-                // starts on a line of its own.
-                string Lines(StringBuilder[] parts)
-                {
-                    string text = "";
-                    foreach (StringBuilder b in parts)
-                        text += (text == "" || text.EndsWith("\n") ? "" : "\n") + b;
-                    return text;
-                }
-                string normal = Lines(builders[1..]);
+                // after printBuilder0 starts on a line of its own.
+                string normal = "";
+                for (int p = 1; p < builders.Length; p++)
+                    normal += (normal == "" || normal.EndsWith("\n") ? "" : "\n") + builders[p];
                 int count = copies == "" ? 1 : Convert.ToInt16(copies);
                 await Task.Run(() =>
                 {
@@ -200,7 +191,7 @@ namespace ERP_CONNECT
                     {
                         if (scheme == "Scheme3(Palmtec)")
                         {
-                            byte[] data = Encoding.ASCII.GetBytes(Lines(builders));
+                            byte[] data = Encoding.ASCII.GetBytes(large + normal);
                             Palmtecandro.JnidevOpen(0);
                             Palmtecandro.JnidevDataByteWrite(data, data.Length);
                             Palmtecandro.JnidevPrint();
