@@ -521,6 +521,7 @@ namespace ERP_CONNECT
                     }
 
                     getblnvalue = objsqconnection.getblnGST();
+                    objsqconnection.getblnbatchcode();
                     bll.mtaxmode = (getblnvalue).ToString();
 
                 }

@@ -85,13 +85,13 @@ INSERT INTO vwStockQty (taxclassid, categoryid, active, cessper, cgsttaxper, sgs
 
 -- The ERP's posted sales (for Reports: From yesterday To today by default).
 INSERT INTO tblSales (InvId, InvNo, InvDate, Cancelled, CashDiscount, RoundOff, BillAmt) VALUES
- (1, 'S1', CONVERT(date, GETDATE()), 0, 0, 0, 368),
+ (1, 'S1', CONVERT(date, GETDATE()), 0, 0, 0.50, 368),
  (2, 'S2', DATEADD(day, -1, CONVERT(date, GETDATE())), 0, 0, 0, 602),
- (3, 'S3', CONVERT(date, GETDATE()), 0, 0, 0, 212);
+ (3, 'S3', CONVERT(date, GETDATE()), 0, 0, -0.40, 212);
 INSERT INTO tblSalesItem (InvID, ItemId, Qty, INetAmount) VALUES
- (1, 1, 2, 95.00), (1, 2, 1, 273.00),
+ (1, 1, 2, 94.50), (1, 2, 1, 273.00),
  (2, 3, 3, 378.00), (2, 5, 5, 224.00),
- (3, 4, 1, 212.00);
+ (3, 4, 1, 212.40);
 
 -- One sale, one order and one receipt already uploaded from a phone (the online views).
 INSERT INTO tblAndroidSales (InvId, InvNo, AutoNum, InvDate, billtime, VchType, LedgerID, party, partyPhone, partyAddress, StateId, TaxAmt, BillAmt, PartyGSTIN, MOP, TaxType, GrossAmt, COMPUTERNAME, SalesMan, UserName, VchTypeID, SaleAmount, Amount, NetAmount, CashDiscount, CCID, CGSTTotal, SGSTTotal, IGSTTotal) VALUES

@@ -42,7 +42,7 @@ namespace ERPConnect.Tests
             Assert.Contains("lv ListView 2 rows", screens[^2]);
             Assert.Contains("t1=\"MEENA STORES\" t2=\"InvNo: C1\"", screens[^2]);
             Assert.Contains("t2=\"InvNo: C2\"", screens[^2]);
-            Assert.Contains("t23=\"BillAmount:250\"", screens[^2]);
+            Assert.Contains("t23=\"BillAmount:250.00\"", screens[^2]);
             Assert.Equal("4|BANK|445566|20-May-2025", phone.Local("select CrLID || '|' || Transtype || '|' || ChequeNo || '|' || ChequeDate from TABLERECEIPT where VchNo='C1'"));
             Assert.Equal("|CASH||", phone.Local("select CrLID || '|' || Transtype || '|' || ChequeNo || '|' || BankName from TABLERECEIPT where VchNo='C2'"));
             Assert.Equal("2", phone.Local("select ReceiptNo from vouchertable where VchID='14'"));

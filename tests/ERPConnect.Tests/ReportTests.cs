@@ -38,8 +38,8 @@ namespace ERPConnect.Tests
             var screens = phone.SignedIn(company, "tap imgbtnreport", "pick idtab 3", "tap txtFromDate", "date txtFromDate " + Day(-3),
                 "tap txtToDate", "date txtToDate " + Day(-3), "tap imgrefresh");
 
-            Assert.Contains("ls ListView 2 rows\n  [0] t0=\"O1\" t3=\"1\" t2=\"150\"\n  [1] t0=\"S1\" t3=\"5\" t2=\"100\"\n", screens[0]);
-            Assert.Contains("txttotal TextView \"250\"", screens[0]);
+            Assert.Contains("ls ListView 2 rows\n  [0] t0=\"O1\" t3=\"1\" t2=\"149.75\"\n  [1] t0=\"S1\" t3=\"5\" t2=\"100\"\n", screens[0]);
+            Assert.Contains("txttotal TextView \"249.75\"", screens[0]);
             Assert.Contains("tt1=\"CashSales\" tt4=\"120\"", screens[1]);
             Assert.Contains("tt1=\"CreditSales\" tt4=\"80\"", screens[1]);
             Assert.Contains("tt1=\"Cashreceipt\" tt4=\"300\"", screens[1]);
@@ -75,7 +75,7 @@ namespace ERPConnect.Tests
             Assert.Contains("SNACKBAR: Report Saved In Download Folder", screens[1]);
             string pdf = Pdf(phone);
             Assert.Contains("No ItemName Qty Amount", pdf);
-            Assert.Contains("1 O1 1 150 2 S1 5 100", pdf);
+            Assert.Contains("1 O1 1 149.75 2 S1 5 100", pdf);
             Assert.Contains("TotalQty : 6", pdf);
         }
 

@@ -24,10 +24,10 @@ INSERT INTO vwItemsForMobApp (ItemID, ItemName, ItemCode, CategoryID, Srate, tax
 INSERT INTO vwStockQty (taxclassid, categoryid, active, cessper, cgsttaxper, sgsttaxper, igsttaxper, cessper1, gstcesssale, itemmrp, blnexpiryitem, ccid, itemid, activestatus, batchcode, expiry, srate, prate, mrp, qoh, itemname, itemcode, FloodCessPer, FloodCessInclusive, RateInclusive, gstper, cstper, blncessontax, crate) VALUES
  (1, 1, 1, 0, 2.5, 2.5, 5, 0, 0, 22, 0, 1, 21, 1, '', NULL, 20, 15, 22, 50, 'SALT', 'S1', 0, 0, 0, 5, 0, 0, 20),
  (1, 1, 1, 0, 2.5, 2.5, 5, 0, 0, 160, 0, 1, 22, 1, '', NULL, 150, 120, 160, 10, 'OIL', 'O1', 0, 0, 0, 5, 0, 0, 150);
--- Reports: the ERP's posted sales, two dated today (SALT 3 for 60 and 2 for 40, OIL 1 for 150) and one cancelled.
+-- Reports: the ERP's posted sales, two dated today (SALT 3 for 60 and 2 for 40, OIL 1 for 149.75, bill rounded off by 0.25 to 210) and one cancelled.
 INSERT INTO tblItemMaster (ItemID, ItemCode, ItemName, CategoryID, Srate) VALUES (21, 'S1', 'SALT', 1, 20), (22, 'O1', 'OIL', 1, 150), (23, 'P1', 'PEN', 2, 10);
 INSERT INTO tblSales (InvId, InvNo, InvDate, Cancelled, CashDiscount, RoundOff, BillAmt) VALUES
- (1, 'B1', CONVERT(date, GETDATE()), 0, 0, 0, 210), (2, 'B2', CONVERT(date, GETDATE()), 0, 0, 0, 40), (3, 'B3', CONVERT(date, GETDATE()), 1, 0, 0, 10);
-INSERT INTO tblSalesItem (InvID, ItemId, Qty, INetAmount) VALUES (1, 21, 3, 60), (1, 22, 1, 150), (2, 21, 2, 40), (3, 23, 1, 10);
+ (1, 'B1', CONVERT(date, GETDATE()), 0, 0, 0.25, 210), (2, 'B2', CONVERT(date, GETDATE()), 0, 0, 0, 40), (3, 'B3', CONVERT(date, GETDATE()), 1, 0, 0, 10);
+INSERT INTO tblSalesItem (InvID, ItemId, Qty, INetAmount) VALUES (1, 21, 3, 60), (1, 22, 1, 149.75), (2, 21, 2, 40), (3, 23, 1, 10);
 -- Billing: a 1x1 PNG for SALT (the item picture).
 INSERT INTO tblImageData (TemplateID, Picture) VALUES (21, 0x89504E470D0A1A0A0000000D4948445200000001000000010802000000907753DE0000000C49444154789C633890A000000324014149D4C9250000000049454E44AE426082);
