@@ -331,7 +331,7 @@ namespace ERP_CONNECT
 
                 cloudname.Text = bll.mCloudName;
                 txtcompanycode.Text = bll.mCompanyCode;
-                I1.Text = DateTime.Now.ToString("dd-MM-yyyy hh:mm");
+                I1.Text = DateTime.Now.ToString("dd-MM-yyyy HH:mm");
 
                 var stockitem = prefs.GetString("stockItem", "");
                 var ZeroStockItem = prefs.GetString("ZeroStockItem", "");

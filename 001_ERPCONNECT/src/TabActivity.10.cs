@@ -79,7 +79,7 @@ namespace ERP_CONNECT
             try
             {
                 ordernofn();
-                dt = DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss");
+                dt = DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss");
                 string mode = spinnerMOP.SelectedItem.ToString();
                 bll.connection.Close();
                 bll.connection.Open();
@@ -150,7 +150,7 @@ namespace ERP_CONNECT
                 string key = bll.mParentID == "3" ? "PrintSchemeReturn" : bll.mParentID == "14" ? "PrintSchemeOrder" : bll.mParentID == "7" ? "PrintSchemeReceipt" : "PrintScheme";
                 string scheme = prefsq.GetString(key, "");
                 string copies = prefsq.GetString("PrintCopies", "");
-                string[] when = (dt ?? DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss")).Split(' ');
+                string[] when = (dt ?? DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss")).Split(' ');
                 string date = when[0], time = when.Length > 1 ? when[1] : "";
                 bool receipt = bll.mParentID == "7";
                 // The document's own number as shown: an online save leaves bll.mOrderNo at the

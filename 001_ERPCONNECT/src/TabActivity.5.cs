@@ -62,10 +62,9 @@ namespace ERP_CONNECT
                     {
                         if (bll.CartViewModels.Count() > 0)
                         {
-                            // The time uses "hh", a 12-hour clock with no AM/PM, so 13:05 and
-                            // 01:05 give the same text. It is spliced into the SQL as a quoted
-                            // literal.
-                            dt = DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss");
+                            // The time uses the 24-hour clock. It is spliced into the SQL as a
+                            // quoted literal.
+                            dt = DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss");
                             cmd.Parameters.Clear();
                             cmd.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
                             cmd.Parameters.AddWithValue("@partyName", bll.mLname);
@@ -309,7 +308,7 @@ namespace ERP_CONNECT
                     {
                         // The order branch does not use the transaction opened above. Each line
                         // reopens the connection and is committed on its own.
-                        dt = DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss");
+                        dt = DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss");
                         for (int result = 0; result < bll.CartViewModels.Count(); result++)
                         {
                             bll.connection.Close();

@@ -270,8 +270,7 @@ namespace ERP_CONNECT
                 ImageButton yesBtn = (ImageButton)view.FindViewById(Resource.Id.updateBtn);
                 companyName.Text = bll.mCloudName;
                 companyCod.Text = bll.mCompanyCode;
-                // "hh" is the 12-hour clock with no AM/PM marker, so 14:05 shows as "02:05".
-                date.Text = System.DateTime.Now.ToString("dd-MM-yyyy hh:mm");
+                date.Text = System.DateTime.Now.ToString("dd-MM-yyyy HH:mm");
 
                 string stockitemvalue = prefs.GetString("stockItem", "");
                 string zerostockitemvalue = prefs.GetString("ZeroStockItem", "");

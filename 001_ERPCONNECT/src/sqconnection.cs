@@ -602,7 +602,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@InvNo", reader["InvNo"].ToString());
                                 objCMD.Parameters.AddWithValue("@AutoNum", reader["AutoNum"].ToString());
                                 objCMD.Parameters.AddWithValue("@InvDate", Convert.ToDateTime(InvDate).ToString("dd-MMM-yyyy"));
-                                objCMD.Parameters.AddWithValue("@billtime", Convert.ToDateTime(InvDate).ToString("hh:mm:ss"));
+                                objCMD.Parameters.AddWithValue("@billtime", Convert.ToDateTime(InvDate).ToString("HH:mm:ss"));
                                 objCMD.Parameters.AddWithValue("@VchType", reader["VchType"].ToString());
                                 objCMD.Parameters.AddWithValue("@LedgerID", reader["LedgerID"].ToString());
                                 objCMD.Parameters.AddWithValue("@party", reader["partyName"].ToString());
@@ -982,7 +982,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.Clear();
                                 objCMD.Parameters.AddWithValue("@VchId", nextVchId.ToString());
                                 objCMD.Parameters.AddWithValue("@VchNo", reader["VchNo"].ToString());
-                                objCMD.Parameters.AddWithValue("@VchDate", Convert.ToDateTime(InvDate).ToString("dd-MMM-yyyy hh:mm:ss"));
+                                objCMD.Parameters.AddWithValue("@VchDate", Convert.ToDateTime(InvDate).ToString("dd-MMM-yyyy HH:mm:ss"));
                                 objCMD.Parameters.AddWithValue("@CrLID", reader["DrLID"].ToString());
                                 objCMD.Parameters.AddWithValue("@DrLID", reader["CrLID"].ToString());
                                 objCMD.Parameters.AddWithValue("@amount", reader["Amount"].ToString());
@@ -992,7 +992,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@VchType", reader["VchType"].ToString());
                                 objCMD.Parameters.AddWithValue("@VchTypeID", reader["VchTypeID"].ToString());
                                 objCMD.Parameters.AddWithValue("@ChequeNo", reader["ChequeNo"].ToString());
-                                objCMD.Parameters.AddWithValue("@ChequeDate", Convert.ToDateTime(InvDate1).ToString("dd-MMM-yyyy hh:mm:ss"));
+                                objCMD.Parameters.AddWithValue("@ChequeDate", Convert.ToDateTime(InvDate1).ToString("dd-MMM-yyyy HH:mm:ss"));
                                 objCMD.Parameters.AddWithValue("@BankName", reader["BankName"].ToString());
                                 objCMD.Parameters.AddWithValue("@ccid", reader["ccid"].ToString());
                                 objCMD.Parameters.AddWithValue("@TransType", reader["Transtype"].ToString());
