@@ -875,7 +875,7 @@ namespace ERP_CONNECT
                             SqliteDataReader readerDel = cmd1.ExecuteReader();
                             cmd1.Dispose();
                             bll.connection.Close();
-                            maxorderno(OrderNo1, bll.mVchID);
+                            maxorderno(OrderNo1, vid1);
                         }
                     }
                 }
@@ -1006,7 +1006,7 @@ namespace ERP_CONNECT
                                     SqliteDataReader readerDel = cmd1.ExecuteReader();
                                     cmd1.Dispose();
 
-                                    maxorderno(nextVchId.ToString(), bll.mVchID);
+                                    maxorderno(nextVchId.ToString(), reader["VchTypeID"].ToString());
                                 }
                             }
 
@@ -1089,7 +1089,7 @@ namespace ERP_CONNECT
                         cmd.CommandText = "update vouchertable set orderno=@No where VchID=@VchID";
                     }
                     cmd.Parameters.AddWithValue("@No", n);
-                    cmd.Parameters.AddWithValue("@VchID", bll.mVchID ?? "");
+                    cmd.Parameters.AddWithValue("@VchID", VchID ?? "");
                     SqliteDataReader reader = cmd.ExecuteReader();
                     cmd.Dispose();
                     bll.connection.Close();

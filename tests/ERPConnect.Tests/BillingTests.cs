@@ -34,7 +34,10 @@ namespace ERPConnect.Tests
             using var phone = new Phone();
 
             var s = phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSale", "pick lv 0" }).ToArray());
-            var after = phone.SignedIn(company, "tap btnUpdate", "tap btnofflineSale");
+            // A second sale (B2) and an order (O1) go up with it: the order's number must not set the sales counter back.
+            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnOrder", "tap txteditcustomername",
+                "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Cancel" }).ToArray());
+            var after = phone.SignedIn(company, new[] { "tap btnUpdate", "tap btnofflineSale", "back" }.Concat(Phone.Sale.Take(9)).ToArray());
 
             Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[14]);
             Assert.Contains("t23=\"BillAmount:199.5\"", s[14]);
@@ -42,7 +45,11 @@ namespace ERPConnect.Tests
             Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 2\"", s[15]);
             Assert.Contains("TOAST: Sync Done", after[0]);
             Assert.Contains("lv ListView 0 rows", after[1]);
+            Assert.Contains("txtOrderNo TextView \"B3\"", after[11]);
             Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B1'"));
+            Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B2'"));
+            Assert.Equal(1.0, company.Query("TESTCO", "select qty from tblOrderAndtest where invno='O1' and itemid=21 and VchID=13"));
+            Assert.Equal("2|1", phone.Local("select (select OrderNo from vouchertable where VchID='11') || '|' || (select OrderNo1 from vouchertable where VchID='13')"));
         }
 
         [Fact]
