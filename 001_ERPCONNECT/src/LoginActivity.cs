@@ -331,7 +331,7 @@ namespace ERP_CONNECT
 
                 cloudname.Text = bll.mCloudName;
                 txtcompanycode.Text = bll.mCompanyCode;
-                I1.Text = DateTime.Now.ToString("dd-MM-yyyy hh:mm");
+                I1.Text = DateTime.Now.ToString("dd-MM-yyyy HH:mm");
 
                 var stockitem = prefs.GetString("stockItem", "");
                 var ZeroStockItem = prefs.GetString("ZeroStockItem", "");
@@ -521,6 +521,7 @@ namespace ERP_CONNECT
                     }
 
                     getblnvalue = objsqconnection.getblnGST();
+                    objsqconnection.getblnbatchcode();
                     bll.mtaxmode = (getblnvalue).ToString();
 
                 }

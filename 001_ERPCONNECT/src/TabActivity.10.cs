@@ -76,7 +76,7 @@ namespace ERP_CONNECT
             try
             {
                 ordernofn();
-                dt = DateTime.Now.ToString("dd-MMM-yyyy hh:mm:ss");
+                dt = DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss");
                 string mode = spinnerMOP.SelectedItem.ToString();
                 bll.connection.Close();
                 bll.connection.Open();
