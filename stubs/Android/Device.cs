@@ -156,12 +156,9 @@ namespace Android.StandIn
 
         internal static void Finish(Activity activity)
         {
-            lock (gate)
-            {
-                activity.finished = true;
-                backStack.Remove(activity);
-                dialogs.RemoveAll(d => d.Owner == activity);
-            }
+            lock (gate) backStack.Remove(activity);
+            // As on Android: it is destroyed, with its dialogs, once the event that finished it returns.
+            loop.Post(_ => { lock (gate) { activity.finished = true; dialogs.RemoveAll(d => d.Owner == activity); } }, null);
         }
 
         internal static void RunOnUiThread(Action action)

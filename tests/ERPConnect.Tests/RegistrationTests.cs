@@ -50,8 +50,12 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
             phone.Run(Phone.Registration(company));
+            string device = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_";
+            company.Query("TESTCO", "INSERT INTO tblAndroidSettings (Footer, IMEI) VALUES ('AGAIN', @p0)", device);
 
-            var screens = phone.Run("menu 1", "tap delete");
+            // Mobile and e-mail left empty: OK's first handler finishes the screen, ok_Click still shows its progress and downloads.
+            var screens = phone.Run("menu 1", "tap delete", "type txtcloudname " + company.CloudName, "type txtclientid 2002",
+                "tap select", "pick spinner1 0", "tap ok");
 
             Assert.StartsWith("[loginactivity]", screens[0]);
             Assert.StartsWith("[MainActivity]", screens[1]);
@@ -60,6 +64,10 @@ namespace ERPConnect.Tests
             Assert.Contains("delete Button", screens[1]);
             Assert.Contains("txtclientid EditText \"\"", screens[2]);
             Assert.DoesNotContain("spinner1 ", screens[2]);
+            Assert.StartsWith("[loginactivity]", screens[7]);
+            Assert.Contains("header TextView \"TESTCO\"", screens[7]);
+            Assert.DoesNotContain("CRASH", screens[7]);
+            Assert.Contains("\"Footer\": \"AGAIN\"", phone.Preferences);
         }
     }
 }
