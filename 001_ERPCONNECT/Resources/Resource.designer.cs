@@ -27,25 +27,18 @@ namespace ERP_CONNECT
 		public partial class Drawable
 		{
 			
-			// aapt resource value: 0x7F020000
 			public const int charminar = 2130837504;
 			
-			// aapt resource value: 0x7F020001
 			public const int edit_data = 2130837505;
 			
-			// aapt resource value: 0x7F020002
 			public const int goldencrock1 = 2130837506;
 			
-			// aapt resource value: 0x7F020003
 			public const int icon = 2130837507;
 			
-			// aapt resource value: 0x7F020004
 			public const int kaziranga_national_park = 2130837508;
 			
-			// aapt resource value: 0x7F020005
 			public const int Products = 2130837509;
 			
-			// aapt resource value: 0x7F020006
 			public const int taj_mahal1 = 2130837510;
 			
 			private Drawable()
@@ -56,670 +49,448 @@ namespace ERP_CONNECT
 		public partial class Id
 		{
 			
-			// aapt resource value: 0x7F060062
 			public const int BankSpinner = 2131099746;
 			
-			// aapt resource value: 0x7F060075
 			public const int btnAdd = 2131099765;
 			
-			// aapt resource value: 0x7F060055
 			public const int btnAddUser = 2131099733;
 			
-			// aapt resource value: 0x7F060088
 			public const int btnback = 2131099784;
 			
-			// aapt resource value: 0x7F060049
 			public const int btnCancel = 2131099721;
 			
-			// aapt resource value: 0x7F0600AE
 			public const int btnCancelsave = 2131099822;
 			
-			// aapt resource value: 0x7F0600C5
 			public const int btnCancelSetting = 2131099845;
 			
-			// aapt resource value: 0x7F060074
 			public const int btnCart = 2131099764;
 			
-			// aapt resource value: 0x7F060048
 			public const int btndelete = 2131099720;
 			
-			// aapt resource value: 0x7F060086
 			public const int btnLogin = 2131099782;
 			
-			// aapt resource value: 0x7F060034
 			public const int btnminus = 2131099700;
 			
-			// aapt resource value: 0x7F06001A
 			public const int btnofflineOrder = 2131099674;
 			
-			// aapt resource value: 0x7F06001E
 			public const int btnofflinereceipt = 2131099678;
 			
-			// aapt resource value: 0x7F060012
 			public const int btnofflineSale = 2131099666;
 			
-			// aapt resource value: 0x7F060016
 			public const int btnofflineSaleReturn = 2131099670;
 			
-			// aapt resource value: 0x7F0600D1
 			public const int btnOK = 2131099857;
 			
-			// aapt resource value: 0x7F060018
 			public const int btnonlineOrder = 2131099672;
 			
-			// aapt resource value: 0x7F060014
 			public const int btnonlineSaleReturn = 2131099668;
 			
-			// aapt resource value: 0x7F06000C
 			public const int btnOrder = 2131099660;
 			
-			// aapt resource value: 0x7F060036
 			public const int btnplus = 2131099702;
 			
-			// aapt resource value: 0x7F06009D
 			public const int btnPrint = 2131099805;
 			
-			// aapt resource value: 0x7F06000E
 			public const int btnReceipt = 2131099662;
 			
-			// aapt resource value: 0x7F060020
 			public const int btnrefresh = 2131099680;
 			
-			// aapt resource value: 0x7F060008
 			public const int btnsales = 2131099656;
 			
-			// aapt resource value: 0x7F06000A
 			public const int btnSalesreturn = 2131099658;
 			
-			// aapt resource value: 0x7F0600AD
 			public const int btnSave = 2131099821;
 			
-			// aapt resource value: 0x7F060010
 			public const int btnsaveSale = 2131099664;
 			
-			// aapt resource value: 0x7F0600C4
 			public const int btnSaveSetting = 2131099844;
 			
-			// aapt resource value: 0x7F060022
 			public const int btnSettings = 2131099682;
 			
-			// aapt resource value: 0x7F060087
 			public const int btnsync = 2131099783;
 			
-			// aapt resource value: 0x7F060021
 			public const int btnUpdate = 2131099681;
 			
-			// aapt resource value: 0x7F060046
 			public const int btnupdatecart = 2131099718;
 			
-			// aapt resource value: 0x7F06001C
 			public const int btnupload = 2131099676;
 			
-			// aapt resource value: 0x7F060047
 			public const int btnViewCart = 2131099719;
 			
-			// aapt resource value: 0x7F060085
 			public const int chkbox = 2131099781;
 			
-			// aapt resource value: 0x7F060089
 			public const int close = 2131099785;
 			
-			// aapt resource value: 0x7F060081
 			public const int delete = 2131099777;
 			
-			// aapt resource value: 0x7F060084
 			public const int edtPwd = 2131099780;
 			
-			// aapt resource value: 0x7F060083
 			public const int edtUname = 2131099779;
 			
-			// aapt resource value: 0x7F06009E
 			public const int fab = 2131099806;
 			
-			// aapt resource value: 0x7F060082
 			public const int header = 2131099778;
 			
-			// aapt resource value: 0x7F0600C8
 			public const int I1 = 2131099848;
 			
-			// aapt resource value: 0x7F0600C9
 			public const int I2 = 2131099849;
 			
-			// aapt resource value: 0x7F0600CA
 			public const int I3 = 2131099850;
 			
-			// aapt resource value: 0x7F0600CB
 			public const int I4 = 2131099851;
 			
-			// aapt resource value: 0x7F0600CC
 			public const int I5 = 2131099852;
 			
-			// aapt resource value: 0x7F0600CD
 			public const int I6 = 2131099853;
 			
-			// aapt resource value: 0x7F0600CE
 			public const int I7 = 2131099854;
 			
-			// aapt resource value: 0x7F0600CF
 			public const int I8 = 2131099855;
 			
-			// aapt resource value: 0x7F0600D0
 			public const int I9 = 2131099856;
 			
-			// aapt resource value: 0x7F0600C3
 			public const int idlinBottom = 2131099843;
 			
-			// aapt resource value: 0x7F060090
 			public const int idlindate = 2131099792;
 			
-			// aapt resource value: 0x7F0600B0
 			public const int idlinGeneral = 2131099824;
 			
-			// aapt resource value: 0x7F0600B7
 			public const int idlinGeneral2 = 2131099831;
 			
-			// aapt resource value: 0x7F06003F
 			public const int idlinGSTDisplay = 2131099711;
 			
-			// aapt resource value: 0x7F06003E
 			public const int idlinGSTlabel = 2131099710;
 			
-			// aapt resource value: 0x7F060094
 			public const int idlinheading = 2131099796;
 			
-			// aapt resource value: 0x7F060098
 			public const int idlinheading1 = 2131099800;
 			
-			// aapt resource value: 0x7F060043
 			public const int idlinKFC = 2131099715;
 			
-			// aapt resource value: 0x7F060030
 			public const int idlinMMRP = 2131099696;
 			
-			// aapt resource value: 0x7F0600AB
 			public const int idlinMOp = 2131099819;
 			
-			// aapt resource value: 0x7F0600BD
 			public const int idlinPrint = 2131099837;
 			
-			// aapt resource value: 0x7F0600A2
 			public const int idlinsaveGSTDisplay = 2131099810;
 			
-			// aapt resource value: 0x7F0600A1
 			public const int idlinsaveGSTlabel = 2131099809;
 			
-			// aapt resource value: 0x7F060032
 			public const int idlinSpinnerMRP = 2131099698;
 			
-			// aapt resource value: 0x7F0600AC
 			public const int idspinnerMOP = 2131099820;
 			
-			// aapt resource value: 0x7F06008F
 			public const int idtab = 2131099791;
 			
-			// aapt resource value: 0x7F06001F
 			public const int imgbtnreport = 2131099679;
 			
-			// aapt resource value: 0x7F060005
 			public const int imgcancelCustomer = 2131099653;
 			
-			// aapt resource value: 0x7F060078
 			public const int imgcartcancel = 2131099768;
 			
-			// aapt resource value: 0x7F060077
 			public const int imgcartsave = 2131099767;
 			
-			// aapt resource value: 0x7F06004E
 			public const int imgdelete = 2131099726;
 			
-			// aapt resource value: 0x7F060093
 			public const int imgrefresh = 2131099795;
 			
-			// aapt resource value: 0x7F060004
 			public const int imgsaveCustomer = 2131099652;
 			
-			// aapt resource value: 0x7F060023
 			public const int l1 = 2131099683;
 			
-			// aapt resource value: 0x7F060027
 			public const int l2 = 2131099687;
 			
-			// aapt resource value: 0x7F06002C
 			public const int l3 = 2131099692;
 			
-			// aapt resource value: 0x7F060061
 			public const int linBank = 2131099745;
 			
-			// aapt resource value: 0x7F06006D
 			public const int linbillamount = 2131099757;
 			
-			// aapt resource value: 0x7F06009B
 			public const int linClosing = 2131099803;
 			
-			// aapt resource value: 0x7F06007E
 			public const int linearLayout1 = 2131099774;
 			
-			// aapt resource value: 0x7F06005D
 			public const int linReceipt = 2131099741;
 			
-			// aapt resource value: 0x7F06006F
 			public const int linreporttotal = 2131099759;
 			
-			// aapt resource value: 0x7F060071
 			public const int linsavebottomcart = 2131099761;
 			
-			// aapt resource value: 0x7F060053
 			public const int linTop = 2131099731;
 			
-			// aapt resource value: 0x7F060058
 			public const int lintxtedititemname = 2131099736;
 			
-			// aapt resource value: 0x7F060099
 			public const int ls = 2131099801;
 			
-			// aapt resource value: 0x7F060050
 			public const int lv = 2131099728;
 			
-			// aapt resource value: 0x7F06008C
 			public const int Model6Address = 2131099788;
 			
-			// aapt resource value: 0x7F06008D
 			public const int Model6Email = 2131099789;
 			
-			// aapt resource value: 0x7F06008B
 			public const int Model6Name = 2131099787;
 			
-			// aapt resource value: 0x7F06008E
 			public const int Model6Phone = 2131099790;
 			
-			// aapt resource value: 0x7F06008A
 			public const int Model6Pic = 2131099786;
 			
-			// aapt resource value: 0x7F060060
 			public const int MOPpinner = 2131099744;
 			
-			// aapt resource value: 0x7F060007
 			public const int myviewpager = 2131099655;
 			
-			// aapt resource value: 0x7F060080
 			public const int ok = 2131099776;
 			
-			// aapt resource value: 0x7F06005F
 			public const int receiptvoucherTypeSpinner = 2131099743;
 			
-			// aapt resource value: 0x7F06006B
 			public const int savebalance = 2131099755;
 			
-			// aapt resource value: 0x7F060076
 			public const int savebottom = 2131099766;
 			
-			// aapt resource value: 0x7F060069
 			public const int savecustomer = 2131099753;
 			
-			// aapt resource value: 0x7F060067
 			public const int saveinvoiceno = 2131099751;
 			
-			// aapt resource value: 0x7F06007D
 			public const int select = 2131099773;
 			
-			// aapt resource value: 0x7F06007F
 			public const int spinner1 = 2131099775;
 			
-			// aapt resource value: 0x7F060031
 			public const int spinnerbatch = 2131099697;
 			
-			// aapt resource value: 0x7F060033
 			public const int spinnerMRP = 2131099699;
 			
-			// aapt resource value: 0x7F0600C1
 			public const int spnorderprint = 2131099841;
 			
-			// aapt resource value: 0x7F0600C2
 			public const int spnReceiptprint = 2131099842;
 			
-			// aapt resource value: 0x7F0600C0
 			public const int spnreturnprint = 2131099840;
 			
-			// aapt resource value: 0x7F0600BF
 			public const int spnsalesprint = 2131099839;
 			
-			// aapt resource value: 0x7F06005A
 			public const int switch24hr = 2131099738;
 			
-			// aapt resource value: 0x7F0600B2
 			public const int switchbarcode = 2131099826;
 			
-			// aapt resource value: 0x7F0600B6
 			public const int switchcreateNewCustomer = 2131099830;
 			
-			// aapt resource value: 0x7F0600B3
 			public const int switchfinger = 2131099827;
 			
-			// aapt resource value: 0x7F0600B5
 			public const int switchItemNameSearch = 2131099829;
 			
-			// aapt resource value: 0x7F0600B4
 			public const int switchLocation = 2131099828;
 			
-			// aapt resource value: 0x7F0600B1
 			public const int switchzerostock = 2131099825;
 			
-			// aapt resource value: 0x7F060024
 			public const int t0 = 2131099684;
 			
-			// aapt resource value: 0x7F06004A
 			public const int t1 = 2131099722;
 			
-			// aapt resource value: 0x7F060026
 			public const int t2 = 2131099686;
 			
-			// aapt resource value: 0x7F06004B
 			public const int t21 = 2131099723;
 			
-			// aapt resource value: 0x7F06004C
 			public const int t22 = 2131099724;
 			
-			// aapt resource value: 0x7F06004D
 			public const int t23 = 2131099725;
 			
-			// aapt resource value: 0x7F060025
 			public const int t3 = 2131099685;
 			
-			// aapt resource value: 0x7F060051
 			public const int tabactionbar = 2131099729;
 			
-			// aapt resource value: 0x7F0600AF
 			public const int tabLayout = 2131099823;
 			
-			// aapt resource value: 0x7F06005B
 			public const int tabs = 2131099739;
 			
-			// aapt resource value: 0x7F060056
 			public const int tabSpinner = 2131099734;
 			
-			// aapt resource value: 0x7F060028
 			public const int tt0 = 2131099688;
 			
-			// aapt resource value: 0x7F06002D
 			public const int tt1 = 2131099693;
 			
-			// aapt resource value: 0x7F06002A
 			public const int tt2 = 2131099690;
 			
-			// aapt resource value: 0x7F060029
 			public const int tt3 = 2131099689;
 			
-			// aapt resource value: 0x7F06002E
 			public const int tt4 = 2131099694;
 			
-			// aapt resource value: 0x7F06002B
 			public const int tt8 = 2131099691;
 			
-			// aapt resource value: 0x7F060006
 			public const int txtactionbarheading = 2131099654;
 			
-			// aapt resource value: 0x7F0600B9
 			public const int txtAddress = 2131099833;
 			
-			// aapt resource value: 0x7F0600C6
 			public const int txtappversion = 2131099846;
 			
-			// aapt resource value: 0x7F06002F
 			public const int txtbatch = 2131099695;
 			
-			// aapt resource value: 0x7F06006E
 			public const int txtBillAmount = 2131099758;
 			
-			// aapt resource value: 0x7F0600A9
 			public const int txtcashdisc = 2131099817;
 			
-			// aapt resource value: 0x7F0600A3
 			public const int txtcgst = 2131099811;
 			
-			// aapt resource value: 0x7F060040
 			public const int txtcgstdisplay = 2131099712;
 			
-			// aapt resource value: 0x7F060064
 			public const int txtChecqueDate = 2131099748;
 			
-			// aapt resource value: 0x7F060063
 			public const int txtChecqueNo = 2131099747;
 			
-			// aapt resource value: 0x7F06007A
 			public const int txtclientid = 2131099770;
 			
-			// aapt resource value: 0x7F060079
 			public const int txtcloudname = 2131099769;
 			
-			// aapt resource value: 0x7F060095
 			public const int txtcolumnheader1 = 2131099797;
 			
-			// aapt resource value: 0x7F060096
 			public const int txtcolumnheader2 = 2131099798;
 			
-			// aapt resource value: 0x7F060097
 			public const int txtcolumnheader3 = 2131099799;
 			
-			// aapt resource value: 0x7F0600D3
 			public const int txtcom = 2131099859;
 			
-			// aapt resource value: 0x7F0600C7
 			public const int txtcompanycode = 2131099847;
 			
-			// aapt resource value: 0x7F0600B8
 			public const int txtcompanyname = 2131099832;
 			
-			// aapt resource value: 0x7F060003
 			public const int txtContact = 2131099651;
 			
-			// aapt resource value: 0x7F060001
 			public const int txtcontactadd = 2131099649;
 			
-			// aapt resource value: 0x7F06006A
 			public const int txtCustomer = 2131099754;
 			
-			// aapt resource value: 0x7F06006C
 			public const int txtCustomerBalanace = 2131099756;
 			
-			// aapt resource value: 0x7F06005E
 			public const int txtCustomerSearchReceipt = 2131099742;
 			
-			// aapt resource value: 0x7F0600D4
 			public const int txtdate = 2131099860;
 			
-			// aapt resource value: 0x7F060039
 			public const int txtdisc = 2131099705;
 			
-			// aapt resource value: 0x7F06003B
 			public const int txtdiscdispaly = 2131099707;
 			
-			// aapt resource value: 0x7F060038
 			public const int txtdiscper = 2131099704;
 			
-			// aapt resource value: 0x7F060054
 			public const int txteditcustomername = 2131099732;
 			
-			// aapt resource value: 0x7F060059
 			public const int txteditItemname = 2131099737;
 			
-			// aapt resource value: 0x7F0600BB
 			public const int txtfooter = 2131099835;
 			
-			// aapt resource value: 0x7F060091
 			public const int txtFromDate = 2131099793;
 			
-			// aapt resource value: 0x7F06007C
 			public const int txtfullname = 2131099772;
 			
-			// aapt resource value: 0x7F06003A
 			public const int txtgross = 2131099706;
 			
-			// aapt resource value: 0x7F06009F
 			public const int txtgrossSave = 2131099807;
 			
-			// aapt resource value: 0x7F060002
 			public const int txtGSTIN = 2131099650;
 			
-			// aapt resource value: 0x7F060052
 			public const int txtHeading = 2131099730;
 			
-			// aapt resource value: 0x7F0600A5
 			public const int txtigst = 2131099813;
 			
-			// aapt resource value: 0x7F060042
 			public const int txtigstdisplay = 2131099714;
 			
-			// aapt resource value: 0x7F060044
 			public const int txtKFC = 2131099716;
 			
-			// aapt resource value: 0x7F060000
 			public const int txtLedgername = 2131099648;
 			
-			// aapt resource value: 0x7F06004F
 			public const int txtLedgersearch = 2131099727;
 			
-			// aapt resource value: 0x7F06007B
 			public const int txtmobile = 2131099771;
 			
-			// aapt resource value: 0x7F060066
 			public const int txtNarration = 2131099750;
 			
-			// aapt resource value: 0x7F060045
 			public const int txtNetAmt = 2131099717;
 			
-			// aapt resource value: 0x7F0600AA
 			public const int txtNetAmtSave = 2131099818;
 			
-			// aapt resource value: 0x7F0600D8
 			public const int txtNewLedger = 2131099864;
 			
-			// aapt resource value: 0x7F0600D6
 			public const int txtNewStockItem = 2131099862;
 			
-			// aapt resource value: 0x7F0600D5
 			public const int txtNewTotalItem = 2131099861;
 			
-			// aapt resource value: 0x7F0600D7
 			public const int txtNewZeroStockItem = 2131099863;
 			
-			// aapt resource value: 0x7F060072
 			public const int txtNoOfItems = 2131099762;
 			
-			// aapt resource value: 0x7F06009C
 			public const int txtnote = 2131099804;
 			
-			// aapt resource value: 0x7F06001B
 			public const int txtofflineOrder = 2131099675;
 			
-			// aapt resource value: 0x7F060013
 			public const int txtOfflineSale = 2131099667;
 			
-			// aapt resource value: 0x7F060017
 			public const int txtofflineSaleReturn = 2131099671;
 			
-			// aapt resource value: 0x7F0600DC
 			public const int txtOldLedger = 2131099868;
 			
-			// aapt resource value: 0x7F0600DA
 			public const int txtOldStockItem = 2131099866;
 			
-			// aapt resource value: 0x7F0600D9
 			public const int txtOldTotalItem = 2131099865;
 			
-			// aapt resource value: 0x7F0600DB
 			public const int txtOldZeroStockItem = 2131099867;
 			
-			// aapt resource value: 0x7F060019
 			public const int txtonlineOrder = 2131099673;
 			
-			// aapt resource value: 0x7F060015
 			public const int txtonlineSaleReturn = 2131099669;
 			
-			// aapt resource value: 0x7F06000D
 			public const int txtOrder = 2131099661;
 			
-			// aapt resource value: 0x7F060068
 			public const int txtOrderNo = 2131099752;
 			
-			// aapt resource value: 0x7F06009A
 			public const int txtParticulars = 2131099802;
 			
-			// aapt resource value: 0x7F06005C
 			public const int txtpend = 2131099740;
 			
-			// aapt resource value: 0x7F0600BA
 			public const int txtphone = 2131099834;
 			
-			// aapt resource value: 0x7F0600BE
 			public const int txtPrintCopies = 2131099838;
 			
-			// aapt resource value: 0x7F060035
 			public const int txtqty = 2131099701;
 			
-			// aapt resource value: 0x7F060037
 			public const int txtRate = 2131099703;
 			
-			// aapt resource value: 0x7F06000F
 			public const int txtReceipt = 2131099663;
 			
-			// aapt resource value: 0x7F060065
 			public const int txtReceiptAmount = 2131099749;
 			
-			// aapt resource value: 0x7F060009
 			public const int txtSales = 2131099657;
 			
-			// aapt resource value: 0x7F0600BC
 			public const int txtSalesMan = 2131099836;
 			
-			// aapt resource value: 0x7F06000B
 			public const int txtSalesreturn = 2131099659;
 			
-			// aapt resource value: 0x7F060011
 			public const int txtsaveSale = 2131099665;
 			
-			// aapt resource value: 0x7F0600D2
 			public const int txtsclog = 2131099858;
 			
-			// aapt resource value: 0x7F0600A4
 			public const int txtsgst = 2131099812;
 			
-			// aapt resource value: 0x7F060041
 			public const int txtsgstdisplay = 2131099713;
 			
-			// aapt resource value: 0x7F0600A8
 			public const int txttax = 2131099816;
 			
-			// aapt resource value: 0x7F0600A7
 			public const int txttaxable = 2131099815;
 			
-			// aapt resource value: 0x7F06003C
 			public const int txttaxableamount = 2131099708;
 			
-			// aapt resource value: 0x7F06003D
 			public const int txttaxamount = 2131099709;
 			
-			// aapt resource value: 0x7F060092
 			public const int txtToDate = 2131099794;
 			
-			// aapt resource value: 0x7F060070
 			public const int txttotal = 2131099760;
 			
-			// aapt resource value: 0x7F0600A6
 			public const int txttotalKFC = 2131099814;
 			
-			// aapt resource value: 0x7F0600A0
 			public const int txttotalrateDisc = 2131099808;
 			
-			// aapt resource value: 0x7F06001D
 			public const int txtupload = 2131099677;
 			
-			// aapt resource value: 0x7F060073
 			public const int txtviewCart = 2131099763;
 			
-			// aapt resource value: 0x7F0600DD
 			public const int updateBtn = 2131099869;
 			
-			// aapt resource value: 0x7F060057
 			public const int voucherTypeSpinner = 2131099735;
 			
 			private Id()
@@ -730,76 +501,52 @@ namespace ERP_CONNECT
 		public partial class Layout
 		{
 			
-			// aapt resource value: 0x7F030000
 			public const int cart_list_item = 2130903040;
 			
-			// aapt resource value: 0x7F030001
 			public const int cartitems = 2130903041;
 			
-			// aapt resource value: 0x7F030002
 			public const int category = 2130903042;
 			
-			// aapt resource value: 0x7F030003
 			public const int CreateCustomer = 2130903043;
 			
-			// aapt resource value: 0x7F030004
 			public const int heading = 2130903044;
 			
-			// aapt resource value: 0x7F030005
 			public const int home_closingreport = 2130903045;
 			
-			// aapt resource value: 0x7F030006
 			public const int InventoryListView = 2130903046;
 			
-			// aapt resource value: 0x7F030007
 			public const int itemaddtocart = 2130903047;
 			
-			// aapt resource value: 0x7F030008
 			public const int items = 2130903048;
 			
-			// aapt resource value: 0x7F030009
 			public const int ItemsListRow = 2130903049;
 			
-			// aapt resource value: 0x7F03000A
 			public const int Ledger = 2130903050;
 			
-			// aapt resource value: 0x7F03000B
 			public const int listactivitylayout = 2130903051;
 			
-			// aapt resource value: 0x7F03000C
 			public const int listAll = 2130903052;
 			
-			// aapt resource value: 0x7F03000D
 			public const int Loginbinding = 2130903053;
 			
-			// aapt resource value: 0x7F03000E
 			public const int LoginPage = 2130903054;
 			
-			// aapt resource value: 0x7F03000F
 			public const int Model6View = 2130903055;
 			
-			// aapt resource value: 0x7F030010
 			public const int PopUpImage = 2130903056;
 			
-			// aapt resource value: 0x7F030011
 			public const int Product = 2130903057;
 			
-			// aapt resource value: 0x7F030012
 			public const int Report = 2130903058;
 			
-			// aapt resource value: 0x7F030013
 			public const int ReportListRowADS = 2130903059;
 			
-			// aapt resource value: 0x7F030014
 			public const int saveCart = 2130903060;
 			
-			// aapt resource value: 0x7F030015
 			public const int settings = 2130903061;
 			
-			// aapt resource value: 0x7F030016
 			public const int sync = 2130903062;
 			
-			// aapt resource value: 0x7F030017
 			public const int synclog = 2130903063;
 			
 			private Layout()
@@ -810,7 +557,6 @@ namespace ERP_CONNECT
 		public partial class String
 		{
 			
-			// aapt resource value: 0x7F040000
 			public const int app_name = 2130968576;
 			
 			private String()
@@ -821,7 +567,6 @@ namespace ERP_CONNECT
 		public partial class Style
 		{
 			
-			// aapt resource value: 0x7F050000
 			public const int AppTheme = 2131034112;
 			
 			private Style()
