@@ -98,8 +98,8 @@ namespace Android.App
     {
         internal string title = "", message = "";
         internal View view;
-        internal readonly List<(string text, int which, EventHandler<DialogClickEventArgs> handler)> buttons =
-            new List<(string, int, EventHandler<DialogClickEventArgs>)>();
+        internal readonly List<(string text, EventHandler<DialogClickEventArgs> handler)> buttons =
+            new List<(string, EventHandler<DialogClickEventArgs>)>();
 
         internal AlertDialog(Context context) : base(context) { }
 
@@ -112,7 +112,7 @@ namespace Android.App
         internal override void Press(string button)
         {
             var b = buttons.Find(x => x.text == button);
-            b.handler?.Invoke(this, new DialogClickEventArgs(b.which));
+            b.handler?.Invoke(this, new DialogClickEventArgs());
             Dismiss();
         }
 
@@ -135,8 +135,8 @@ namespace Android.App
             public AlertDialog Create()
             {
                 var d = new AlertDialog(context) { title = title ?? "", message = message ?? "", view = view };
-                if (positiveText != null) d.buttons.Add((positiveText, -1, positive));
-                if (negativeText != null) d.buttons.Add((negativeText, -2, negative));
+                if (positiveText != null) d.buttons.Add((positiveText, positive));
+                if (negativeText != null) d.buttons.Add((negativeText, negative));
                 return d;
             }
 
@@ -173,8 +173,8 @@ namespace Android.App
         {
             this.callBack = callBack;
             DatePicker = new DatePicker(context) { date = new DateTime(year, monthOfYear + 1, dayOfMonth) };
-            buttons.Add(("OK", -1, (s, e) => callBack?.Invoke(this, new DateSetEventArgs(DatePicker.date))));
-            buttons.Add(("Cancel", -2, null));
+            buttons.Add(("OK", (s, e) => callBack?.Invoke(this, new DateSetEventArgs(DatePicker.date))));
+            buttons.Add(("Cancel", null));
         }
 
         public DatePicker DatePicker { get; }

@@ -87,8 +87,7 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        internal DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
+        internal DialogClickEventArgs() { }
     }
 
     public interface ISharedPreferences

@@ -118,7 +118,7 @@ namespace Android.StandIn
             while (!Ended && (line = input.ReadLine()) != null)
             {
                 line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Length == 0) continue;
                 output.WriteLine("> " + line);
                 output.WriteLine(Input(line));
                 output.Flush();
@@ -387,9 +387,7 @@ namespace Android.StandIn
             var top = Top;
             var items = top?.menu?.items;
             if (items == null || items.Count == 0) { Event("DEVICE: this screen has no menu"); return; }
-            MenuItem item = int.TryParse(which, out int n)
-                ? (n >= 0 && n < items.Count ? items[n] : null)
-                : items.FirstOrDefault(i => string.Equals(i.Title, which, StringComparison.OrdinalIgnoreCase));
+            MenuItem item = int.TryParse(which, out int n) && n >= 0 && n < items.Count ? items[n] : null;
             if (item == null) { Event("DEVICE: the menu has no item " + which); return; }
             top.OnOptionsItemSelected(item);
         }

@@ -114,10 +114,8 @@ namespace Android.Runtime
     public sealed class RegisterAttribute : Attribute
     {
         public RegisterAttribute(string name) { Name = name; }
-        public RegisterAttribute(string name, string signature, string connector) { Name = name; Signature = signature; Connector = connector; }
+        public RegisterAttribute(string name, string signature, string connector) { Name = name; }
         public string Name { get; }
-        public string Signature { get; }
-        public string Connector { get; }
         public bool DoNotGenerateAcw { get; set; }
     }
 

@@ -98,13 +98,6 @@ namespace Android.StandIn
                         open = false;
                         buffer.SetLength(0);
                         return 0;
-                    case "jnidevBaudrateSet.()I":
-                        return open ? 0 : -1;
-                    case "jnidevDataWrite.([II)I":
-                    {
-                        var data = (int[])JavaHeap.Get(args[0].Reference);
-                        return Write(data.Length, args[1].Int32, k => (byte)data[k]);
-                    }
                     case "jnidevDataByteWrite.([BI)I":
                     {
                         var data = (byte[])JavaHeap.Get(args[0].Reference);
@@ -115,11 +108,6 @@ namespace Android.StandIn
                         Device.Print(FileName, buffer.ToArray());
                         buffer.SetLength(0);
                         return 0;
-                    case "jnidevDataByteRead.()[B":
-                        return new byte[0];
-                    case "jnidevDataRead.()Ljava/lang/String;":
-                    case "jnidevReadBarcode.()Ljava/lang/String;":
-                        return "";
                     default:
                         throw NoSuchMethod(encodedMember);
                 }

@@ -19,13 +19,11 @@ namespace Android.StandIn
 
         static readonly Dictionary<string, Func<Context, View>> widgets = new Dictionary<string, Func<Context, View>>
         {
-            ["View"] = c => new View(c),
             ["TextView"] = c => new TextView(c),
             ["EditText"] = c => new EditText(c),
             ["Button"] = c => new Button(c),
             ["CheckBox"] = c => new CheckBox(c),
             ["Switch"] = c => new Switch(c),
-            ["ImageView"] = c => new ImageView(c),
             ["ImageButton"] = c => new ImageButton(c),
             ["LinearLayout"] = c => new LinearLayout(c),
             ["ListView"] = c => new ListView(c),
@@ -35,12 +33,6 @@ namespace Android.StandIn
             ["FloatingActionButton"] = c => new FloatingActionButton(c),
         };
 
-        /// <summary>A container the app never names (ScrollView, RelativeLayout, ...).</summary>
-        sealed class Container : ViewGroup
-        {
-            internal Container(Context context) : base(context) { }
-        }
-
         sealed class Resources
         {
             public Dictionary<int, string> layouts, idNames;
@@ -49,31 +41,18 @@ namespace Android.StandIn
 
         static Resources resources;
         static Assembly resourcesOf;
-        static readonly Dictionary<string, int> extraIds = new Dictionary<string, int>();
+        static readonly object gate = new object();
 
-        /// <summary>The app's generated Resource class (Layout, Id): in the launcher's assembly or one it references.</summary>
+        /// <summary>The app's generated Resource class (Layout, Id), in the launcher's assembly.</summary>
         static Resources App
         {
             get
             {
                 var launcher = Device.AppAssembly;
-                lock (extraIds)
+                lock (gate)
                 {
                     if (resources != null && resourcesOf == launcher) return resources;
-                    var candidates = new List<Assembly>();
-                    if (launcher != null)
-                    {
-                        candidates.Add(launcher);
-                        foreach (var name in launcher.GetReferencedAssemblies())
-                            try { candidates.Add(Assembly.Load(name)); } catch (Exception) { }
-                    }
-                    Type resource = null;
-                    foreach (var a in candidates)
-                    {
-                        try { resource = a.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.Namespace != "Android" && t.GetNestedType("Layout") != null); }
-                        catch (ReflectionTypeLoadException) { }
-                        if (resource != null) break;
-                    }
+                    Type resource = launcher?.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
                     Dictionary<string, int> Fields(string nested) =>
                         resource?.GetNestedType(nested)?.GetFields(BindingFlags.Public | BindingFlags.Static)
                             .Where(f => f.FieldType == typeof(int))
@@ -95,14 +74,12 @@ namespace Android.StandIn
         {
             if (view.id == 0) return null;
             if (App.idNames.TryGetValue(view.id, out var name)) return name;
-            lock (extraIds) foreach (var p in extraIds) if (p.Value == view.id) return p.Key;
             return "#" + view.id.ToString("x");
         }
 
         internal static int IdOf(string name)
         {
-            if (App.ids.TryGetValue(name, out int id)) return id;
-            lock (extraIds) return extraIds.TryGetValue(name, out id) ? id : 0;
+            return App.ids.TryGetValue(name, out int id) ? id : 0;
         }
 
         internal static View Inflate(Context context, int layoutId, ViewGroup parent)
@@ -110,10 +87,7 @@ namespace Android.StandIn
             var res = App;
             if (!res.layouts.TryGetValue(layoutId, out var name))
                 throw new InvalidOperationException("android.content.res.Resources$NotFoundException: Resource ID #0x" + layoutId.ToString("x") + " is not a layout of the app");
-            string folder = Path.Combine(AppContext.BaseDirectory, "Resources", "layout");
-            string path = Path.Combine(folder, name + ".axml");
-            if (!File.Exists(path) && Directory.Exists(folder))
-                path = Directory.GetFiles(folder).FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) ?? path;
+            string path = Path.Combine(AppContext.BaseDirectory, "Resources", "layout", name + ".axml");
             if (!File.Exists(path))
                 throw new FileNotFoundException("android.content.res.Resources$NotFoundException: layout/" + name + " (" + path + ")");
             return Build(context, res, XDocument.Load(path).Root);
@@ -122,38 +96,14 @@ namespace Android.StandIn
         static View Build(Context context, Resources res, XElement e)
         {
             string element = e.Name.LocalName;
-            if (element == "include")
-            {
-                string layout = ((string)e.Attribute("layout") ?? "").Replace("@layout/", "");
-                int layoutId = res.layouts.FirstOrDefault(p => p.Value == layout).Key;
-                return Inflate(context, layoutId, null);
-            }
             string simple = element.Substring(element.LastIndexOf('.') + 1);
-            View view = widgets.TryGetValue(simple, out var make) ? make(context)
-                : e.HasElements ? new Container(context) : new View(context);
+            View view = widgets[simple](context);
             view.elementName = simple;
 
             string id = (string)e.Attribute(android + "id");
-            if (id != null)
-            {
-                string idName = id.Substring(id.IndexOf('/') + 1);
-                if (!res.ids.TryGetValue(idName, out view.id))
-                    lock (extraIds)
-                        if (!extraIds.TryGetValue(idName, out view.id))
-                            extraIds[idName] = view.id = -(extraIds.Count + 1);
-            }
-            switch ((string)e.Attribute(android + "visibility"))
-            {
-                case "gone": view.Visibility = ViewStates.Gone; break;
-                case "invisible": view.Visibility = ViewStates.Invisible; break;
-            }
-            if ((string)e.Attribute(android + "enabled") == "false") view.Enabled = false;
-            if (view is TextView tv)
-            {
-                tv.Text = (string)e.Attribute(android + "text") ?? "";
-                tv.Hint = (string)e.Attribute(android + "hint") ?? "";
-            }
-            if (view is CompoundButton cb && (string)e.Attribute(android + "checked") == "true") cb.Checked = true;
+            if (id != null) res.ids.TryGetValue(id.Substring(id.IndexOf('/') + 1), out view.id);
+            if ((string)e.Attribute(android + "visibility") == "gone") view.Visibility = ViewStates.Gone;
+            if (view is TextView tv) tv.Text = (string)e.Attribute(android + "text") ?? "";
             if (view is ViewGroup group)
                 foreach (var child in e.Elements())
                     group.AddView(Build(context, res, child));

@@ -70,7 +70,7 @@ namespace Android.Widget
             {
                 if (isChecked == value) return;
                 isChecked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
@@ -85,8 +85,7 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            internal CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
-            public bool IsChecked { get; }
+            internal CheckedChangeEventArgs() { }
         }
     }
 
