@@ -1,6 +1,6 @@
 -- Replacement for the company's SQL Server (not the real one): schema of a company catalog
 -- (SQLite), applied when the stand-in first opens a catalog other than RALNEZOStartup.
--- Only the tables and columns the app's reachable statements use (shared notes server-sql.md §4).
+-- Only the tables and columns the app's reachable statements use.
 -- The ERP's views (vwItemsForMobApp, vwStockQty) are plain tables here. Text compares
 -- case-insensitively (COLLATE NOCASE), as under SQL Server's default collation. Dates are
 -- stored as 'yyyy-MM-dd HH:mm:ss' text in DATETIME columns and go out as datetime.
