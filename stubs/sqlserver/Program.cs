@@ -1,6 +1,6 @@
 // Replacement for the company's SQL Server (not the real one): command line.
 //   SqlServerStandIn PORT [DATA_FOLDER] [--load FILE.sql]...
-// DATA_FOLDER defaults to $SQLSERVER_DATA, else ./data. The app's "cloud name" is then 127.0.0.1,PORT.
+// DATA_FOLDER defaults to ./data. The app's "cloud name" is then 127.0.0.1,PORT.
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -22,8 +22,7 @@ namespace SqlServerStandIn
                 else { Usage(); return 2; }
             }
             if (port < 0) { Usage(); return 2; }
-            data ??= Environment.GetEnvironmentVariable("SQLSERVER_DATA");
-            if (string.IsNullOrEmpty(data)) data = "data";
+            data ??= "data";
 
             var server = new TdsServer(data) { Log = Console.Error.WriteLine };
             foreach (var f in loads)

@@ -27,28 +27,20 @@ namespace SqlServerStandIn
         public sealed class Batch
         {
             public List<string> Statements = new List<string>();
-            public bool? NoCount;          // SET NOCOUNT seen in the batch
         }
 
         /// <summary>Rewrites a T-SQL batch and splits it at top-level semicolons.</summary>
         /// <param name="paramNames">names of the parameters that come with the batch (sp_executesql), so
         /// that @names in the text take their spelling (SQL Server matches them case-insensitively)</param>
-        public static Batch Translate(string sql, ICollection<string> paramNames = null, bool inTransaction = false)
+        public static Batch Translate(string sql, ICollection<string> paramNames = null)
         {
             var lits = new List<string>();
             string code = Protect(sql, lits);
             var batch = new Batch();
-
-            // SET options: dropped; NOCOUNT is remembered.
-            code = Regex.Replace(code, @"\bSET\s+NOCOUNT\s+(ON|OFF)\b\s*;?", m => { batch.NoCount = m.Groups[1].Value.Equals("ON", StringComparison.OrdinalIgnoreCase); return " "; }, I);
-            code = Regex.Replace(code, @"\bSET\s+(ANSI_\w+|QUOTED_IDENTIFIER|ARITHABORT|XACT_ABORT|CONCAT_NULL_YIELDS_NULL|NUMERIC_ROUNDABORT|IMPLICIT_TRANSACTIONS|CURSOR_CLOSE_ON_COMMIT|NO_BROWSETABLE|FMTONLY|TEXTSIZE|LOCK_TIMEOUT|DEADLOCK_PRIORITY|DATEFIRST|LANGUAGE|DATEFORMAT)\s+[^\s;]+\s*;?", " ", I);
-            code = Regex.Replace(code, @"\bSET\s+TRANSACTION\s+ISOLATION\s+LEVEL\s+(READ\s+UNCOMMITTED|READ\s+COMMITTED|REPEATABLE\s+READ|SNAPSHOT|SERIALIZABLE)\s*;?", " ", I);
-            code = Regex.Replace(code, @"\bSET\s+IDENTITY_INSERT\s+\S+\s+(ON|OFF)\s*;?", " ", I);
-
             foreach (string piece in SplitTopLevel(code))
             {
                 if (piece.Trim().Length == 0) continue;
-                string s = RewriteStatement(piece, lits, paramNames, inTransaction);
+                string s = RewriteStatement(piece, lits, paramNames);
                 s = Restore(s, lits).Trim();
                 if (s.Length > 0) batch.Statements.Add(s);
             }
@@ -153,15 +145,11 @@ namespace SqlServerStandIn
 
         // ---------------------------------------------------------------- one statement
 
-        static string RewriteStatement(string s, List<string> lits, ICollection<string> paramNames, bool inTransaction)
+        static string RewriteStatement(string s, List<string> lits, ICollection<string> paramNames)
         {
             // names and storage clauses SQLite has no use for
             s = Regex.Replace(s, @"(\[dbo\]|\bdbo)\s*\.\s*", "", I);
             s = Regex.Replace(s, @"\b(TEXTIMAGE_)?ON\s+\[PRIMARY\]", " ", I);
-            s = Regex.Replace(s, @"\bWITH\s*\(\s*(NOLOCK|READUNCOMMITTED|ROWLOCK|UPDLOCK|HOLDLOCK)\s*\)|\(\s*NOLOCK\s*\)", " ", I);
-            s = Regex.Replace(s, @"\bWITH\s*\(\s*PAD_INDEX\b[^)]*\)", " ", I);
-            s = Regex.Replace(s, @"\b(NON)?CLUSTERED\b", " ", I);
-            s = Regex.Replace(s, @"\(\s*max\s*\)", "", I);
             s = Regex.Replace(s, @"\bINSERT\s+(?!INTO\b|OR\b)(?=[\[\w])", "INSERT INTO ", I);
             s = Regex.Replace(s, @"\bDELETE\s+(?!FROM\b)(?=[\[\w])", "DELETE FROM ", I);
 
@@ -180,23 +168,9 @@ namespace SqlServerStandIn
 
             // functions and variables
             s = Regex.Replace(s, @"\bISNULL\s*\(", "IFNULL(", I);
-            s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)|\bCURRENT_TIMESTAMP\b|\bSYSDATETIME\s*\(\s*\)", "(datetime('now','localtime'))", I);
-            s = Regex.Replace(s, @"\bGETUTCDATE\s*\(\s*\)|\bSYSUTCDATETIME\s*\(\s*\)", "(datetime('now'))", I);
-            s = Regex.Replace(s, @"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", "last_insert_rowid()", I);
-            s = Regex.Replace(s, @"@@ROWCOUNT\b", "changes()", I);
-            s = Regex.Replace(s, @"@@TRANCOUNT\b", inTransaction ? "1" : "0", I);
-            s = Regex.Replace(s, @"@@VERSION\b", m => AddLiteral(lits, "SQL Server stand-in on SQLite"), I);
-            s = Regex.Replace(s, @"\bLEN\s*\(", "LENGTH(", I);
-            s = Regex.Replace(s, @"\bSUBSTRING\s*\(", "SUBSTR(", I);
-            s = Regex.Replace(s, @"\bNEWID\s*\(\s*\)", "upper(hex(randomblob(16)))", I);
+            s = Regex.Replace(s, @"\bGETDATE\s*\(\s*\)", "(datetime('now','localtime'))", I);
             s = RewriteCalls(s, "LEFT", a => a.Count == 2 ? "substr(" + a[0] + ",1," + a[1] + ")" : null);
-            s = RewriteCalls(s, "RIGHT", a => a.Count == 2 ? "substr(" + a[0] + ",-(" + a[1] + "))" : null);
-            s = RewriteCalls(s, "CHARINDEX", a => a.Count >= 2 ? "instr(" + a[1] + "," + a[0] + ")" : null);
-            s = RewriteCalls(s, "YEAR", a => a.Count == 1 ? "CAST(strftime('%Y'," + a[0] + ") AS INTEGER)" : null);
-            s = RewriteCalls(s, "MONTH", a => a.Count == 1 ? "CAST(strftime('%m'," + a[0] + ") AS INTEGER)" : null);
-            s = RewriteCalls(s, "DAY", a => a.Count == 1 ? "CAST(strftime('%d'," + a[0] + ") AS INTEGER)" : null);
             s = RewriteCalls(s, "DATEADD", a => a.Count == 3 ? DateAdd(a[0], a[1], a[2]) : null);
-            s = RewriteCalls(s, "DATEDIFF", a => a.Count == 3 ? DateDiff(a[0], a[1], a[2]) : null);
             s = RewriteCalls(s, "CONVERT", a => Convert(a, lits));
             s = RewriteCalls(s, "CAST", a => a.Count == 1 ? Cast(a[0], lits) : null);
 
@@ -269,12 +243,7 @@ namespace SqlServerStandIn
 
         static readonly Dictionary<int, string> Styles = new Dictionary<int, string>
         {
-            [1] = "%m/%d/%y", [101] = "%m/%d/%Y", [2] = "%y.%m.%d", [102] = "%Y.%m.%d",
-            [3] = "%d/%m/%y", [103] = "%d/%m/%Y", [4] = "%d.%m.%y", [104] = "%d.%m.%Y",
-            [5] = "%d-%m-%y", [105] = "%d-%m-%Y", [8] = "%H:%M:%S", [108] = "%H:%M:%S",
-            [10] = "%m-%d-%y", [110] = "%m-%d-%Y", [11] = "%y/%m/%d", [111] = "%Y/%m/%d",
-            [12] = "%y%m%d", [112] = "%Y%m%d", [20] = "%Y-%m-%d %H:%M:%S", [120] = "%Y-%m-%d %H:%M:%S",
-            [21] = "%Y-%m-%d %H:%M:%f", [121] = "%Y-%m-%d %H:%M:%f", [23] = "%Y-%m-%d", [126] = "%Y-%m-%dT%H:%M:%f",
+            [103] = "%d/%m/%Y",
         };
 
         /// <summary>CONVERT(type, expr [, style])</summary>
@@ -341,23 +310,6 @@ namespace SqlServerStandIn
                 default: return null;
             }
             return "datetime(" + d + ",(" + n + ")||' " + unit + "')";
-        }
-
-        static string DateDiff(string part, string a, string b)
-        {
-            switch (part.Trim().ToLowerInvariant())
-            {
-                case "day": case "dd": case "d":
-                    return "CAST(julianday(date(" + b + "))-julianday(date(" + a + ")) AS INTEGER)";
-                case "month": case "mm": case "m":
-                    return "((CAST(strftime('%Y'," + b + ") AS INTEGER)-CAST(strftime('%Y'," + a + ") AS INTEGER))*12+CAST(strftime('%m'," + b + ") AS INTEGER)-CAST(strftime('%m'," + a + ") AS INTEGER))";
-                case "year": case "yy": case "yyyy":
-                    return "(CAST(strftime('%Y'," + b + ") AS INTEGER)-CAST(strftime('%Y'," + a + ") AS INTEGER))";
-                case "hour": case "hh": return "CAST(round((julianday(" + b + ")-julianday(" + a + "))*24) AS INTEGER)";
-                case "minute": case "mi": case "n": return "CAST(round((julianday(" + b + ")-julianday(" + a + "))*1440) AS INTEGER)";
-                case "second": case "ss": case "s": return "CAST(round((julianday(" + b + ")-julianday(" + a + "))*86400) AS INTEGER)";
-                default: return null;
-            }
         }
 
         // ---------------------------------------------------------------- dates

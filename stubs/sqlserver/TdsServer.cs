@@ -5,18 +5,16 @@
 // Any login and password are accepted; Initial Catalog picks (and on first use creates) the catalog.
 // Not supported: encryption/TLS, integrated security, MARS, stored procedures other than
 // sp_executesql (others answer "Could not find stored procedure"), Prepare (sp_prepexec),
-// output parameters, table-valued/UDT/sql_variant parameters, bulk copy, distributed
+// output parameters, parameters other than nvarchar, savepoints, bulk copy, distributed
 // transactions, interrupting a running statement on attention (it is acknowledged after the
-// statement ends), T-SQL control flow (DECLARE, IF, EXEC, temp tables).
+// statement ends), T-SQL control flow (DECLARE, IF, EXEC, USE, BEGIN/COMMIT TRAN, temp tables).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Numerics;
 using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using Microsoft.Data.Sqlite;
 
@@ -97,8 +95,7 @@ namespace SqlServerStandIn
             readonly NetworkStream net;
             readonly int spid;
             int packetSize = 4096;
-            string loginCatalog, catalog;
-            bool noCount;
+            string catalog;
             SqliteConnection txConn;     // open while a transaction is active
             SqliteTransaction tx;
             long txId, txCounter;
@@ -257,7 +254,7 @@ namespace SqlServerStandIn
                     Send(w);
                     return false;
                 }
-                loginCatalog = catalog = db;
+                catalog = db;
                 w.EnvChange(1, db, "master");
                 w.EnvChangeBytes(7, Collation, new byte[0]);
                 w.EnvChange(2, "us_english", "");
@@ -273,8 +270,6 @@ namespace SqlServerStandIn
             void ResetSession(bool keepTransaction)
             {
                 if (!keepTransaction) EndTransaction(commit: false);
-                catalog = loginCatalog;
-                noCount = false;
             }
 
             // ------------------------------------------------------------ requests
@@ -307,12 +302,10 @@ namespace SqlServerStandIn
                     else proc = r.Chars(nameLen);
                     r.UShort(); // option flags
                     var args = new List<KeyValuePair<string, object>>();
-                    string notSupplied = null;
                     while (r.More && r.Peek() != 0x80 && r.Peek() != 0xFF && r.Peek() != 0xFE)
                     {
                         string name = r.Chars(r.Byte());
-                        // status flags: 2 = no value given (C# null); output parameters are not supported
-                        if ((r.Byte() & 2) != 0 && notSupplied == null) notSupplied = name;
+                        r.Byte(); // status flags; output parameters are not supported
                         object value;
                         try { value = r.TypedValue(); }
                         catch (NotSupportedException e)
@@ -325,16 +318,11 @@ namespace SqlServerStandIn
                     if (moreRpcs) r.Byte();
                     string pn = proc.StartsWith("sys.", StringComparison.OrdinalIgnoreCase) ? proc.Substring(4) : proc;
                     bool isExec = string.Equals(pn, "sp_executesql", StringComparison.OrdinalIgnoreCase) && args.Count >= 1 && args[0].Value is string;
-                    if (isExec && notSupplied != null)
-                    {
-                        w.Error(8178, "The parameterized query '(" + (args.Count > 1 ? args[1].Value : "") + ")' expects the parameter '" + notSupplied + "', which was not supplied.", 16);
-                        w.Done(0xFE, (ushort)(DONE_ERROR | (moreRpcs ? DONE_MORE : 0)), 0, 0);
-                    }
-                    else if (isExec && args[0].Value is string stmt)
+                    if (isExec && args[0].Value is string stmt)
                     {
                         var parms = new List<KeyValuePair<string, object>>();
                         for (int i = 2; i < args.Count; i++)
-                            parms.Add(new KeyValuePair<string, object>(args[i].Key.StartsWith("@") ? args[i].Key : "@" + args[i].Key, Bindable(args[i].Value)));
+                            parms.Add(new KeyValuePair<string, object>(args[i].Key.StartsWith("@") ? args[i].Key : "@" + args[i].Key, TSql.NormalizeText((string)args[i].Value)));
                         bool ok = Execute(stmt, parms, w, inProc: true);
                         if (ok) w.ReturnStatus(0);
                         w.Done(0xFE, (ushort)((ok ? 0 : DONE_ERROR) | (moreRpcs ? DONE_MORE : 0)), 0, 0);
@@ -366,51 +354,16 @@ namespace SqlServerStandIn
                 {
                     var names = new List<string>();
                     if (parms != null) foreach (var kv in parms) names.Add(kv.Key);
-                    var batch = TSql.Translate(sql, names, tx != null);
-                    if (batch.NoCount.HasValue) noCount = batch.NoCount.Value;
-                    foreach (string stmt in batch.Statements)
+                    foreach (string stmt in TSql.Translate(sql, names).Statements)
                     {
-                        var use = Regex.Match(stmt, @"^USE\s+\[?([^\]\s;]+)\]?\s*$", RegexOptions.IgnoreCase);
-                        if (use.Success)
-                        {
-                            string db = use.Groups[1].Value;
-                            server.storage.PathOf(db);
-                            if (ownConn) { conn.Dispose(); conn = null; ownConn = false; }
-                            string old = catalog;
-                            catalog = db;
-                            w.EnvChange(1, db, old);
-                            w.Done(doneToken, DONE_MORE, 0, 0);
-                            written++;
-                            continue;
-                        }
-                        // BEGIN/COMMIT/ROLLBACK TRAN in the text: the same transaction as the client's API one
-                        var tm = TxStatement.Match(stmt);
-                        if (tm.Success)
-                        {
-                            if (ownConn) { conn.Dispose(); ownConn = false; }
-                            conn = null;
-                            string verb = (tm.Groups[1].Success ? tm.Groups[1] : tm.Groups[2]).Value.ToUpperInvariant();
-                            if (verb == "BEGIN") Begin(w);
-                            else if (tx == null)
-                                throw new TdsException(verb == "COMMIT" ? 3902 : 3903, "The " + verb + " TRANSACTION request has no corresponding BEGIN TRANSACTION.");
-                            else
-                            {
-                                long old = txId;
-                                EndTransaction(commit: verb == "COMMIT");
-                                w.EnvChangeBytes((byte)(verb == "COMMIT" ? 9 : 10), new byte[0], BitConverter.GetBytes(old));
-                            }
-                            w.Done(doneToken, DONE_MORE, 0, 0);
-                            written++;
-                            continue;
-                        }
                         if (conn == null)
                         {
-                            if (tx != null && txCatalog == catalog) conn = txConn;
+                            if (tx != null) conn = txConn;
                             else { conn = server.storage.Open(catalog); ownConn = true; }
                         }
                         var res = Storage.Run(conn, stmt, parms, conn == txConn ? tx : null);
                         if (res.Names != null) w.Results(res);
-                        bool count = res.Count >= 0 && !noCount && res.CurCmd != 0;
+                        bool count = res.Count >= 0 && res.CurCmd != 0;
                         w.Done(doneToken, (ushort)(DONE_MORE | (count ? DONE_COUNT : 0)), res.CurCmd, count ? res.Count : 0);
                         written++;
                     }
@@ -431,45 +384,11 @@ namespace SqlServerStandIn
                 }
                 finally
                 {
-                    if (ownConn && conn != null)
-                    {
-                        // a pooled connection must not go back inside a transaction the text left open
-                        if (SQLitePCL.raw.sqlite3_get_autocommit(conn.Handle) == 0)
-                            try { using var rb = conn.CreateCommand(); rb.CommandText = "ROLLBACK"; rb.ExecuteNonQuery(); } catch (Exception) { }
-                        conn.Dispose();
-                    }
-                }
-            }
-
-            static readonly Regex TxStatement = new Regex(
-                @"^(BEGIN|COMMIT|ROLLBACK)(?:\s+(?:TRAN|TRANSACTION|WORK))(?:\s+\w+)?\s*$|^(COMMIT|ROLLBACK)\s*$",
-                RegexOptions.IgnoreCase);
-
-            /// <summary>Parameter values as SQLite takes them: dates as yyyy-MM-dd HH:mm:ss text,
-            /// month-name date text converted the same way, whole decimals as integers.</summary>
-            static object Bindable(object v)
-            {
-                switch (v)
-                {
-                    case null: return null;
-                    case string s: return TSql.NormalizeText(s);
-                    case DateTime d: return TSql.Format(d);
-                    case DateTimeOffset o: return TSql.Format(o.DateTime) + o.ToString(" zzz");
-                    case TimeSpan t: return t.ToString(@"hh\:mm\:ss");
-                    case bool b: return b ? 1L : 0L;
-                    case Guid g: return g.ToString().ToUpperInvariant();
-                    case decimal m: return m == Math.Truncate(m) && Math.Abs(m) < long.MaxValue ? (object)(long)m : (double)m;
-                    case int i: return (long)i;
-                    case short sh: return (long)sh;
-                    case byte by: return (long)by;
-                    case float f: return (double)f;
-                    default: return v;
+                    if (ownConn && conn != null) conn.Dispose();
                 }
             }
 
             // ------------------------------------------------------------ transactions
-
-            string txCatalog;
 
             void TransactionRequest(byte[] p)
             {
@@ -487,13 +406,8 @@ namespace SqlServerStandIn
                         case 7: // TM_COMMIT_XACT
                         case 8: // TM_ROLLBACK_XACT
                         {
-                            string name = r.Chars(r.Byte());
+                            r.Chars(r.Byte());
                             bool beginNew = r.More && (r.Byte() & 1) != 0;
-                            if (request == 8 && name.Length > 0 && tx != null)
-                            {
-                                tx.Rollback(name); // to a savepoint; the transaction goes on
-                                break;
-                            }
                             if (tx == null)
                                 throw new TdsException(request == 7 ? 3902 : 3903, request == 7
                                     ? "The COMMIT TRANSACTION request has no corresponding BEGIN TRANSACTION."
@@ -502,13 +416,6 @@ namespace SqlServerStandIn
                             EndTransaction(commit: request == 7);
                             w.EnvChangeBytes((byte)(request == 7 ? 9 : 10), new byte[0], BitConverter.GetBytes(old));
                             if (beginNew) Begin(w);
-                            break;
-                        }
-                        case 9: // TM_SAVE_XACT
-                        {
-                            string name = r.Chars(r.Byte());
-                            if (tx == null) throw new TdsException(628, "Cannot issue SAVE TRANSACTION when there is no active transaction.");
-                            tx.Save(name);
                             break;
                         }
                         default:
@@ -532,7 +439,6 @@ namespace SqlServerStandIn
                 try { tx = c.BeginTransaction(deferred: false); } // BEGIN IMMEDIATE: writers wait for each other, as row locks would make them
                 catch (Exception) { c.Dispose(); throw; }
                 txConn = c;
-                txCatalog = catalog;
                 txId = ((long)spid << 32) | (uint)++txCounter;
                 w.EnvChangeBytes(8, BitConverter.GetBytes(txId), new byte[0]);
             }
@@ -546,7 +452,6 @@ namespace SqlServerStandIn
                 {
                     tx.Dispose(); tx = null;
                     txConn.Dispose(); txConn = null;
-                    txCatalog = null;
                 }
             }
         }
@@ -581,112 +486,25 @@ namespace SqlServerStandIn
                 return ms.ToArray();
             }
 
-            static readonly DateTime Base1900 = new DateTime(1900, 1, 1);
-
-            /// <summary>TYPE_INFO followed by the value.</summary>
+            /// <summary>TYPE_INFO followed by the value: nvarchar, as the app's values all are.</summary>
             public object TypedValue()
             {
                 byte t = Byte();
                 switch (t)
                 {
-                    case 0x1F: return null;                                   // NULL
-                    case 0x30: return (long)Byte();                           // tinyint
-                    case 0x32: return Byte() != 0;                            // bit
-                    case 0x34: { long v = BitConverter.ToInt16(p, pos); pos += 2; return v; }
-                    case 0x38: return (long)Int();
-                    case 0x7F: return Long();
-                    case 0x3B: { double v = BitConverter.ToSingle(p, pos); pos += 4; return v; }
-                    case 0x3E: { double v = BitConverter.ToDouble(p, pos); pos += 8; return v; }
-                    case 0x3D: return DateTime8(Bytes(8));
-                    case 0x3A: { var b = Bytes(4); return Base1900.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2)); }
-                    case 0x3C: return Money(Bytes(8));
-                    case 0x7A: return (decimal)BitConverter.ToInt32(Bytes(4), 0) / 10000m;
-                    case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
-                    {
-                        Byte(); // max length
-                        int len = Byte();
-                        if (len == 0) return null;
-                        var b = Bytes(len);
-                        switch (t)
-                        {
-                            case 0x26: return len switch { 1 => (long)b[0], 2 => (long)BitConverter.ToInt16(b, 0), 4 => (long)BitConverter.ToInt32(b, 0), _ => BitConverter.ToInt64(b, 0) };
-                            case 0x68: return b[0] != 0;
-                            case 0x6D: return len == 4 ? (double)BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
-                            case 0x6E: return len == 4 ? (decimal)BitConverter.ToInt32(b, 0) / 10000m : Money(b);
-                            case 0x6F: return len == 4 ? Base1900.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2)) : DateTime8(b);
-                            default: return new Guid(b);
-                        }
-                    }
-                    case 0x6A: case 0x6C: // decimal, numeric
-                    {
-                        Byte(); Byte(); int scale = Byte();
-                        int len = Byte();
-                        if (len == 0) return null;
-                        bool positive = Byte() == 1;
-                        var mag = new BigInteger(Bytes(len - 1), isUnsigned: true, isBigEndian: false);
-                        decimal v = (decimal)mag / (decimal)BigInteger.Pow(10, scale);
-                        return positive ? v : -v;
-                    }
-                    case 0x28: // date
-                    {
-                        int len = Byte();
-                        return len == 0 ? null : (object)Date3(Bytes(3));
-                    }
-                    case 0x29: case 0x2A: case 0x2B: // time, datetime2, datetimeoffset
-                    {
-                        int scale = Byte();
-                        int len = Byte();
-                        if (len == 0) return null;
-                        var b = Bytes(len);
-                        int timeLen = t == 0x29 ? len : t == 0x2A ? len - 3 : len - 5;
-                        long units = 0;
-                        for (int i = timeLen - 1; i >= 0; i--) units = (units << 8) | b[i];
-                        var time = TimeSpan.FromTicks(units * (long)Math.Pow(10, 7 - scale));
-                        if (t == 0x29) return time;
-                        var dt = Date3(new[] { b[timeLen], b[timeLen + 1], b[timeLen + 2] }) + time;
-                        if (t == 0x2A) return dt;
-                        var offset = TimeSpan.FromMinutes(BitConverter.ToInt16(b, timeLen + 3));
-                        return new DateTimeOffset(DateTime.SpecifyKind(dt, DateTimeKind.Unspecified) + offset, offset);
-                    }
-                    case 0xA5: case 0xAD: case 0xA7: case 0xAF: case 0xE7: case 0xEF:
+                    case 0xE7:
                     {
                         int max = UShort();
-                        bool text = t == 0xA7 || t == 0xAF || t == 0xE7 || t == 0xEF;
-                        if (text) Bytes(5); // collation
+                        Bytes(5); // collation
                         byte[] data;
                         if (max == 0xFFFF) data = Plp();
                         else { int len = UShort(); data = len == 0xFFFF ? null : Bytes(len); }
-                        if (data == null) return null;
-                        if (!text) return data;
-                        return t == 0xE7 || t == 0xEF ? Encoding.Unicode.GetString(data) : Encoding.Latin1.GetString(data);
-                    }
-                    case 0x22: case 0x23: case 0x63: // image, text, ntext
-                    {
-                        Int(); // max length
-                        if (t != 0x22) Bytes(5);
-                        int len = Int();
-                        if (len == -1) return null;
-                        var data = Bytes(len);
-                        return t == 0x22 ? data : t == 0x63 ? Encoding.Unicode.GetString(data) : (object)Encoding.Latin1.GetString(data);
-                    }
-                    case 0xF1: // xml
-                    {
-                        if (Byte() != 0) { Chars(Byte()); Chars(Byte()); Chars(UShort()); }
-                        var data = Plp();
                         return data == null ? null : Encoding.Unicode.GetString(data);
                     }
                     default:
                         throw new NotSupportedException("Parameter type 0x" + t.ToString("X2") + " is not supported by this server.");
                 }
             }
-
-            static DateTime DateTime8(byte[] b) =>
-                Base1900.AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(b, 4) * 10 / 3.0));
-
-            static decimal Money(byte[] b) =>
-                (decimal)(((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4)) / 10000m;
-
-            static DateTime Date3(byte[] b) => DateTime.MinValue.AddDays(b[0] | (b[1] << 8) | (b[2] << 16));
         }
 
         // =====================================================================================
