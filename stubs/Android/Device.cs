@@ -118,7 +118,7 @@ namespace Android.StandIn
             while (!Ended && (line = input.ReadLine()) != null)
             {
                 line = line.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line.Length == 0) continue;
                 output.WriteLine("> " + line);
                 output.WriteLine(Input(line));
                 output.Flush();
@@ -156,12 +156,9 @@ namespace Android.StandIn
 
         internal static void Finish(Activity activity)
         {
-            lock (gate)
-            {
-                activity.finished = true;
-                backStack.Remove(activity);
-                dialogs.RemoveAll(d => d.Owner == activity);
-            }
+            lock (gate) backStack.Remove(activity);
+            // As on Android: it is destroyed, with its dialogs, once the event that finished it returns.
+            loop.Post(_ => { lock (gate) { activity.finished = true; dialogs.RemoveAll(d => d.Owner == activity); } }, null);
         }
 
         internal static void RunOnUiThread(Action action)
@@ -390,9 +387,7 @@ namespace Android.StandIn
             var top = Top;
             var items = top?.menu?.items;
             if (items == null || items.Count == 0) { Event("DEVICE: this screen has no menu"); return; }
-            MenuItem item = int.TryParse(which, out int n)
-                ? (n >= 0 && n < items.Count ? items[n] : null)
-                : items.FirstOrDefault(i => string.Equals(i.Title, which, StringComparison.OrdinalIgnoreCase));
+            MenuItem item = int.TryParse(which, out int n) && n >= 0 && n < items.Count ? items[n] : null;
             if (item == null) { Event("DEVICE: the menu has no item " + which); return; }
             top.OnOptionsItemSelected(item);
         }
