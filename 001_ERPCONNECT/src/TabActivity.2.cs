@@ -123,11 +123,15 @@ namespace ERP_CONNECT
         {
             try
             {
-                // An empty field leaves the previous net amount unchanged. Non-numeric text throws
-                // inside Convert.ToDecimal and is reported as a toast.
+                // An empty field shows the net amount without cash discount. Non-numeric text
+                // throws inside Convert.ToDecimal and is reported as a toast.
                 if (txtcashdisc.Text != "")
                 {
                     txtNetAmtSave.Text = (totalNetAmt - Convert.ToDecimal(txtcashdisc.Text)).ToString();
+                }
+                else
+                {
+                    txtNetAmtSave.Text = totalNetAmt.ToString();
                 }
              
             }
@@ -198,7 +202,7 @@ namespace ERP_CONNECT
             try
             {
                 // The button is disabled before saving so a second tap cannot submit the order
-                // twice. It is not re-enabled here.
+                // twice. It is not re-enabled here; a refused CREDIT re-enables it.
                 btnSave.Enabled = false;
 
                 progressDialog = Android.App.ProgressDialog.Show(this, "", "Please wait while updating...", true);

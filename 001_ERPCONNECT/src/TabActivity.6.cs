@@ -199,13 +199,13 @@ namespace ERP_CONNECT
                         QtyEdit = Convert.ToInt16(bll.CartViewModels[e.Position].qty.ToString());
                         Rate = Convert.ToDecimal(bll.CartViewModels[e.Position].rate.ToString());
                         RateInclusive = bll.CartViewModels[e.Position].RateInclusive.ToString();
-                        FloodCessPer = Convert.ToDecimal(bll.CartViewModels[e.Position].FloodCessPer.ToString());
-                        FloodCessInclusive = Convert.ToInt16(bll.CartViewModels[e.Position].FloodCessInclusive.ToString());
 
-                        // Parent 14 cart lines keep the TaxClassID, tax, MRP, HSN code and batch
-                        // already set, since order rows do not carry them.
+                        // Parent 14 cart lines keep the flood cess, TaxClassID, tax, MRP, HSN code
+                        // and batch already set, since order rows do not carry them.
                         if (bll.mParentID != "14")
                         {
+                            FloodCessPer = Convert.ToDecimal(bll.CartViewModels[e.Position].FloodCessPer.ToString());
+                            FloodCessInclusive = Convert.ToInt16(bll.CartViewModels[e.Position].FloodCessInclusive.ToString());
                             TaxClassID = Convert.ToInt16(bll.CartViewModels[e.Position].TaxClassID.ToString());
                             tax = Convert.ToDecimal(bll.CartViewModels[e.Position].TaxPer.ToString());
                             MRP = Convert.ToDecimal(bll.CartViewModels[e.Position].mrp.ToString());
@@ -406,6 +406,18 @@ namespace ERP_CONNECT
                         bll.mMOP = bll.CartViewModels[e.Position].itemid.ToString();
                         bll.mInvId = bll.CartViewModels[e.Position].TaxPer.ToString();
                         bll.mCashDiscount = bll.CartViewModels[e.Position].TaxAmount.ToString();
+                        // The customer's state decides whether lines added to the sale are
+                        // interstate, as when the customer is picked; an empty state counts as 0.
+                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        {
+                            bll.connection.Open();
+                            cmd2.CommandText = "select StateID from customertable where LID=@LID";
+                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
+                            string state = Convert.ToString(cmd2.ExecuteScalar());
+                            bll.mCustomerStateID = state == "" ? 0 : Convert.ToInt16(state);
+                            interstate = bll.mCustomerStateID != bll.mStateID;
+                            bll.connection.Close();
+                        }
                         txtviewHeading.Visibility = ViewStates.Gone;
                        
                         // mviewVchID is cleared before getAllList() and set to "offlinesaleedit"
@@ -452,9 +464,7 @@ namespace ERP_CONNECT
                         {
                             AlertDialog.Builder alert = new AlertDialog.Builder(this);
                             alert.SetTitle("EVSAVEL ERP CONNECT");
-                            // ItemName is from the last item loaded, not the tapped row, so the
-                            // prompt may name a different item.
-                            alert.SetMessage("Are you sure you want to delete " + ItemName);
+                            alert.SetMessage("Are you sure you want to delete " + bll.CartViewModels[e.Position].Name);
                             alert.SetPositiveButton("Yes", (senderAlert, args) =>
                             {
                                 // The item id is read when Yes is pressed, using the position

@@ -567,7 +567,12 @@ namespace ERP_CONNECT
                         bll.connection.Open();
                         cmditemdelet.Parameters.Clear();
 
-                        if (batchcodevalue == null)
+                        if ((bll.mviewVchID == "offlinesaleedit"))
+                        {
+                            cmditemdelet.CommandText = "delete from TABLESALESITEMTOSYNC where _Id=@Id";
+                            cmditemdelet.Parameters.AddWithValue("@Id", id);
+                        }
+                        else if (batchcodevalue == null)
                         {
                             cmditemdelet.CommandText = "delete from TABLESALESITEM  where _Id=" + id.ToString();
                         }

@@ -304,8 +304,7 @@ namespace ERP_CONNECT
         }
         /// <summary>
         /// Builds the cart rows and running totals from one of several sources, chosen by bll
-        /// fields. Totals are zeroed first, but totalRateDisc is not reset here, so it carries over
-        /// between calls.
+        /// fields. Totals are zeroed first.
         /// </summary>
         List<CartViewModel> getAllList()
         {
@@ -313,6 +312,7 @@ namespace ERP_CONNECT
             {
                 rate = 0;
                 totalgross = 0;
+                totalRateDisc = 0;
                 totalcgst = 0;
                 totalsgst = 0;
                 totaligst = 0;
@@ -393,6 +393,7 @@ namespace ERP_CONNECT
                                     if (dt["ItemDiscountAmt"].ToString() != "")
                                     {
                                         totalRateDisc = totalRateDisc + Convert.ToDecimal(dt["ItemDiscountAmt"].ToString());
+                                        rate = rate - Convert.ToDecimal(dt["ItemDiscountAmt"].ToString());
                                     }
 
                                     temprate = qty * ItemRate;
@@ -400,10 +401,6 @@ namespace ERP_CONNECT
                                     // zero. Example: 3 × 1.105 = 3.315, which becomes 3.32.
                                     ate = decimal.Round(temprate, 2, MidpointRounding.AwayFromZero);
                                     rate = rate + ate;
-                                    // The running discount total is taken off the accumulated rate
-                                    // on every row. Earlier rows' discounts are therefore
-                                    // subtracted again on each later row.
-                                    rate = rate - totalRateDisc;
                                     id = id + 1;
                                     bll.CartViewModels.Add(new CartViewModel(id.ToString(), dt["ItemName"].ToString(), dt["ItemId"].ToString(), dt["qty"].ToString(), dt["Rate"].ToString(),
                                         ate.ToString(), "", "", "", dt["ItemDiscountPer"].ToString(), dt["ItemDiscountAmt"].ToString(), "", "", "", "", "", dt["Rate"].ToString(),

@@ -186,8 +186,10 @@ namespace ERP_CONNECT
                     if (bll.mLID==100 || bll.mLID==102)
                     {
                         // Accounts with LID 100 or 102 are refused CREDIT as the mode of payment;
-                        // order vouchers (ParentID "14") skip this check.
+                        // order vouchers (ParentID "14") skip this check. Save is enabled again so
+                        // another mode can be chosen.
                         Toast.MakeText(this, "General Customers Cant Make Credit Transactions!", ToastLength.Long).Show();
+                        btnSave.Enabled = true;
                         return;
                     }
                 }
@@ -198,8 +200,26 @@ namespace ERP_CONNECT
             }
                 else
                 {
-                    // In edit mode nothing is saved here. The user only chooses whether to print,
-                    // and both answers reset the screen to a new offline sale.
+                    // In edit mode the lines are already saved; the header takes the totals of the
+                    // lines loaded into the cart, less its own cash discount. Then the user only
+                    // chooses whether to print, and both answers reset the screen to a new offline
+                    // sale.
+                    using (SqliteCommand cmd = bll.connection.CreateCommand())
+                    {
+                        bll.connection.Close();
+                        bll.connection.Open();
+                        cmd.CommandText = "update TABLESALES set TaxAmt=@TaxAmt,GrossAmt=@GrossAmt,BillAmt=@BillAmt-CashDiscount,TaxableAmt=@TaxableAmt,CGSTTotal=@CGSTTotal,SGSTTotal=@SGSTTotal,IGSTTotal=@IGSTTotal where InvNo=@InvNo";
+                        cmd.Parameters.AddWithValue("@TaxAmt", totaltax);
+                        cmd.Parameters.AddWithValue("@GrossAmt", totalgross);
+                        cmd.Parameters.AddWithValue("@BillAmt", totalNetAmt);
+                        cmd.Parameters.AddWithValue("@TaxableAmt", totaltaxable);
+                        cmd.Parameters.AddWithValue("@CGSTTotal", totalcgst);
+                        cmd.Parameters.AddWithValue("@SGSTTotal", totalsgst);
+                        cmd.Parameters.AddWithValue("@IGSTTotal", totaligst);
+                        cmd.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
+                        cmd.ExecuteNonQuery();
+                        bll.connection.Close();
+                    }
                     Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(this);
                     alert.SetTitle("EVSAVEL ERP CONNECT");
                     alert.SetMessage("Do you want to print?");

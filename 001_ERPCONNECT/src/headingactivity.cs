@@ -847,7 +847,7 @@ namespace ERP_CONNECT
         {
             Intent headingactivity = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
-            // mview is not set here, so it keeps whatever value the last navigation left in it.
+            bll.mview = 0;
             bll.mviewVchID = "offlinesale";
             bll.mPrint = "offlinesale";
             Finish();
@@ -939,6 +939,7 @@ namespace ERP_CONNECT
             bll.mview = 0;
             bll.mviewVchID = "";
             bll.mPrint = "";
+            bll.msyncsale = "0";
             bll.msetspinnerposition = -2;
             bll.mLname = "";
             Finish();
@@ -958,7 +959,7 @@ namespace ERP_CONNECT
             bll.mviewVchID = "";
             bll.mview = 0;
             bll.mPrint = "";
-            // msyncsale is reset only on the new-sale path.
+            // msyncsale is reset on the new-sale and sales-return paths.
             bll.msyncsale = "0";
             bll.msetspinnerposition = -2;
             bll.mLname = "";

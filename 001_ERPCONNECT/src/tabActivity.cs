@@ -296,6 +296,7 @@ namespace ERP_CONNECT
             if (bll.mLname != "")
             {
                 txteditcustomername.Text = bll.mLname;
+                interstate = bll.mCustomerStateID != bll.mStateID;
             }
             getnoofItems();
             // These clears run in every mode, after the receipt branch above filled the cheque
@@ -415,7 +416,7 @@ namespace ERP_CONNECT
                     if(count==0)
                     { 
                     cmd.Parameters.Clear();
-                    cmd.CommandText = "insert into customertable(Lname,Address,Phone,LID,StateID,GSTIN,GroupName,blnBank,currentbalance)values(@Lname,@Address,@Phone,'-200',@StateID,@GSTIN,'CUSTOMER','1','0')";
+                    cmd.CommandText = "insert into customertable(Lname,Address,Phone,LID,StateID,GSTIN,GroupName,blnBank,currentbalance)values(@Lname,@Address,@Phone,'-200',@StateID,@GSTIN,'CUSTOMER','0','0')";
                     // Single quotes are removed from name and address though the insert uses
                     // parameters, so a name like "O'Neil" is saved as "ONeil"; the duplicate check
                     // above used the unstripped name.
@@ -441,8 +442,8 @@ namespace ERP_CONNECT
                         flag = 3;
                         txteditcustomername.Text = bll.mLname;
                         txteditcustomername.SetSelection(txteditcustomername.Text.Length);
-                        // Shows the balance from shared state, which still holds the previously
-                        // picked customer's value; the new row itself starts at zero.
+                        // The new customer's balance starts at zero, as its row does.
+                        bll.mCurrentbalance = 0;
                         decimal rem = Convert.ToDecimal(bll.mCurrentbalance);
                         rem = Math.Round(rem, bll.decimalpoint);
                         pending.Visibility = Android.Views.ViewStates.Visible;

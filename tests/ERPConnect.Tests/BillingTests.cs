@@ -11,16 +11,18 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = phone.SignedIn(company, Phone.Sale.Concat(new[] { "dialog Cancel", "back", "tap btnsaveSale" }).ToArray());
+            var s = phone.SignedIn(company, Phone.Sale.Take(10).Concat(new[] { "type txtcashdisc 9.5", "type txtcashdisc", "tap btnSave", "dialog Cancel", "back", "tap btnsaveSale" }).ToArray());
 
             Assert.Contains("txtOrderNo TextView \"B1\"", s[8]);
             Assert.Contains("txtNetAmtSave TextView \"199.5\"", s[9]);
-            Assert.Contains("Do you want to print? [Yes] [Cancel]", s[10]);
-            Assert.Contains("TOAST: SAVED", s[11]);
-            Assert.Contains("txtNoOfItems Button \"0   Items\"", s[11]);
-            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[13]);
-            Assert.Contains("t23=\"BillAmount:199.5\"", s[13]);
-            Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B1' and MOP='CASH' and LedgerID=2001"));
+            Assert.Contains("txtNetAmtSave TextView \"190.0\"", s[10]);
+            Assert.Contains("txtNetAmtSave TextView \"199.5\"", s[11]);
+            Assert.Contains("Do you want to print? [Yes] [Cancel]", s[12]);
+            Assert.Contains("TOAST: SAVED", s[13]);
+            Assert.Contains("txtNoOfItems Button \"0   Items\"", s[13]);
+            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[15]);
+            Assert.Contains("t23=\"BillAmount:199.5\"", s[15]);
+            Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B1' and MOP='CASH' and LedgerID=2001 and CashDiscount=0"));
             Assert.Equal(2, company.Query("TESTCO", "select count(*) from tblAndroidSalesItem i join tblAndroidSales s on s.InvId=i.InvID where s.InvNo='B1'"));
             Assert.Equal(48.0, phone.Local("select qoh from itemtable where ItemID=21"));
             Assert.Equal(9.0, phone.Local("select qoh from itemtable where ItemID=22"));
@@ -33,13 +35,17 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSale", "pick lv 0" }).ToArray());
+            // The offline sale is opened after another offline list, then a sales return is begun.
+            var s = phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSaleReturn", "back",
+                "tap btnofflineSale", "pick lv 0", "back", "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart" }).ToArray());
             var after = phone.SignedIn(company, "tap btnUpdate", "tap btnofflineSale");
 
-            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[14]);
-            Assert.Contains("t23=\"BillAmount:199.5\"", s[14]);
-            Assert.Contains("[0] t1=\"OIL\" t2=\"Qty: 1\"", s[15]);
-            Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 2\"", s[15]);
+            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[16]);
+            Assert.Contains("t23=\"BillAmount:199.5\"", s[16]);
+            Assert.Contains("[0] t1=\"OIL\" t2=\"Qty: 1\"", s[17]);
+            Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 2\"", s[17]);
+            Assert.Contains("txtOrderNo TextView \"R1\"", s[24]);
+            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\" t2=\"Qty: 1\"", s[24]);
             Assert.Contains("TOAST: Sync Done", after[0]);
             Assert.Contains("lv ListView 0 rows", after[1]);
             Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B1'"));
@@ -50,15 +56,25 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
-            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Append("dialog Cancel").ToArray());
+            // After the sale a SALT line is held in CASH SALE's cart (_Id 3).
+            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart" }).ToArray());
 
-            var s = phone.SignedIn(company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes",
-                "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnupdatecart");
+            // In the opened sale: OIL deleted, PEN added (line _Id 3), PEN added again with + to quantity 2, and the sale saved.
+            var s = phone.SignedIn(company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes", "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnupdatecart",
+                "pick lv 0", "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnplus", "tap btnupdatecart", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+            var local = phone.Local("select TaxAmt || '|' || GrossAmt || '|' || TaxableAmt || '|' || CGSTTotal || '|' || SGSTTotal || '|' || IGSTTotal || '|' || BillAmt from TABLESALES where InvNo='B1'");
+            phone.SignedIn(company, "tap btnUpdate");
 
-            Assert.Contains("DIALOG \"EVSAVEL ERP CONNECT\": Are you sure you want to delete", s[3]);
+            Assert.Contains("DIALOG \"EVSAVEL ERP CONNECT\": Are you sure you want to delete OIL [Yes] [Cancel]", s[3]);
             Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\"", s[4]);
             Assert.Contains("txtHeading TextView \"OFFLINE SALES\"", s[8]);
-            Assert.Equal("PEN,SALT", phone.Local("select group_concat(ItemName) from (select ItemName from TABLESALESITEMTOSYNC where InvNo='B1' order by ItemName)"));
+            Assert.Contains("lv ListView 2 rows\n  [0] t1=\"PEN\" t2=\"Qty: 2\" t21=\"Rate: 10\" t23=\"Total:22.4\"\n  [1] t1=\"SALT\" t2=\"Qty: 2\"", s[15]);
+            Assert.Contains("txtNetAmtSave TextView \"64.4\"", s[16]);
+            // SALT 2 x 20 + 5% = 42, PEN 2 x 10 + 12% = 22.40: the header is 60 + 4.40 tax = 64.40.
+            Assert.Equal("4.4|60.0|60.0|2.2|2.2|0.0|64.4", local);
+            Assert.Equal(1L, phone.Local("select count(*) from TABLESALESITEM where LID=100 and ItemName='SALT'"));
+            Assert.Equal("64.4|4.4|60|2.2|2.2", company.Query("TESTCO", "select BillAmt || '|' || TaxAmt || '|' || GrossAmt || '|' || CGSTTotal || '|' || SGSTTotal from tblAndroidSales where InvNo='B1'"));
+            Assert.Equal("21:2|23:2", company.Query("TESTCO", "select group_concat(ItemId || ':' || Qty, '|') from (select ItemId, Qty from tblAndroidSalesItem order by ItemId)"));
         }
 
         [Fact]
@@ -122,11 +138,14 @@ namespace ERPConnect.Tests
             var stock = phone.SignedIn(company, "tap btnSettings", "check switchzerostock", "tap btnSaveSetting", "tap btnsales", "tap txteditcustomername",
                 "pick lv 1", "pick lv 0", "type txtqty 11", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave");
             var credit = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart",
-                "tap btnCart", "tap imgcartsave", "pick idspinnerMOP 1", "tap btnSave");
+                "tap btnCart", "tap imgcartsave", "pick idspinnerMOP 1", "tap btnSave", "pick idspinnerMOP 0", "tap btnSave", "dialog Cancel");
 
             Assert.Contains("TOAST: Insufficient stock for the Item :   <OIL> Please update stock", stock[11]);
             Assert.Contains("[0] t1=\"OIL\" t2=\"Qty: 11\"", stock[11]);
             Assert.Contains("TOAST: General Customers Cant Make Credit Transactions!", credit[8]);
+            // After the refusal CASH is chosen and Save saves the sale (SALT 20 + 5%).
+            Assert.Contains("Do you want to print? [Yes] [Cancel]", credit[10]);
+            Assert.Equal("CASH|21", company.Query("TESTCO", "select group_concat(MOP || '|' || BillAmt) from tblAndroidSales where LedgerID=100"));
             Assert.Equal(0L, phone.Local("select count(*) from TABLESALES"));
             Assert.Equal(10.0, phone.Local("select qoh from itemtable where ItemID=22"));
         }
@@ -148,18 +167,46 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
+        public void AnInterstateBillIsAllIgstAndAnOrdersDiscountAndLineEditKeepItsTotal()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+            company.Query("TESTCO", "UPDATE tblLedger SET StateID=33 WHERE LID=2001");
+
+            // An order: SALT 5 x 20 at 10% (90), OIL 2 x 150 (300); the OIL line edited to 3 (450). Then the sale.
+            var s = phone.SignedIn(company, new[] { "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 5", "type txtdiscper 10",
+                "tap btnupdatecart", "pick lv 0", "type txtqty 2", "tap btnupdatecart", "tap btnCart", "pick lv 1", "type txtqty 3", "tap btnupdatecart", "tap btnCart",
+                "tap imgcartsave", "dialog Cancel", "back" }.Concat(Phone.Sale).Append("dialog Cancel").ToArray());
+
+            Assert.Contains("txtBillAmount TextView \"390\"", s[10]);
+            Assert.Contains("txtqty EditText \"2\"", s[11]);
+            Assert.DoesNotContain("TOAST", s[11]);
+            Assert.Contains("txtBillAmount TextView \"540\"", s[14]);
+            Assert.Contains("[1] t1=\"OIL\" t2=\"Qty: 3\"", s[14]);
+            Assert.Equal(3.0, company.Query("TESTCO", "select qty from tblOrderAndtest where invno='O1' and itemid=22"));
+            // The sale to MEENA STORES, now of state 33: SALT 40 and OIL 150, both lines IGST 5%.
+            Assert.Contains("txttotalrateDisc TextView \"0\"", s[27]);
+            Assert.Contains("txtcgst TextView \"0\"", s[27]);
+            Assert.Contains("txtigst TextView \"9.5\"", s[27]);
+            Assert.Equal("9.5|0|0|199.5", company.Query("TESTCO", "select IGSTTotal || '|' || CGSTTotal || '|' || SGSTTotal || '|' || BillAmt from tblAndroidSales where InvNo='B1'"));
+            Assert.Equal("2|7.5", company.Query("TESTCO", "select group_concat(IGSTTaxAmt, '|') from (select IGSTTaxAmt from tblAndroidSalesItem where CGSTTaxAmt=0 and IGSTTaxPer=5 order by ItemId)"));
+        }
+
+        [Fact]
         public void ACustomerCreatedOnThePhoneIsChosenAndNotMadeTwice()
         {
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = phone.SignedIn(company, "tap btnsales", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer",
-                "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer");
+            // MEENA STORES (balance 100) is picked first.
+            var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 1", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009",
+                "tap imgsaveCustomer", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer");
 
-            Assert.Contains("txteditcustomername EditText \"RAJ STORES\"", s[4]);
-            Assert.DoesNotContain("DIALOG", s[4]);
-            Assert.Contains("TOAST: User already exists", s[8]);
-            Assert.Equal(1L, phone.Local("select count(*) from customertable where Lname='RAJ STORES' and LID=-200 and GroupName='CUSTOMER'"));
+            Assert.Contains("txteditcustomername EditText \"RAJ STORES\"", s[6]);
+            Assert.Contains("txtpend EditText \"Current Balance : 0\"", s[6]);
+            Assert.DoesNotContain("DIALOG", s[6]);
+            Assert.Contains("TOAST: User already exists", s[10]);
+            Assert.Equal(1L, phone.Local("select count(*) from customertable where Lname='RAJ STORES' and LID=-200 and GroupName='CUSTOMER' and blnBank='0'"));
         }
 
         [Fact]
