@@ -692,11 +692,13 @@ namespace ERP_CONNECT
         }
         /// <summary>
         /// Back always goes to headingactivity and finishes this screen, whatever the cart holds.
+        /// It ends the cart mode as a save does, so the next list tap is not taken for a cart line.
         /// </summary>
         public override void OnBackPressed()
         {
             try
             {
+                bll.viewcart = "0";
                 Intent intent = new Intent(this, typeof(headingactivity));
                 Finish();
                 StartActivity(intent);

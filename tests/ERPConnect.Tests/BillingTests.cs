@@ -35,20 +35,21 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            // The offline sale is opened after another offline list, then a sales return is begun.
+            // The offline sale is opened after another offline list and a cart left unsaved, then a sales return is begun.
             var s = phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnofflineSaleReturn", "back",
+                "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "back",
                 "tap btnofflineSale", "pick lv 0", "back", "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart" }).ToArray());
             // A second sale (B2) and an order (O1) go up with it: the order's number must not set the sales counter back.
             phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "back", "tap btnOrder", "tap txteditcustomername",
                 "pick lv 1", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Cancel" }).ToArray());
             var after = phone.SignedIn(company, new[] { "tap btnUpdate", "tap btnofflineSale", "back" }.Concat(Phone.Sale.Take(9)).ToArray());
 
-            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[16]);
-            Assert.Contains("t23=\"BillAmount:199.5\"", s[16]);
-            Assert.Contains("[0] t1=\"OIL\" t2=\"Qty: 1\"", s[17]);
-            Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 2\"", s[17]);
-            Assert.Contains("txtOrderNo TextView \"R1\"", s[24]);
-            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\" t2=\"Qty: 1\"", s[24]);
+            Assert.Contains("[0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[23]);
+            Assert.Contains("t23=\"BillAmount:199.5\"", s[23]);
+            Assert.Contains("[0] t1=\"OIL\" t2=\"Qty: 1\"", s[24]);
+            Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 2\"", s[24]);
+            Assert.Contains("txtOrderNo TextView \"R1\"", s[31]);
+            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\" t2=\"Qty: 1\"", s[31]);
             Assert.Contains("TOAST: Sync Done", after[0]);
             Assert.Contains("lv ListView 0 rows", after[1]);
             Assert.Contains("txtOrderNo TextView \"B3\"", after[11]);
