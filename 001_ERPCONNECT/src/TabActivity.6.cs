@@ -425,6 +425,7 @@ namespace ERP_CONNECT
                         // returns early and leaves mviewVchID empty.
                         flag = 1;
                         txteditcustomername.Text = bll.mLname;
+                        flag = 0;
                         try
                         {
                             bll.msyncsale = "2";
@@ -532,6 +533,8 @@ namespace ERP_CONNECT
                                 }
                                 FloodCessInclusive = Convert.ToInt16(Model6Returnss[e.Position].FloodCessInclusive.ToString());
                                 Batchunique = Model6Returnss[e.Position].BatchUnique.ToString();
+                                MRP = Convert.ToDecimal(Model6Returnss[e.Position].mrp.ToString());
+                                hsncode = Model6Returnss[e.Position].hsncode.ToString();
                                
                                 using (SqliteCommand cmd2 = bll.connection.CreateCommand())
                                 {

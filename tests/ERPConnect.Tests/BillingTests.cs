@@ -67,9 +67,9 @@ namespace ERPConnect.Tests
             // After the sale a SALT line is held in CASH SALE's cart (_Id 3).
             phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart" }).ToArray());
 
-            // In the opened sale: OIL deleted, PEN added (line _Id 3), PEN added again with + to quantity 2, and the sale saved.
+            // In the opened sale: OIL deleted, PEN added (line _Id 3), PEN added again with quantity 2 typed, and the sale saved.
             var s = phone.SignedIn(company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes", "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnupdatecart",
-                "pick lv 0", "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnplus", "tap btnupdatecart", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+                "pick lv 0", "tap btnAdd", "pick tabs 1", "pick lv 0", "type txtqty 2", "tap btnupdatecart", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Cancel");
             var local = phone.Local("select TaxAmt || '|' || GrossAmt || '|' || TaxableAmt || '|' || CGSTTotal || '|' || SGSTTotal || '|' || IGSTTotal || '|' || BillAmt from TABLESALES where InvNo='B1'");
             phone.SignedIn(company, "tap btnUpdate");
 
@@ -82,7 +82,8 @@ namespace ERPConnect.Tests
             Assert.Equal("4.4|60.0|60.0|2.2|2.2|0.0|64.4", local);
             Assert.Equal(1L, phone.Local("select count(*) from TABLESALESITEM where LID=100 and ItemName='SALT'"));
             Assert.Equal("64.4|4.4|60|2.2|2.2", company.Query("TESTCO", "select BillAmt || '|' || TaxAmt || '|' || GrossAmt || '|' || CGSTTotal || '|' || SGSTTotal from tblAndroidSales where InvNo='B1'"));
-            Assert.Equal("21:2|23:2", company.Query("TESTCO", "select group_concat(ItemId || ':' || Qty, '|') from (select ItemId, Qty from tblAndroidSalesItem order by ItemId)"));
+            // Each line keeps its own MRP: SALT 22, PEN 12.
+            Assert.Equal("21:2:22|23:2:12", company.Query("TESTCO", "select group_concat(ItemId || ':' || Qty || ':' || mrp, '|') from (select ItemId, Qty, mrp from tblAndroidSalesItem order by ItemId)"));
         }
 
         [Fact]
