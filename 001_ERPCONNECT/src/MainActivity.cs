@@ -72,7 +72,7 @@ namespace ERP_CONNECT
 
             // Two handlers are attached to ok. This anonymous one is added first, so it runs
             // before ok_Click on every tap. When cloud name, client ID and mobile are all filled,
-            // its first branch does nothing and ok_Click does the work.
+            // its first branch does nothing and ok_Click does the work; otherwise ok_Click returns.
             ok.Click += delegate (object e, EventArgs s)
             {
                 try
@@ -136,6 +136,10 @@ namespace ERP_CONNECT
 
         private async void ok_Click(object sender, EventArgs e)
         {
+            if (txtcloudname.Text == "" || txtclientid.Text == "" || txtmobile.Text == "")
+            {
+                return;
+            }
             try
             {
 
@@ -159,7 +163,7 @@ namespace ERP_CONNECT
                     {
                         ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.ReadPhoneState }, 1);
                     }
-                    if (CheckSelfPermission(Android.Manifest.Permission.ReadPhoneState) == Permission.Granted || Build.VERSION.SdkInt != BuildVersionCodes.Kitkat || Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
+                    if (CheckSelfPermission(Android.Manifest.Permission.ReadPhoneState) == Permission.Granted || Build.VERSION.SdkInt == BuildVersionCodes.Kitkat || Build.VERSION.SdkInt == BuildVersionCodes.LollipopMr1)
                     {
                         TelephonyManager telephonyManager = (TelephonyManager)GetSystemService(Context.TelephonyService);
                         var tm = "";
@@ -254,8 +258,8 @@ namespace ERP_CONNECT
             catch (System.Exception a)
             {
                 // The dialog is dismissed here too, so a failed rebuild does not leave the screen
-                // blocked.
-                progressDialog.Dismiss();
+                // blocked. It is not there yet when the failure comes before it is shown.
+                progressDialog?.Dismiss();
                 Toast.MakeText(this, a.Message, ToastLength.Long).Show();
             }
         }
@@ -295,7 +299,7 @@ namespace ERP_CONNECT
                 }
                 catch (System.Exception e)
                 {
-                    Toast.MakeText(this, e.Message, ToastLength.Long).Show();
+                    RunOnUiThread(() => Toast.MakeText(this, e.Message, ToastLength.Long).Show());
                 }
 
             });
@@ -392,7 +396,7 @@ namespace ERP_CONNECT
         {
             try
             {   //for redmi device
-                if (Build.VERSION.SdkInt != BuildVersionCodes.Lollipop || Build.VERSION.SdkInt != BuildVersionCodes.Kitkat || Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
+                if (Build.VERSION.SdkInt != BuildVersionCodes.Lollipop && Build.VERSION.SdkInt != BuildVersionCodes.Kitkat && Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
                 {
                     if (CheckSelfPermission(Android.Manifest.Permission.Internet) != Permission.Granted)
                     {
@@ -401,7 +405,7 @@ namespace ERP_CONNECT
 
                 }
 
-                if (Build.VERSION.SdkInt != BuildVersionCodes.Lollipop || Build.VERSION.SdkInt != BuildVersionCodes.Kitkat || Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
+                if (Build.VERSION.SdkInt != BuildVersionCodes.Lollipop && Build.VERSION.SdkInt != BuildVersionCodes.Kitkat && Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
                 {
 
                     if (CheckSelfPermission(Android.Manifest.Permission.AccessNetworkState) != Permission.Granted)
@@ -477,7 +481,7 @@ namespace ERP_CONNECT
 
         /// <summary>
         /// This replaces the saved login. The row is deleted first, so LOGINTABLE holds at most one
-        /// row afterwards. Any failure is swallowed and the sync continues.
+        /// row afterwards. A failure is passed on to sync, which stops and shows it.
         /// </summary>
         public void save1()
         {
@@ -526,9 +530,9 @@ namespace ERP_CONNECT
 
                 }
             }
-            catch (System.Exception a)
+            catch (System.Exception)
             {
-                string c = a.Message;
+                throw;
             }
         }
         public void devicename()
@@ -542,7 +546,7 @@ namespace ERP_CONNECT
                     ActivityCompat.RequestPermissions(this, new string[] { Android.Manifest.Permission.ReadPhoneState }, 1);
                 }
 
-                if (CheckSelfPermission(Android.Manifest.Permission.ReadPhoneState) == Permission.Granted || Build.VERSION.SdkInt != BuildVersionCodes.Kitkat || Build.VERSION.SdkInt != BuildVersionCodes.LollipopMr1)
+                if (CheckSelfPermission(Android.Manifest.Permission.ReadPhoneState) == Permission.Granted || Build.VERSION.SdkInt == BuildVersionCodes.Kitkat || Build.VERSION.SdkInt == BuildVersionCodes.LollipopMr1)
                 {
                     phnNo = telephonyManager.Line1Number;
                 }

@@ -30,7 +30,7 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
-        public void AnUnknownClientIsRefusedAndTheScreenStays()
+        public void AnUnknownClientOrAnEmptyMobileIsRefusedAndTheScreenStays()
         {
             using var company = new Company();
             using var phone = new Phone();
@@ -42,6 +42,11 @@ namespace ERPConnect.Tests
             Assert.Contains("TOAST: Company Not Available", screens[5]);
             Assert.StartsWith("[MainActivity]", screens[5]);
             Assert.DoesNotContain("spinner1 ", screens[5]);
+
+            var empty = phone.Run(Phone.Registration(company).Where(line => !line.StartsWith("type txtmobile")).ToArray());
+
+            Assert.Contains("TOAST: Check CloudDetails , ClientID & MobileNumber", empty[5]);
+            Assert.StartsWith("[MainActivity]", empty[5]);
         }
 
         [Fact]
@@ -53,7 +58,7 @@ namespace ERPConnect.Tests
             string device = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_";
             company.Query("TESTCO", "INSERT INTO tblAndroidSettings (Footer, IMEI) VALUES ('AGAIN', @p0)", device);
 
-            // Mobile and e-mail left empty: OK's first handler finishes the screen, ok_Click still shows its progress and downloads.
+            // Mobile and e-mail left empty: OK's first handler opens sign-in with the saved login and data; ok_Click downloads nothing.
             var screens = phone.Run("menu 1", "tap delete", "type txtcloudname " + company.CloudName, "type txtclientid 2002",
                 "tap select", "pick spinner1 0", "tap ok");
 
@@ -67,7 +72,8 @@ namespace ERPConnect.Tests
             Assert.StartsWith("[loginactivity]", screens[7]);
             Assert.Contains("header TextView \"TESTCO\"", screens[7]);
             Assert.DoesNotContain("CRASH", screens[7]);
-            Assert.Contains("\"Footer\": \"AGAIN\"", phone.Preferences);
+            Assert.Equal("5550100", phone.Local("select mobile from LOGINTABLE"));
+            Assert.DoesNotContain("AGAIN", phone.Preferences);
         }
     }
 }
