@@ -172,7 +172,7 @@ namespace ERP_CONNECT
 
                 catch (System.Exception e)
                 {
-                    Toast.MakeText(this, e.Message, ToastLength.Long).Show();
+                    RunOnUiThread(() => Toast.MakeText(this, e.Message, ToastLength.Long).Show());
                 }
 
             });
@@ -503,7 +503,6 @@ namespace ERP_CONNECT
                             this.Finish();
                             StartActivity(intent);
                             username = false;
-                            bll.mPrivilage = "";
                         }
                         else
                         {

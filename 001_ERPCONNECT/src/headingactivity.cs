@@ -329,6 +329,11 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+            }
+            finally
+            {
+                bll.connection.Close();
             }
         }
 

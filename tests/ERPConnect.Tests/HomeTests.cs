@@ -57,6 +57,11 @@ namespace ERPConnect.Tests
                 Assert.Contains("txt" + field, summary);
             Assert.Contains("txtcom TextView \"TESTCO\"", summary);
             Assert.StartsWith("[loginactivity]", screens[1]);
+
+            // The summary closed with back: the home screen's next job opens the local database again.
+            var again = phone.SignedIn(company, "tap btnrefresh", "back", "tap btnofflineSale");
+            Assert.Contains("txtHeading TextView \"OFFLINE SALES\"", again[2]);
+            Assert.DoesNotContain("TOAST", again[2]);
         }
 
         [Fact]
