@@ -197,7 +197,7 @@ namespace ERP_CONNECT
         }
         public SqlDataReader viewcategoryupdate(string cloud, string code,string cid)
         {
-            SqlDataReader dr = read3("select CategoryID,Category from tblCategories where CategoryID not in(" + cid + ")  order by LName", cloud, code);
+            SqlDataReader dr = read3("select CategoryID,Category from tblCategories where CategoryID not in(" + cid + ")  order by Category", cloud, code);
             return dr;
         }
         public SqlDataReader viewitemupdate(string cloud, string code,string itemid)
@@ -471,10 +471,10 @@ namespace ERP_CONNECT
                     "FROM          tblVchType AS tblVchType_1 WHERE      (ParentID = 3))) AND (InvDate  ='" + DateTime.Now.ToString("dd-MMM-yyyy") + "') " +
                     "UNION  " +
                     "SELECT   'Cashreceipt' as Particulars,  isnull(SUM(amount),0) AS Expr1" +
-                    " FROM         tblAndroidNotes WHERE     (transType = 'CASH') and vchtypeid="+ mAccountsVchtypeIDs +" " +
+                    " FROM         tblAndroidNotes WHERE     (transType = 'CASH') and vchtypeid="+ mAccountsVchtypeIDs +" AND (CONVERT(date, VchDate) ='" + DateTime.Now.ToString("dd-MMM-yyyy") + "') " +
                     "UNION  " +
                     "SELECT   'BankReceipt' as Particulars , isnull(SUM(amount),0) AS Expr1 " +
-                    "FROM         tblAndroidNotes WHERE     (transType <> 'CASH') and vchtypeid=" + mAccountsVchtypeIDs, cloud, code);
+                    "FROM         tblAndroidNotes WHERE     (transType <> 'CASH') and vchtypeid=" + mAccountsVchtypeIDs + " AND (CONVERT(date, VchDate) ='" + DateTime.Now.ToString("dd-MMM-yyyy") + "')", cloud, code);
             }
             return dr;
         }
@@ -499,10 +499,10 @@ namespace ERP_CONNECT
                     "FROM          tblVchType AS tblVchType_1 WHERE      (ParentID = 3))) AND (InvDate BETWEEN CONVERT(DATETIME, '" + fromdate + "', 102) AND CONVERT(DATETIME, '" + todate + "', 102))" +
                     "UNION  " +
                     "SELECT   'Cashreceipt' as Particulars,  isnull(SUM(amount),0) AS Expr1" +
-                    " FROM         tblAndroidNotes WHERE     (transType = 'CASH') and vchtypeid=" + mAccountsVchtypeIDs + " " +
+                    " FROM         tblAndroidNotes WHERE     (transType = 'CASH') and vchtypeid=" + mAccountsVchtypeIDs + " AND (CONVERT(date, VchDate) BETWEEN CONVERT(DATETIME, '" + fromdate + "', 102) AND CONVERT(DATETIME, '" + todate + "', 102)) " +
                     "UNION  " +
                     "SELECT   'BankReceipt' as Particulars , isnull(SUM(amount),0) AS Expr1 " +
-                    "FROM         tblAndroidNotes WHERE     (transType <> 'CASH') and vchtypeid=" + mAccountsVchtypeIDs, cloud, code);
+                    "FROM         tblAndroidNotes WHERE     (transType <> 'CASH') and vchtypeid=" + mAccountsVchtypeIDs + " AND (CONVERT(date, VchDate) BETWEEN CONVERT(DATETIME, '" + fromdate + "', 102) AND CONVERT(DATETIME, '" + todate + "', 102))", cloud, code);
             return dr;
         }
         public SqlDataReader viewonlineorder(string cloud, string code)

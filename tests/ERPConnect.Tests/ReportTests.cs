@@ -11,11 +11,11 @@ namespace ERPConnect.Tests
     {
         static string Day(int days) => DateTime.Today.AddDays(days).ToString("dd-MM-yyyy");
 
-        /// <summary>Uploaded cash and credit sales (today, and a cash sale 3 days ago) and a cash receipt.</summary>
+        /// <summary>Uploaded cash and credit sales (today, and a cash sale 3 days ago) and cash receipts (today, and 3 days ago at this hour).</summary>
         static void Uploads(Company company)
         {
             company.Query("TESTCO", "INSERT INTO tblAndroidSales (InvId, InvNo, InvDate, MOP, VchTypeID, BillAmt) VALUES (1, 'B1', CONVERT(date, GETDATE()), 'CASH', 11, 120), (2, 'B2', CONVERT(date, GETDATE()), 'CREDIT', 11, 80), (3, 'B3', DATEADD(day, -3, CONVERT(date, GETDATE())), 'CASH', 11, 999)");
-            company.Query("TESTCO", "INSERT INTO tblAndroidNotes (VchNo, VchDate, amount, VchTypeID, TransType) VALUES ('C1', CONVERT(date, GETDATE()), 300, 14, 'CASH')");
+            company.Query("TESTCO", "INSERT INTO tblAndroidNotes (VchNo, VchDate, amount, VchTypeID, TransType) VALUES ('C1', CONVERT(date, GETDATE()), 300, 14, 'CASH'), ('C0', DATEADD(day, -3, GETDATE()), 500, 14, 'CASH')");
         }
 
         /// <summary>The exported pdf/Report.pdf as text, blanks collapsed.</summary>
@@ -46,7 +46,8 @@ namespace ERPConnect.Tests
             Assert.Contains("txtParticulars TextView \"Total Cash  : \"\ntxttotal TextView \"420\"", screens[1]);
             Assert.Contains("txtToDate EditText \"" + DateTime.Today.AddDays(-3).ToString("dd-MMM-yyyy") + "\"", screens[5]);
             Assert.Contains("tt1=\"CashSales\" tt4=\"999\"", screens[6]);
-            Assert.Contains("txttotal TextView \"1299\"", screens[6]);
+            Assert.Contains("tt1=\"Cashreceipt\" tt4=\"500\"", screens[6]);
+            Assert.Contains("txttotal TextView \"1499\"", screens[6]);
         }
 
         [Fact]
