@@ -24,7 +24,7 @@ namespace ERP_CONNECT
         {
 
             string str = @"Data Source=" + cloud + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
-            SqlConnection con = new SqlConnection(str);
+            using SqlConnection con = new SqlConnection(str);
             SqlCommand cmd = new SqlCommand(s);
             cmd.Connection = con;
             con.Open();
@@ -61,7 +61,7 @@ namespace ERP_CONNECT
         public int insert(string spname, string[] param, string[] values, string cloud, string database)
         {
             string str = @"Data Source=" + cloud + ";Initial Catalog=" + database + ";User ID=sa;Password=YOUR_PASSWORD";
-            SqlConnection con = new SqlConnection(str);
+            using SqlConnection con = new SqlConnection(str);
             SqlCommand cmd = new SqlCommand(spname);
             cmd.Connection = con;
             con.Open();
@@ -79,7 +79,7 @@ namespace ERP_CONNECT
 
         public int insert1(string spname, string[] param, string[] values)
         {
-            SqlConnection con = new SqlConnection(str);
+            using SqlConnection con = new SqlConnection(str);
             SqlCommand cmd = new SqlCommand(spname);
             cmd.Connection = con;
             con.Open();
@@ -109,6 +109,7 @@ namespace ERP_CONNECT
 
         public DataSet DL_datasetfilling(string s, string cloud, string clientid)
         {
+            string str = @"Data Source=" + cloud + ";Initial Catalog=" + clientid + ";User ID=sa;Password=YOUR_PASSWORD";
             SqlConnection con = new SqlConnection(str);
             SqlCommand cmd = new SqlCommand(s);
             cmd.Connection = con;
