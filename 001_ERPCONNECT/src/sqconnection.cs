@@ -36,7 +36,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from usertable";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -86,7 +86,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from categorytable";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -129,7 +129,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from customertable";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -180,7 +180,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from TABLECOMPANY";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -228,7 +228,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from itemtable";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -319,7 +319,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from vouchertable";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -366,7 +366,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from TABLEVWSTOCKQTY";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -441,7 +441,7 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "SELECT count(_Id) as count from TABLEAPPSETTINGS";
                     SqliteDataReader readercnt = cmd.ExecuteReader();
-                    int i = Convert.ToInt16(readercnt["count"].ToString());
+                    int i = Convert.ToInt32(readercnt["count"].ToString());
                     cmd.Dispose();
                     bll.connection.Close();
 
@@ -628,7 +628,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@IGSTTotal", reader["IGSTTotal"].ToString());
                                 objCMD.ExecuteNonQuery();
 
-                                InvId = Convert.ToInt16(reader["sinvid"].ToString()); ;
+                                InvId = Convert.ToInt64(reader["sinvid"].ToString()); ;
                             }
                             catch (Exception ex)
                             {
@@ -824,7 +824,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@invno", reader["OrderNo"].ToString());
                                 objCMD.ExecuteNonQuery();
                               
-                                InvId = Convert.ToInt16(reader["_Id"].ToString()); ;
+                                InvId = Convert.ToInt64(reader["_Id"].ToString()); ;
                                 OrderNo = reader["OrderNo1"].ToString();
                                 vid = reader["VchID"].ToString();
                                 myList.Add(OrderNo + "@" + vid);
@@ -998,7 +998,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@TransType", reader["Transtype"].ToString());
                                 objCMD.Parameters.AddWithValue("@ChequeStatus", ChqStatus.ToString());
                                 objCMD.ExecuteNonQuery();
-                                InvId = Convert.ToInt16(reader["_VchId"].ToString()); ;
+                                InvId = Convert.ToInt64(reader["_VchId"].ToString()); ;
                                 using (SqliteCommand cmd1 = bll.connection.CreateCommand())
                                 {
                                     cmd1.CommandText = "delete from TABLERECEIPT where _VchID=@VchID";
@@ -1068,9 +1068,9 @@ namespace ERP_CONNECT
                     n = s.ToString();
                 }
                 bll.mOrderNo = n;
-                if (Convert.ToInt16(n) < Convert.ToInt16(bll.mOrderNo))
+                if (Convert.ToInt64(n) < Convert.ToInt64(bll.mOrderNo))
                 {
-                    n = (Convert.ToInt16(bll.mOrderNo) + 1).ToString();
+                    n = (Convert.ToInt64(bll.mOrderNo) + 1).ToString();
                 }
 
                 using (SqliteCommand cmd = bll.connection.CreateCommand())
@@ -1236,7 +1236,7 @@ namespace ERP_CONNECT
                         {
                             taxmode = 3;
                         }
-                        else
+                        else if (reader["KeyName"].ToString() == "APPTAXMODE")
                         {
                             taxmode = 4;
                         }
@@ -1267,7 +1267,7 @@ namespace ERP_CONNECT
 
                     while (reader.Read())
                     {
-                        obj.sdata.Add(new spinnerdata { Name = reader["batchcode"].ToString(), Id = Convert.ToInt16(reader["_id"].ToString()) });
+                        obj.sdata.Add(new spinnerdata { Name = reader["batchcode"].ToString(), Id = Convert.ToInt64(reader["_id"].ToString()) });
                     }
                     cmd.Dispose();
                     bll.connection.Close();

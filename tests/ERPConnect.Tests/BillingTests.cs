@@ -109,6 +109,9 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
+            // The phone has held 40000 order lines before, so the new line's _Id is past the Int16 range.
+            phone.Run(Phone.Registration(company));
+            phone.Local("INSERT INTO sqlite_sequence (name, seq) VALUES ('OrderTable', 40000)");
 
             var s = phone.SignedIn(company, "network off", "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "tap btnupdatecart",
                 "tap btnCart", "tap imgcartsave", "dialog Cancel", "back", "tap btnofflineOrder", "pick lv 0");

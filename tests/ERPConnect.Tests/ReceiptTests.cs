@@ -53,6 +53,9 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
+            // The phone has held 40000 receipts before, so the new receipt's _VchID is past the Int16 range.
+            phone.Run(Phone.Registration(company));
+            phone.Local("INSERT INTO sqlite_sequence (name, seq) VALUES ('TABLERECEIPT', 40000)");
 
             var screens = phone.SignedIn(company, new[] { "network off" }.Concat(Receipt("250.00", Bank)).Concat(new[] { "dialog Cancel", "back", "network on", "tap btnUpdate" }).ToArray());
 
