@@ -163,6 +163,7 @@ namespace ERP_CONNECT
                         l3.Visibility = ViewStates.Gone;
                         row.FindViewById<TextView>(Resource.Id.t0).Text = CartViewModels[position].id;
                         row.FindViewById<TextView>(Resource.Id.t3).Text = CartViewModels[position].Name;
+                        row.FindViewById<TextView>(Resource.Id.t2).Visibility = ViewStates.Visible;
                         row.FindViewById<TextView>(Resource.Id.t2).Text = CartViewModels[position].itemid;
                     }
                     else if (CartViewModels[position].itemid == "qoh")

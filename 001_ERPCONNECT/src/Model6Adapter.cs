@@ -34,6 +34,11 @@ namespace ERP_CONNECT
         List<Model6Returns> Model6Returnss;
         Android.App.AlertDialog.Builder builder;
         Android.App.Dialog dialog;
+        /// <summary>
+        /// The picture tap handler last attached to each row, so a recycled row drops the handler
+        /// of the product it showed before.
+        /// </summary>
+        Dictionary<View, EventHandler> picClicks = new Dictionary<View, EventHandler>();
 
         public Model6Adapter(Context Context, int NoteListRowId,
           List<Model6Returns> Model6ReturnsS)
@@ -65,6 +70,9 @@ namespace ERP_CONNECT
                 vi = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
                 v = vi.Inflate(Resource.Layout.Product, parent, false);
             }
+            EventHandler oldClick;
+            if (picClicks.TryGetValue(v, out oldClick))
+                v.FindViewById<ImageButton>(Resource.Id.Model6Pic).Click -= oldClick;
         
             v.FindViewById<TextView>(Resource.Id.Model6Name).Text = Model6Returnss[position].Name;
             v.FindViewById<TextView>(Resource.Id.Model6Address).Text = "Tax: " + Model6Returnss[position].tax;
@@ -96,7 +104,7 @@ namespace ERP_CONNECT
                     Imgbutton.SetAdjustViewBounds(true);
                     // The handler captures position and parent, so a tap decodes that row's
                     // picture again rather than reusing the shared bll.bitmap.
-                    Imgbutton.Click += delegate
+                    Imgbutton.Click += picClicks[v] = delegate
                     {
                         using (var streams = new MemoryStream(Model6Returnss[position].picData))
                         {

@@ -386,6 +386,8 @@ namespace ERP_CONNECT
                             j += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
                         }
                     }
+                    else
+                        i += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
                 }
                 printBuilder.Append("\n");
                 printBuilder.Append("_____________________________________________________________________________");
@@ -798,6 +800,7 @@ namespace ERP_CONNECT
                     txtcolumnheader1.Text = ("ITEM").ToString();
                     txtcolumnheader2.Text = "QTY";
                     txtcolumnheader3.Text = "AMOUNT";
+                    txtcolumnheader3.Visibility = ViewStates.Visible;
                 }
 
             }
@@ -826,6 +829,7 @@ namespace ERP_CONNECT
                     }
                     txtcolumnheader1.Text = ("ITEM").ToString();
                     txtcolumnheader2.Text = "QTY";
+                    txtcolumnheader2.Visibility = ViewStates.Visible;
                     txtcolumnheader3.Visibility = ViewStates.Gone;
                     ((Component)cmd).Dispose();
                     ((DbConnection)bll.connection).Close();
@@ -874,6 +878,7 @@ namespace ERP_CONNECT
                     txtcolumnheader1.Text = ("PARTICULARS").ToString();
                     txtcolumnheader2.Visibility = ViewStates.Gone;
                     txtcolumnheader3.Text = "AMOUNT";
+                    txtcolumnheader3.Visibility = ViewStates.Visible;
                     ((Component)cmd).Dispose();
                     ((DbConnection)bll.connection).Close();
 
@@ -887,6 +892,7 @@ namespace ERP_CONNECT
                     txtcolumnheader1.Text = "CATEGORY";
                     txtcolumnheader2.Text = "QTY";
                     txtcolumnheader3.Text = "AMOUNT";
+                    txtcolumnheader3.Visibility = ViewStates.Visible;
                 }
             }
             else if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() == "Sales Day Book")
@@ -950,6 +956,7 @@ namespace ERP_CONNECT
 
                     }
                 }
+                dr.Close();
             }
             // The adapter is rebuilt on every load so the list shows the newly filled
             // CartViewModels.

@@ -59,12 +59,8 @@ namespace ERP_CONNECT
         public string PrimaryCCIDS { get; set; }
         [MaxLength(30)]
         public int AutoNum { get; set; }
-        /// <summary>
-        /// Being an int, this phone field holds only numbers up to 2,147,483,647. It cannot keep
-        /// leading zeros or a '+' prefix.
-        /// </summary>
         [MaxLength(30)]
-        public int partyPhone { get; set; }
+        public string partyPhone { get; set; }
         [MaxLength(30)]
         public string partyName { get; set; }
         [MaxLength(30)]

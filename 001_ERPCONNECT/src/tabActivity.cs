@@ -458,13 +458,15 @@ namespace ERP_CONNECT
                     bll.connection.Close();
                 }
                 // Runs after both the insert and the duplicate toast; on an exception the dialog
-                // stays open and the error is dropped.
+                // stays open and the error is shown.
                 dialog.Cancel();
 
             }
             catch (Exception x)
             {
                 var msg = x.Message;
+                bll.connection.Close();
+                Toast.MakeText(this, msg, ToastLength.Long).Show();
             }
         }
 
@@ -508,8 +510,7 @@ namespace ERP_CONNECT
             var item = CusList.GetItemAtPosition(e.Position);
 
             bll.mLname = obj.sdataCustomer[e.Position].Name;
-            // Convert.ToInt16 limits ledger IDs to -32768..32767; a larger code throws.
-            bll.mLID = Convert.ToInt16(obj.sdataCustomer[e.Position].Code.ToString());
+            bll.mLID = Convert.ToInt32(obj.sdataCustomer[e.Position].Code.ToString());
 
             // The GSTIN is read from the ccid member of the list item.
             bll.mGSTIN = obj.sdataCustomer[e.Position].ccid.ToString();

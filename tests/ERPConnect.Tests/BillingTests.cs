@@ -206,16 +206,20 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
+            company.Query("TESTCO", "INSERT INTO tblLedger (LID, LName, Address, Phone, StateID, Fax, GroupName, blnBank, currentbalance, ActiveStatus) VALUES (40001, 'ZEN STORES', '', '', 32, '', 'CUSTOMER', 0, 100, 1)");
 
-            // MEENA STORES (balance 100) is picked first.
-            var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 1", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009",
-                "tap imgsaveCustomer", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 9000000009", "tap imgsaveCustomer");
+            // ZEN STORES (code 40001, balance 100) is picked first; RAJ STORES' phone has a leading zero and a sale to it is saved offline.
+            var s = phone.SignedIn(company, "network off", "tap btnsales", "tap txteditcustomername", "pick lv 2", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 09000000009",
+                "tap imgsaveCustomer", "tap btnAddUser", "type txtLedgername RAJ STORES", "type txtContact 09000000009", "tap imgsaveCustomer",
+                "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel");
 
-            Assert.Contains("txteditcustomername EditText \"RAJ STORES\"", s[6]);
-            Assert.Contains("txtpend EditText \"Current Balance : 0\"", s[6]);
-            Assert.DoesNotContain("DIALOG", s[6]);
-            Assert.Contains("TOAST: User already exists", s[10]);
+            Assert.Contains("txtpend EditText \"Current Balance : 100\"", s[3]);
+            Assert.Contains("txteditcustomername EditText \"RAJ STORES\"", s[7]);
+            Assert.Contains("txtpend EditText \"Current Balance : 0\"", s[7]);
+            Assert.DoesNotContain("DIALOG", s[7]);
+            Assert.Contains("TOAST: User already exists", s[11]);
             Assert.Equal(1L, phone.Local("select count(*) from customertable where Lname='RAJ STORES' and LID=-200 and GroupName='CUSTOMER' and blnBank='0'"));
+            Assert.Equal("09000000009", phone.Local("select partyPhone from TABLESALES where partyName='RAJ STORES'"));
         }
 
         [Fact]

@@ -77,6 +77,10 @@ namespace ERPConnect.Tests
             Assert.Contains("No ItemName Qty Amount", pdf);
             Assert.Contains("1 O1 1 149.75 2 S1 5 100", pdf);
             Assert.Contains("TotalQty : 6", pdf);
+
+            // The Stock On Device PDF sums its quantities (OIL 10, SALT 50).
+            phone.SignedIn(company, "tap imgbtnreport", "pick idtab 4", "tap fab");
+            Assert.Contains("TotalQty : 60", Pdf(phone));
         }
 
         [Fact]
