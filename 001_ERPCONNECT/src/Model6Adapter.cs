@@ -122,12 +122,13 @@ namespace ERP_CONNECT
                             Imgclose.Click += Imgclose_Click;
 
                             image.SetImageBitmap(bll.bitmap);
-                            // bll.ImgId is set to 1 while a popup is open and reset to 0 on close,
-                            // so further taps do not stack dialogs.
+                            // bll.ImgId is set to 1 while a popup is open and reset to 0 when it
+                            // closes in any way, so further taps do not stack dialogs.
                             if (bll.ImgId != 1)
                             {
                                 dialog = builder.Create();
                                 dialog = builder.Show();
+                                dialog.DismissEvent += delegate { bll.ImgId = 0; };
                                 bll.ImgId = 1;
                             }
                         }

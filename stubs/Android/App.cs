@@ -83,9 +83,11 @@ namespace Android.App
 
         public void Show() => Device.ShowDialog(this);
 
-        public void Dismiss() => Device.DismissDialog(this);
+        public event EventHandler DismissEvent;
 
-        public void Cancel() => Device.DismissDialog(this);
+        public void Dismiss() { if (Device.DismissDialog(this)) DismissEvent?.Invoke(this, EventArgs.Empty); }
+
+        public void Cancel() => Dismiss();
 
         internal virtual string Title => "";
         internal virtual string Message => "";

@@ -176,9 +176,9 @@ namespace Android.StandIn
                 if (!dialogs.Contains(dialog)) dialogs.Add(dialog);
         }
 
-        internal static void DismissDialog(Dialog dialog)
+        internal static bool DismissDialog(Dialog dialog)
         {
-            lock (gate) dialogs.Remove(dialog);
+            lock (gate) return dialogs.Remove(dialog);
         }
 
         internal static void Event(string text)

@@ -243,11 +243,14 @@ namespace ERPConnect.Tests
             using var company = new Company();
             using var phone = new Phone();
 
-            var s = phone.SignedIn(company, "tap btnsales", "type txteditItemname SALT", "tap Model6Pic", "tap close");
+            var s = phone.SignedIn(company, "tap btnsales", "type txteditItemname SALT", "tap Model6Pic", "tap close", "tap Model6Pic", "back", "tap Model6Pic");
 
             Assert.Contains("[0] Model6Pic=(picture 1x1) Model6Name=\"SALT\"", s[1]);
             Assert.Contains("DIALOG \"\"\n  close ImageButton\n  Model6Pic ImageButton (picture 1x1)", s[2]);
             Assert.DoesNotContain("DIALOG", s[3]);
+            // Closed with the back key, it opens again.
+            Assert.DoesNotContain("DIALOG", s[5]);
+            Assert.Contains("DIALOG \"\"\n  close ImageButton\n  Model6Pic ImageButton (picture 1x1)", s[6]);
         }
     }
 }
