@@ -514,6 +514,8 @@ namespace ERP_CONNECT
 
             // The GSTIN is read from the ccid member of the list item.
             bll.mGSTIN = obj.sdataCustomer[e.Position].ccid.ToString();
+            // Loads the picked customer's phone and address, which a saved bill stores.
+            getcompanydetails();
             // An empty state counts as state 0, which differs from any real company state and so
             // makes the bill interstate.
             if (obj.sdataCustomer[e.Position].StateID.ToString() == "")

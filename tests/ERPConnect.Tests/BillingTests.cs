@@ -55,6 +55,7 @@ namespace ERPConnect.Tests
             Assert.Contains("txtOrderNo TextView \"B3\"", after[11]);
             Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B1'"));
             Assert.Equal(199.5, company.Query("TESTCO", "select BillAmt from tblAndroidSales where InvNo='B2'"));
+            Assert.Equal("9000000001|KOCHI", company.Query("TESTCO", "select partyPhone || '|' || partyAddress from tblAndroidSales where InvNo='B1'"));
             Assert.Equal(1.0, company.Query("TESTCO", "select qty from tblOrderAndtest where invno='O1' and itemid=21 and VchID=13"));
             Assert.Equal("2|1", phone.Local("select (select OrderNo from vouchertable where VchID='11') || '|' || (select OrderNo1 from vouchertable where VchID='13')"));
         }
