@@ -421,6 +421,7 @@ namespace ERP_CONNECT
                         else
                         {
                             rem = 18;
+                            j = level * (count - 1);
                         }
                         iii.Add(str.Substring(j, rem));
                         j = level * count;
@@ -596,6 +597,7 @@ namespace ERP_CONNECT
                         else
                         {
                             rem = 30;
+                            j = level * (count - 1);
                         }
                         iii.Add(str.Substring(j, rem));
                         j = level * count;
@@ -840,6 +842,7 @@ namespace ERP_CONNECT
                             else
                             {
                                 rem = 8;
+                                j = level * (count - 1);
                             }
                             iii.Add(str.Substring(j, rem));
                             j = level * count;

@@ -510,7 +510,8 @@ namespace ERP_CONNECT
                             tem = 14 * itration;
                             // On the last pass tem becomes the leftover length, and j-- cancels
                             // the loop's j++ so that j = 14*itration set below is the real start.
-                            // Without it the start would skip one character.
+                            // Without it the start would skip one character. A full piece starts
+                            // at 14*(itration-1) as well.
                             if ((strlength - tem) < 14 && j != 0)
                             {
                                 tem = strlength - 14 * (itration - 1);
@@ -523,6 +524,7 @@ namespace ERP_CONNECT
                             else
                             {
                                 tem = 14;
+                                j = num * (itration - 1);
                             }
                             list.Add(name.Substring(j, tem));
 

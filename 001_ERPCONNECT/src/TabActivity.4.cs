@@ -254,6 +254,7 @@ namespace ERP_CONNECT
                             else
                             {
                                 remainsLength = 40;
+                                j = oneLengthItemName * (count - 1);
                             }
                             ItemNames.Add(fullname.Substring(j, remainsLength));
                             j = oneLengthItemName * count;
@@ -805,6 +806,7 @@ namespace ERP_CONNECT
                                 else
                                 {
                                     remainsLength = 18;
+                                    j = oneLengthItemName * (count - 1);
                                 }
                                 ItemNames.Add(fullname.Substring(j, remainsLength));
                                 j = oneLengthItemName * count;
