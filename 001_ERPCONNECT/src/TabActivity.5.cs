@@ -90,7 +90,7 @@ namespace ERP_CONNECT
                             {
                                 if (reader["_id"].ToString() != "")
                                 {
-                                    invid = Convert.ToInt16(reader["_id"].ToString());
+                                    invid = Convert.ToInt32(reader["_id"].ToString());
                                 }
                             }
                             reader.Close();
@@ -112,9 +112,8 @@ namespace ERP_CONNECT
                                     //**********TO Check THE STOCK**********
                                     cmd.Parameters.Clear();
                                     cmd.Parameters.AddWithValue("@ccid", bll.mPrimaryCCIDS);
-                                    // With batch codes on, the check is made per batch. The stock
-                                    // update further down ignores BatchCode and updates every
-                                    // batch row for that item and ccid.
+                                    // With batch codes on, the check is made per batch, and so is
+                                    // the stock update further down.
                                     if (bll.mblnbatchcode == 1)
                                     {
                                         cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[result].Batchcode.ToString());
@@ -124,9 +123,9 @@ namespace ERP_CONNECT
                                     {
                                         cmd.CommandText = "select qoh from itemtable where ItemID=" + bll.CartViewModels[result].itemid.ToString() + " and ccid=@ccid";
                                     }
-                                    // If no row matches, i keeps the qoh of the previous item or
-                                    // pass. An item with no stock row can pass the check on
-                                    // another item's stock.
+                                    // If no row matches, the item has no stock (i is 0), so it
+                                    // does not pass the check on another item's stock.
+                                    i = 0;
                                     SqliteDataReader reader1 = cmd.ExecuteReader();
                                     while (reader1.Read())
                                     {
@@ -143,7 +142,7 @@ namespace ERP_CONNECT
                                     ISharedPreferences mShrdPrefSpinner = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
                                     string nozeroStock = mShrdPrefSpinner.GetString("ZeroStock", "");
                                     //**********CHECKED THE STOCK**********
-                                    if (nozeroStock == "1" && i < Convert.ToInt16(bll.CartViewModels[result].qty.ToString()))
+                                    if (nozeroStock == "1" && i < Convert.ToDecimal(bll.CartViewModels[result].qty.ToString()))
                                     {
                                         Toast.MakeText(this, "Insufficient stock for the Item :   <" + bll.CartViewModels[result].Name.ToString() + "> Please update stock", ToastLength.Short).Show();
 
@@ -170,9 +169,9 @@ namespace ERP_CONNECT
                                 cmd.Parameters.AddWithValue("@mrp", bll.CartViewModels[result].mrp.ToString());
                                 cmd.Parameters.AddWithValue("@hsncode", bll.CartViewModels[result].hsncode.ToString());
                                 // Rate and SRate both get the cart SRate. INetAmount takes the
-                                // item's total. ItemDiscountPer and the flood-cess fields pass
-                                // through Convert.ToInt16, so fractional percentages are rounded.
-                                cmd.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,mrp,hsncode) Values (" + invid.ToString() + ",@InvNo," + Convert.ToInt16(bll.CartViewModels[result].itemid.ToString()).ToString() + ",@ItemName," + Convert.ToDecimal(bll.CartViewModels[result].qty.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].Amount.ToString()).ToString() + ",@BatchCode," + Convert.ToDecimal(bll.CartViewModels[result].OriginalRate.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].ItemDiscountPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ItemDiscountAmt.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].RateInclusive.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].FloodCessPer.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].FloodCessInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].KFCAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ITaxableAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].total.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].TaxClassID.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].LID.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxAmt.ToString()).ToString() + ",@BatchUnique,@mrp,@hsncode)";
+                                // item's total. The two inclusive flags pass through
+                                // Convert.ToInt16; the percentages keep their fractions.
+                                cmd.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,mrp,hsncode) Values (" + invid.ToString() + ",@InvNo," + Convert.ToInt16(bll.CartViewModels[result].itemid.ToString()).ToString() + ",@ItemName," + Convert.ToDecimal(bll.CartViewModels[result].qty.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].Amount.ToString()).ToString() + ",@BatchCode," + Convert.ToDecimal(bll.CartViewModels[result].OriginalRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ItemDiscountPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ItemDiscountAmt.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].RateInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].FloodCessPer.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].FloodCessInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].KFCAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ITaxableAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].total.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].TaxClassID.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].LID.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxAmt.ToString()).ToString() + ",@BatchUnique,@mrp,@hsncode)";
                                 cmd.ExecuteNonQuery();   //EXCUTING THE INSERT QUERY
                                 // mMsg records the last step reached and is put in front of the
                                 // error text in the catch toast.
@@ -197,9 +196,15 @@ namespace ERP_CONNECT
                                     //**************UPDATING THE STOCK
                                     cmd.Parameters.Clear();
                                     cmd.Parameters.AddWithValue("@ccid", bll.mPrimaryCCIDS);
-                                    // Unlike the check above, this ignores BatchCode. The qoh of
-                                    // the last matching row is the one adjusted.
-                                    cmd.CommandText = "select qoh from itemtable where ItemID=" + t + " and ccid=@ccid";
+                                    // As in the check above, with batch codes on only the sold
+                                    // batch's row is read and adjusted.
+                                    string batch = "";
+                                    if (bll.mblnbatchcode == 1)
+                                    {
+                                        batch = " and BatchCode=@BatchCode";
+                                        cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[result].Batchcode.ToString());
+                                    }
+                                    cmd.CommandText = "select qoh from itemtable where ItemID=" + t + " and ccid=@ccid" + batch;
                                     SqliteDataReader reader1 = cmd.ExecuteReader();
                                     while (reader1.Read())
                                     {
@@ -223,7 +228,7 @@ namespace ERP_CONNECT
                                     }
                                     // The new qoh goes in as culture-formatted text, with the same
                                     // decimal-comma risk as the header insert.
-                                    cmd.CommandText = "update itemtable set qoh=" + i.ToString() + " where ItemID=" + t + " and ccid=@ccid";
+                                    cmd.CommandText = "update itemtable set qoh=" + i.ToString() + " where ItemID=" + t + " and ccid=@ccid" + batch;
                                     cmd.ExecuteNonQuery();
                                     mMsg = "updated " + result.ToString();
                                 //**************UPDATED THE STOCK

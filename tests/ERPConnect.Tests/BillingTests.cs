@@ -160,6 +160,26 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
+        public void AFractionalQuantityOfOneBatchIsSavedUnderTheZeroStockRuleOnAPhoneOf32767Sales()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+            // Batch codes on; SALT in batch A (50) and, listed after the other items, batch B (20).
+            company.Query("TESTCO", "UPDATE tblAppSettings SET ValueName='1' WHERE KeyName='BLNBATCHCODE'");
+            company.Query("TESTCO", "UPDATE vwItemsForMobApp SET batchcode='A', batchunique='A1' WHERE ItemID=21");
+            company.Query("TESTCO", "INSERT INTO vwItemsForMobApp SELECT ItemID, ItemName, ItemCode, CategoryID, Srate, taxclassId, IGSTTaxPer, 20, CCID, Rateinclusive, 'B', 'B1', mrp, FloodCessPer, FloodCessInclusive, hsncode FROM vwItemsForMobApp WHERE ItemID=21");
+            phone.SignedIn(company, "tap btnSettings", "check switchzerostock", "tap btnSaveSetting");
+            phone.Local("INSERT INTO sqlite_sequence (name, seq) VALUES ('TABLESALES', 32767)");
+
+            var s = phone.SignedIn(company, "network off", "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "pick spinnerbatch 1", "type txtqty 1.5",
+                "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+
+            Assert.Contains("Do you want to print? [Yes] [Cancel]", s[10]);
+            Assert.Equal("32768|31.5", phone.Local("select _Id || '|' || BillAmt from TABLESALES where InvNo='B1'"));
+            Assert.Equal("A:50.0|B:18.5", phone.Local("select group_concat(BatchCode || ':' || qoh, '|') from (select BatchCode, qoh from itemtable where ItemID=21 order by BatchCode)"));
+        }
+
+        [Fact]
         public void ACartLineChangedAfterARestartKeepsItsTaxAndADeletedLineLeaves()
         {
             using var company = new Company();
