@@ -50,13 +50,12 @@ namespace ERP_CONNECT
             txttaxable.Text = totaltaxable.ToString();
             txttax.Text = totaltax.ToString();
             txttotalKFC.Text = Math.Round(Convert.ToDecimal(totalKFC.ToString()), bll.decimalpoint).ToString();
-            // cashdiscount stays 0 here, so the net shown on opening is totalNetAmt, whatever
-            // CashDiscount text was loaded. The TextChanged handler applies the discount once the
-            // text is edited.
-            int cashdiscount = 0;
-            if(txtcashdisc.Text == "")
+            // The net shown on opening takes off the CashDiscount text loaded into the field, as
+            // the TextChanged handler does once the text is edited.
+            decimal cashdiscount = 0;
+            if(txtcashdisc.Text != "")
             {
-                cashdiscount = 0;
+                cashdiscount = Convert.ToDecimal(txtcashdisc.Text);
             }
             txtNetAmtSave.Text = (totalNetAmt - Convert.ToDecimal(cashdiscount)).ToString();
             MOP.Clear();
@@ -154,7 +153,7 @@ namespace ERP_CONNECT
                         bll.connection.Open();
                         command.CommandText = "delete from temptable where LID=@lid";
                         command.Parameters.AddWithValue("@lid", bll.mLID);
-                        SqliteDataReader reader = command.ExecuteReader();
+                        command.ExecuteNonQuery();
                         command.Dispose();
                         bll.connection.Close();
                     }
@@ -169,7 +168,7 @@ namespace ERP_CONNECT
                         bll.connection.Open();
                         command1.CommandText = "delete from TABLESALES where LedgerID=@lid";
                         command1.Parameters.AddWithValue("@lid", bll.mLID);
-                        SqliteDataReader reader1 = command1.ExecuteReader();
+                        command1.ExecuteNonQuery();
                         command1.Dispose();
                         bll.connection.Close();
 
@@ -180,7 +179,7 @@ namespace ERP_CONNECT
                         bll.connection.Open();
                         command2.CommandText = "delete from TABLESALESITEM where LID=@lid";
                         command2.Parameters.AddWithValue("@lid", bll.mLID);
-                        SqliteDataReader reader2 = command2.ExecuteReader();
+                        command2.ExecuteNonQuery();
                         command2.Dispose();
                         bll.connection.Close();
 
@@ -193,7 +192,8 @@ namespace ERP_CONNECT
             }
             catch (Exception x)
             {
-                string h = x.Message;
+                bll.connection.Close();
+                Toast.MakeText(this, x.Message, ToastLength.Long).Show();
             }
         }
 
