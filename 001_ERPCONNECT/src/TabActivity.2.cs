@@ -679,7 +679,7 @@ namespace ERP_CONNECT
 
                 getcompanydetails();
                 decimal amt = 0;
-                int qty = 0;
+                decimal qty = 0;
                 decimal rate = 0;
                 decimal discAmt = 0;
                 decimal salvalue = 0;
@@ -909,10 +909,9 @@ namespace ERP_CONNECT
                     // rounded text that was printed, so the footer sum can differ slightly from
                     // the sum of the printed lines.
                     amt = amt + System.Convert.ToDecimal(((object)bll.CartViewModels[c].total).ToString());
-                    // The quantity is accumulated with Convert.ToInt16, so a quantity that is not
-                    // a whole number or does not fit in 16 bits throws, and the catch below shows
-                    // it as a toast.
-                    qty = qty + System.Convert.ToInt16(((object)bll.CartViewModels[c].qty).ToString());
+                    // The quantity is accumulated as a decimal, so a quantity that is not a whole
+                    // number is summed too.
+                    qty = qty + System.Convert.ToDecimal(((object)bll.CartViewModels[c].qty).ToString());
                     rate = rate + System.Convert.ToDecimal(((object)bll.CartViewModels[c].rate).ToString());
                     discAmt = discAmt + System.Convert.ToDecimal(((object)bll.CartViewModels[c].ItemDiscountAmt).ToString());
                     salvalue = salvalue + System.Convert.ToDecimal(((object)bll.CartViewModels[c].Amount).ToString());

@@ -34,7 +34,7 @@ namespace ERP_CONNECT
                 // kgst are read straight after it.
                 getcompanydetails();
                 decimal tot = 0;
-                int QTy = 0;
+                decimal QTy = 0;
                 decimal tchargeamt = 0;
                 decimal rat = 0;
                 decimal scharg = 0;
@@ -230,10 +230,9 @@ namespace ERP_CONNECT
                     }
                     printBuilder2.Append(s2);
                     // Running sums: tot (line totals) and QTy are printed in the footer, amt feeds
-                    // BillAmt; rat and disc are summed but not printed. Convert.ToInt16 throws on
-                    // a qty above 32767.
+                    // BillAmt; rat and disc are summed but not printed.
                     tot += Convert.ToDecimal((bll.CartViewModels[i].total).ToString());
-                    QTy += Convert.ToInt16((bll.CartViewModels[i].qty).ToString());
+                    QTy += Convert.ToDecimal((bll.CartViewModels[i].qty).ToString());
                     rat += Convert.ToDecimal((bll.CartViewModels[i].rate).ToString());
                     disc += Convert.ToDecimal((bll.CartViewModels[i].ItemDiscountAmt).ToString());
                     amt += Convert.ToDecimal((bll.CartViewModels[i].Amount).ToString());
@@ -367,7 +366,7 @@ namespace ERP_CONNECT
             {
                 getcompanydetails();
                 decimal tot = 0;
-                int QTy = 0;
+                decimal QTy = 0;
                 decimal tchargeamt = 0;
                 decimal rat = 0;
                 decimal scharg = 0;
@@ -592,7 +591,7 @@ namespace ERP_CONNECT
                     }
                     printBuilder2.Append(s2);
                     tot += Convert.ToDecimal((bll.CartViewModels[i].total).ToString());
-                    QTy += Convert.ToInt16((bll.CartViewModels[i].qty).ToString());
+                    QTy += Convert.ToDecimal((bll.CartViewModels[i].qty).ToString());
                     rat += Convert.ToDecimal((bll.CartViewModels[i].rate).ToString());
                     disc += Convert.ToDecimal((bll.CartViewModels[i].ItemDiscountAmt).ToString());
                     amt += Convert.ToDecimal((bll.CartViewModels[i].Amount).ToString());

@@ -34,7 +34,7 @@ namespace ERP_CONNECT
                 getcompanydetails();
 
                 decimal total = 0;
-                int TotalQnty = 0;
+                decimal TotalQnty = 0;
                 decimal TotalRate = 0;
                 decimal TotalDiscountAmt = 0;
                 decimal TotalMRP = 0;
@@ -359,9 +359,9 @@ namespace ERP_CONNECT
                     printBuilder2.Append(strTotal);
 
                     total += Convert.ToDecimal(bll.CartViewModels[i].total.ToString());
-                    // Qty is summed as a 16-bit integer. A quantity that is not a whole number, or
-                    // one above 32767, throws here, and the exception handler shows it as a toast.
-                    TotalQnty += Convert.ToInt16(bll.CartViewModels[i].qty.ToString());
+                    // Qty is summed as a decimal, so a quantity that is not a whole number is
+                    // summed too.
+                    TotalQnty += Convert.ToDecimal(bll.CartViewModels[i].qty.ToString());
                     TotalRate += Convert.ToDecimal(bll.CartViewModels[i].rate.ToString());
                     TotalDiscountAmt += Convert.ToDecimal(bll.CartViewModels[i].ItemDiscountAmt.ToString());
                     TotalAmt += Convert.ToDecimal(bll.CartViewModels[i].Amount.ToString());
@@ -611,7 +611,7 @@ namespace ERP_CONNECT
                 getcompanydetails();
 
                 decimal total = 0;
-                int TotalQnty = 0;
+                decimal TotalQnty = 0;
                 decimal TotalRate = 0;
                 decimal TotalDiscountAmt = 0;
                 decimal TotalMRP = 0;
@@ -899,9 +899,9 @@ namespace ERP_CONNECT
                         printBuilder2.Append(strTotal);
 
                         total += Convert.ToDecimal(bll.CartViewModels[i].total.ToString());
-                        // Qty is summed as a 16-bit integer. A quantity that is not a whole
-                        // number, or one above 32767, throws and is shown as a toast.
-                        TotalQnty += Convert.ToInt16(bll.CartViewModels[i].qty.ToString());
+                        // Qty is summed as a decimal, so a quantity that is not a whole number
+                        // is summed too.
+                        TotalQnty += Convert.ToDecimal(bll.CartViewModels[i].qty.ToString());
                         TotalRate += Convert.ToDecimal(bll.CartViewModels[i].rate.ToString());
                         TotalDiscountAmt += Convert.ToDecimal(bll.CartViewModels[i].ItemDiscountAmt.ToString());
                         TotalAmt += Convert.ToDecimal(bll.CartViewModels[i].Amount.ToString());

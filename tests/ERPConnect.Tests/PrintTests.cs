@@ -121,20 +121,23 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
-        public void ALongItemNameWrapsWholeOnThe2InchBillAndTheOrdersItemsEachEndTheirRowOnThe3InchBill()
+        public void ALongItemNameAndAFractionalQuantityPrintWholeOnThe2InchBillAndTheOrdersItemsEachEndTheirRowOnThe3InchBill()
         {
             using var company = new Company();
             using var phone = new Phone();
             company.Query("TESTCO", "UPDATE vwItemsForMobApp SET ItemName='SALT IODISED FREE FLOWING CRYSTALS FROM THE WEST COAST PACK' WHERE ItemID=21");
 
-            // The sale prints with no scheme saved (2 inch, 14 characters a line); the order (2 SALT, 1 OIL) under Scheme2(3 Inch), 18 a line.
-            phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Yes", "back" }).Concat(Settings("1", -1, -1, 2, -1))
+            // The sale (1.5 SALT, 1 OIL) prints with no scheme saved (2 inch, 14 characters a line); the order (2 SALT, 1 OIL) under Scheme2(3 Inch), 18 a line.
+            phone.SignedIn(company, new[] { "network off", "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 1.5", "tap btnupdatecart",
+                "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Yes", "back" }.Concat(Settings("1", -1, -1, 2, -1))
                 .Concat(new[] { "tap btnOrder", "tap txteditcustomername", "pick lv 1", "pick lv 1", "type txtqty 2", "tap btnupdatecart",
                 "pick lv 0", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "dialog Yes" }).ToArray());
 
             string[] bills = phone.Printed(Bluetooth).Split("\u001B! ");
             Assert.Equal(3, bills.Length);
-            Assert.Contains(" 2 SALT IODISED F\n   REE FLOWING CR\n   YSTALS FROM TH\n   E WEST COAST P\n   ACK              2   42.00\n", bills[1]);
+            Assert.Contains(" 2 SALT IODISED F\n   REE FLOWING CR\n   YSTALS FROM TH\n   E WEST COAST P\n   ACK              1.5  31.50\n", bills[1]);
+            Assert.Contains("\n                    2.5  189.00\n", bills[1]);
+            Assert.Contains("\nBillAmt :189.00\n", bills[1]);
             Assert.Contains(" 1 SALT IODISED FREE \n   FLOWING CRYSTALS F\n   ROM THE WEST COAST\n    PACK                2  20.00     40.00\n 2 OIL                  1  150.00    150.00\n", bills[2]);
         }
 
