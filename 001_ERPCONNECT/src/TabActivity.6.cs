@@ -29,8 +29,7 @@ namespace ERP_CONNECT
                     string mOrderNoMax = string.Empty;
                     bll.connection.Open();
                     // OrderNo+1 is the counter stored for this voucher type; a missing row makes
-                    // r.Read() false and r[0] throws, which lands in the catch below and leaves
-                    // the order number fields unset.
+                    // r.Read() false and r[0] DBNull, so the number starts at 1 with no prefix.
                     cmd2.CommandText = "SELECT OrderNo+1,Prefix FROM vouchertable where VchID=@VchID";
                     cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
                     SqliteDataReader r = cmd2.ExecuteReader();
@@ -38,7 +37,7 @@ namespace ERP_CONNECT
                     mOrderno = r[0].ToString();
                     mOrderNoPrefix = r[1].ToString();
                     // A NULL OrderNo gives an empty string here, so numbering starts at 1 instead
-                    // of failing the Int16 conversion further down.
+                    // of failing the Int32 conversion further down.
                     if (mOrderno == "")
                     {
                         mOrderno = "1";
@@ -86,18 +85,17 @@ namespace ERP_CONNECT
                     }
                     // The next number is the larger of the stored counter+1 and the column max+1,
                     // so a counter that lags the saved rows cannot reuse a number. Example:
-                    // counter 41 gives 42, max 45 gives 46, so 46 is used. Both go through Int16,
-                    // so values above 32767 throw and land in the catch.
-                    bll.mNo = Convert.ToInt16(mOrderNoMax.ToString());
-                    if (Convert.ToInt16(mOrderNoMax.ToString()) > Convert.ToInt16(mOrderno.ToString()))
+                    // counter 41 gives 42, max 45 gives 46, so 46 is used.
+                    bll.mNo = Convert.ToInt32(mOrderNoMax.ToString());
+                    if (Convert.ToInt32(mOrderNoMax.ToString()) > Convert.ToInt32(mOrderno.ToString()))
                     {
-                        bll.mNo = Convert.ToInt16(mOrderNoMax.ToString());
+                        bll.mNo = Convert.ToInt32(mOrderNoMax.ToString());
                     }
                     else
                     {
-                        bll.mNo = Convert.ToInt16(mOrderno.ToString());
+                        bll.mNo = Convert.ToInt32(mOrderno.ToString());
                     }
-                    bll.mNo = Convert.ToInt16(bll.mNo.ToString());
+                    bll.mNo = Convert.ToInt32(bll.mNo.ToString());
                     // The shown and stored order number is the voucher prefix followed by the
                     // number, e.g. prefix "SO" and 46 give "SO46".
                     txtOrderNo.Text = mOrderNoPrefix + bll.mNo.ToString();
@@ -126,9 +124,11 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                // Any failure is swallowed: the order number, customer and balance fields keep
-                // their previous text.
+                // A failure is shown and the connection closed; the order number, customer and
+                // balance fields keep their previous text.
                 string mInnerException = ex.Message;
+                bll.connection.Close();
+                Toast.MakeText(this, mInnerException, ToastLength.Long).Show();
 
             }
            
@@ -231,12 +231,11 @@ namespace ERP_CONNECT
                         tax = Convert.ToDecimal(Model6Returnss[e.Position].tax.ToString());
                         Rate = Convert.ToDecimal(Model6Returnss[e.Position].rate.ToString());
                         RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
-                        // An empty FloodCessPer means no cess. The value goes through Int16, so a
-                        // fractional percentage such as 1.5 throws and the tap shows the error
-                        // toast.
+                        // An empty FloodCessPer means no cess; a fractional percentage such as 1.5
+                        // is kept.
                         if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
                         {
-                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                            FloodCessPer = Convert.ToDecimal(Model6Returnss[e.Position].FloodCessPer.ToString());
                         }
                         else
                         {
@@ -285,7 +284,7 @@ namespace ERP_CONNECT
                         RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
                         if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
                         {
-                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                            FloodCessPer = Convert.ToDecimal(Model6Returnss[e.Position].FloodCessPer.ToString());
                         }
                         else
                         {
@@ -344,7 +343,7 @@ namespace ERP_CONNECT
                         RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
                         if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
                         {
-                            FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                            FloodCessPer = Convert.ToDecimal(Model6Returnss[e.Position].FloodCessPer.ToString());
                         }
                         else
                         {
@@ -358,7 +357,7 @@ namespace ERP_CONNECT
                     }
                     else if (bll.mviewVchID=="offlineorder")
                     {
-                        bll.mLID = Convert.ToInt16(bll.CartViewModels[e.Position].id.ToString());
+                        bll.mLID = Convert.ToInt32(bll.CartViewModels[e.Position].id.ToString());
                         bll.mOrderNo = bll.CartViewModels[e.Position].qty.ToString();
                         bll.mLname = bll.CartViewModels[e.Position].Name.ToString();
                         txtviewHeading.Visibility = ViewStates.Gone;
@@ -400,7 +399,7 @@ namespace ERP_CONNECT
                         // For offline sales the row fields also carry header data: itemid holds
                         // the mode of payment, TaxPer the invoice id and TaxAmount the cash
                         // discount.
-                        bll.mLID = Convert.ToInt16(bll.CartViewModels[e.Position].id.ToString());
+                        bll.mLID = Convert.ToInt32(bll.CartViewModels[e.Position].id.ToString());
                         bll.mOrderNo = bll.CartViewModels[e.Position].qty.ToString();
                         bll.mLname = bll.CartViewModels[e.Position].Name.ToString();
                         bll.mMOP = bll.CartViewModels[e.Position].itemid.ToString();
@@ -525,7 +524,7 @@ namespace ERP_CONNECT
                                 RateInclusive = Model6Returnss[e.Position].RateInclusive.ToString();
                                 if (Model6Returnss[e.Position].FloodCessPer.ToString() != "")
                                 {
-                                    FloodCessPer = Convert.ToInt16(Model6Returnss[e.Position].FloodCessPer.ToString());
+                                    FloodCessPer = Convert.ToDecimal(Model6Returnss[e.Position].FloodCessPer.ToString());
                                 }
                                 else
                                 {

@@ -86,7 +86,7 @@ namespace ERP_CONNECT
                     idlinMMRP.Visibility = ViewStates.Visible;
                     idlinSpinnerMRP.Visibility = ViewStates.Visible;
 
-                    string strbatchtemp = "";
+                    string strbatchtemp = null;
                     using (var cmdbatch = bll.connection.CreateCommand())
                     {
                         bll.connection.Open();
@@ -304,8 +304,8 @@ namespace ERP_CONNECT
         {
             try
             {
-                txtRate.Text = bll.smmrp.ElementAt(e.Position).Code.ToString();
-                batchcodevalue = obj.sdata.ElementAt(e.Position).Name.ToString();
+                txtRate.Text = bll.sbatchcode.ElementAt(e.Position).Code.ToString();
+                batchcodevalue = bll.sbatchcode.ElementAt(e.Position).Name.ToString();
             }
             catch (Exception ex)
             {
@@ -367,7 +367,8 @@ namespace ERP_CONNECT
                     // the sync table by invoice number, and all other cases use TABLESALESITEM.
                     if (bll.mParentID == "14")
                     {
-                        cmditemdelet.CommandText = "delete from temptable where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString();
+                        cmditemdelet.CommandText = "delete from temptable where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString() + " and VchID=@VchID";
+                        cmditemdelet.Parameters.AddWithValue("@VchID", bll.mVchID);
                     }
                     else if ((bll.mviewVchID == "offlinesaleedit") && (!bll.offlineedit))
                     {
@@ -377,7 +378,8 @@ namespace ERP_CONNECT
                     }
                     else
                     {
-                        cmditemdelet.CommandText = "delete from TABLESALESITEM where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString();
+                        cmditemdelet.CommandText = "delete from TABLESALESITEM where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString() + " and VchID=@VchID";
+                        cmditemdelet.Parameters.AddWithValue("@VchID", bll.mVchID);
                     }
                     var dataReader = cmditemdelet.ExecuteReader();
                     cmditemdelet.Dispose();
@@ -556,9 +558,7 @@ namespace ERP_CONNECT
                     if (dataReader.HasRows)
                     {
                         int id = 0;
-                        // The row key is parsed as Int16, so an _Id above 32767 throws and the
-                        // save stops in the catch block with a toast.
-                        id = Convert.ToInt16(dataReader["_Id"].ToString());
+                        id = Convert.ToInt32(dataReader["_Id"].ToString());
                         string itemname = dataReader["ItemName"].ToString();
                         qty = Convert.ToDecimal(txtqty.Text);
                         cmditemdelet.Dispose();
@@ -578,7 +578,7 @@ namespace ERP_CONNECT
                         }
                         else
                         {
-                            cmditemdelet.CommandText = "delete from  TABLESALESITEM where _Id=" + Convert.ToInt16(id).ToString();
+                            cmditemdelet.CommandText = "delete from  TABLESALESITEM where _Id=" + Convert.ToInt32(id).ToString();
                         }
                         var dataReader1 = cmditemdelet.ExecuteReader();
                         cmditemdelet.Dispose();
@@ -698,10 +698,10 @@ namespace ERP_CONNECT
                             cmdupdateitemnooforders.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode) Values ("
                                     + bll.mInvId + ",@InvNo," + ItemID.ToString() + ",@ItemName," + qty.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString()
                                     + "," + Convert.ToDecimal(tax.ToString()).ToString() + "," + taxamt.ToString() + "," + taxableamt.ToString() + ",@BatchCode,"
-                                    + gross.ToString() + "," + Convert.ToInt16(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
-                                    + Convert.ToInt16(RateInclusive).ToString() + "," + Convert.ToInt16(FloodCessPer).ToString() + "," + Convert.ToInt16(FloodCessInclusive).ToString() + ","
+                                    + gross.ToString() + "," + Convert.ToDecimal(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
+                                    + Convert.ToInt16(RateInclusive).ToString() + "," + FloodCessPer.ToString() + "," + Convert.ToInt16(FloodCessInclusive).ToString() + ","
                                     + KFC.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString() + "," + taxableamt.ToString() + "," + totalamt.ToString() + "," + Convert.ToInt16(TaxClassID.ToString()).ToString() + ","
-                                    + Convert.ToInt16(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
+                                    + Convert.ToInt32(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
                             // The invoice number, names, batch values and HSN code are bound as
                             // parameters. A null value is bound as an empty string.
                             cmdupdateitemnooforders.Parameters.AddWithValue("@InvNo", Convert.ToString((object)bll.mOrderNo));
@@ -717,10 +717,10 @@ namespace ERP_CONNECT
                             #region Insert int TABLESALESITEM
                             cmdupdateitemnooforders.CommandText = "insert into TABLESALESITEM(VchID,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode)values(" + bll.mVchID + ","
                                 + ItemID.ToString() + ",@ItemName," + qty.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString() + "," + Convert.ToDecimal(tax.ToString()).ToString() + "," + taxamt.ToString() + "," + taxableamt.ToString() + ",@BatchCode,"
-                                + gross.ToString() + "," + Convert.ToInt16(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
-                                + Convert.ToInt16(RateInclusive).ToString() + "," + Convert.ToInt16(FloodCessPer).ToString() + "," + Convert.ToInt16(FloodCessInclusive).ToString() + ","
+                                + gross.ToString() + "," + Convert.ToDecimal(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
+                                + Convert.ToInt16(RateInclusive).ToString() + "," + FloodCessPer.ToString() + "," + Convert.ToInt16(FloodCessInclusive).ToString() + ","
                                 + KFC.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString() + "," + taxableamt.ToString() + "," + totalamt.ToString() + "," + Convert.ToInt16(TaxClassID.ToString()).ToString() + ","
-                                + Convert.ToInt16(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
+                                + Convert.ToInt32(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
                             cmdupdateitemnooforders.Parameters.AddWithValue("@ItemName", ItemName ?? "");
                             cmdupdateitemnooforders.Parameters.AddWithValue("@BatchCode", batchcodevalue ?? "");
                             cmdupdateitemnooforders.Parameters.AddWithValue("@BatchUnique", batchunique ?? "");
@@ -751,6 +751,7 @@ namespace ERP_CONNECT
             {
 
                 string str = ex.Message;
+                bll.connection.Close();
                 Toast.MakeText(this, str.ToString(), ToastLength.Long).Show();
             }
         }

@@ -68,8 +68,10 @@ namespace ERPConnect.Tests
             phone.SignedIn(company, new[] { "network off" }.Concat(Phone.Sale).Concat(new[] { "dialog Cancel", "tap txteditcustomername", "pick lv 0", "pick lv 1", "tap btnupdatecart" }).ToArray());
 
             // In the opened sale: OIL deleted, PEN added (line _Id 3), PEN added again with quantity 2 typed, and the sale saved.
+            // Then OIL is added with its rate box cleared, which fails.
             var s = phone.SignedIn(company, "network off", "tap btnofflineSale", "pick lv 0", "pick lv 0", "dialog Yes", "tap btnAdd", "pick tabs 1", "pick lv 0", "tap btnupdatecart",
-                "pick lv 0", "tap btnAdd", "pick tabs 1", "pick lv 0", "type txtqty 2", "tap btnupdatecart", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+                "pick lv 0", "tap btnAdd", "pick tabs 1", "pick lv 0", "type txtqty 2", "tap btnupdatecart", "pick lv 0", "tap imgcartsave", "tap btnSave", "dialog Cancel",
+                "pick lv 0", "tap btnAdd", "pick lv 0", "type txtRate", "tap btnupdatecart");
             var local = phone.Local("select TaxAmt || '|' || GrossAmt || '|' || TaxableAmt || '|' || CGSTTotal || '|' || SGSTTotal || '|' || IGSTTotal || '|' || BillAmt from TABLESALES where InvNo='B1'");
             phone.SignedIn(company, "tap btnUpdate");
 
@@ -78,12 +80,36 @@ namespace ERPConnect.Tests
             Assert.Contains("txtHeading TextView \"OFFLINE SALES\"", s[8]);
             Assert.Contains("lv ListView 2 rows\n  [0] t1=\"PEN\" t2=\"Qty: 2\" t21=\"Rate: 10\" t23=\"Total:22.4\"\n  [1] t1=\"SALT\" t2=\"Qty: 2\"", s[15]);
             Assert.Contains("txtNetAmtSave TextView \"64.4\"", s[16]);
+            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"MEENA STORES\" t2=\"InvNo: B1\"", s[23]);
             // SALT 2 x 20 + 5% = 42, PEN 2 x 10 + 12% = 22.40: the header is 60 + 4.40 tax = 64.40.
             Assert.Equal("4.4|60.0|60.0|2.2|2.2|0.0|64.4", local);
             Assert.Equal(1L, phone.Local("select count(*) from TABLESALESITEM where LID=100 and ItemName='SALT'"));
             Assert.Equal("64.4|4.4|60|2.2|2.2", company.Query("TESTCO", "select BillAmt || '|' || TaxAmt || '|' || GrossAmt || '|' || CGSTTotal || '|' || SGSTTotal from tblAndroidSales where InvNo='B1'"));
             // Each line keeps its own MRP: SALT 22, PEN 12.
             Assert.Equal("21:2:22|23:2:12", company.Query("TESTCO", "select group_concat(ItemId || ':' || Qty || ':' || mrp, '|') from (select ItemId, Qty, mrp from tblAndroidSalesItem order by ItemId)"));
+        }
+
+        [Fact]
+        public void ALineTakesItsBatchRateAFractionalCessAndDiscountAndTheBillNumberPasses32767()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+            company.Query("TESTCO", "UPDATE tblAppSettings SET ValueName='1' WHERE KeyName='BLNBATCHCODE'");
+            company.Query("TESTCO", "INSERT INTO tblAndroidSales (InvNo, AutoNum, VchType) VALUES ('B40000', 40000, 11)");
+            // Batch codes on. SOAP's rows come between other items' rows, so all are kept: batch A (A1 at 30, A2 at 32) and
+            // batch B (B1 at 35). PENCIL has no batch code and a flood cess of 1.5%, which CASH SALE (no GSTIN) pays.
+            company.Query("TESTCO", "INSERT INTO vwItemsForMobApp (ItemID, ItemName, CategoryID, Srate, taxclassId, IGSTTaxPer, QOH, CCID, Rateinclusive, batchcode, batchunique, mrp, FloodCessPer, FloodCessInclusive) VALUES " +
+                "(25, 'SOAP', 1, 30, 1, 5, 5, 1, 0, 'A', 'A1', 33, 0, 0), (26, 'PENCIL', 2, 20, 2, 12, 5, 1, 0, '', '', 22, 1.5, 0), (25, 'SOAP', 1, 32, 1, 5, 5, 1, 0, 'A', 'A2', 34, 0, 0), " +
+                "(27, 'INK', 9, 5, 2, 12, 5, 1, 0, '', '', 6, 0, 0), (25, 'SOAP', 1, 35, 1, 5, 5, 1, 0, 'B', 'B1', 36, 0, 0)");
+
+            var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 0", "pick lv 2", "pick spinnerbatch 1", "tap btnupdatecart",
+                "pick tabs 1", "pick lv 1", "type txtdiscper 2.5", "tap btnupdatecart", "tap btnCart");
+
+            Assert.Contains("txtRate EditText \"35\"", s[4]);
+            // PENCIL: 20 less 2.5% = 19.50, cess 1.5% 0.29, tax 12% 2.34: 22.13.
+            Assert.Contains("txtOrderNo TextView \"B40001\"", s[10]);
+            Assert.Contains("[0] t1=\"PENCIL\" t2=\"Qty: 1\" t21=\"Rate: 20\" t23=\"Total:22.13\"\n  [1] t1=\"SOAP\" t2=\"Qty: 1\" t21=\"Rate: 35\" t23=\"Total:36.75\"", s[10]);
+            Assert.Equal("2.5|1.5|0.2925", phone.Local("select ItemDiscountPer || '|' || FloodCessPer || '|' || KFCAmt from TABLESALESITEM where ItemId=26"));
         }
 
         [Fact]
@@ -164,7 +190,9 @@ namespace ERPConnect.Tests
         {
             using var company = new Company();
             using var phone = new Phone();
-            phone.SignedIn(company, Phone.Sale.Take(8).ToArray());
+            // MEENA STORES also has OIL in a sales return's cart; the phone's line ids have passed 32767.
+            phone.SignedIn(company, Phone.Sale.Take(8).Concat(new[] { "back", "tap btnSalesreturn", "tap txteditcustomername", "pick lv 1", "pick lv 0", "tap btnupdatecart" }).ToArray());
+            phone.Local("UPDATE TABLESALESITEM SET _Id=_Id+40000");
 
             var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 1", "tap btnCart", "pick lv 1", "type txtqty 4",
                 "tap btnupdatecart", "tap btnCart", "pick lv 0", "tap btndelete", "dialog Yes", "tap btnCart");
@@ -173,6 +201,7 @@ namespace ERPConnect.Tests
             Assert.Contains("[1] t1=\"SALT\" t2=\"Qty: 4\" t21=\"Rate: 20\" t23=\"Total:84\"", s[7]);
             Assert.Contains("Are you sure you want to delete OIL", s[9]);
             Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\"", s[11]);
+            Assert.Equal(1L, phone.Local("select count(*) from TABLESALESITEM where ItemId=22 and VchID=12"));
         }
 
         [Fact]
