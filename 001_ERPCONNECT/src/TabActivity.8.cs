@@ -61,7 +61,7 @@ namespace ERP_CONNECT
                     if (dt.HasRows)
                     {
                         int id=0;
-                        id = Convert.ToInt16(dt["_Id"].ToString());
+                        id = Convert.ToInt32(dt["_Id"].ToString());
                         // Both sides are compared as text. An identical quantity string is
                         // rejected as a duplicate, but "2" and "2.0" count as a change, so the old
                         // row is deleted and re-inserted.
@@ -83,8 +83,8 @@ namespace ERP_CONNECT
                     getcommand.Dispose();
                     bll.connection.Close();
                 }
-                // Blank discount fields are set to "0" before the insert, because Convert.ToInt16
-                // and Convert.ToDecimal would fail on "".
+                // Blank discount fields are set to "0" before the insert, because Convert.ToDecimal
+                // would fail on "".
                 if (txtdiscper.Text == "")
                 {
                     txtdiscper.Text = "0";
@@ -107,12 +107,10 @@ namespace ERP_CONNECT
                         cmd.Parameters.AddWithValue("@ItemName", ItemName);
                         cmd.Parameters.AddWithValue("@Qty", Convert.ToDecimal(txtqty.Text).ToString());
                         cmd.Parameters.AddWithValue("@Rate", Convert.ToDecimal(txtRate.Text).ToString());
-                        cmd.Parameters.AddWithValue("@LID", Convert.ToInt16(bll.mLID).ToString());
+                        cmd.Parameters.AddWithValue("@LID", Convert.ToInt32(bll.mLID).ToString());
                         cmd.Parameters.AddWithValue("@Lname", bll.mLname);
                         cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
-                        // Discount percent is stored as a 16-bit integer. So "12.5" or any value
-                        // above 32767 throws here, and the insert is abandoned.
-                        cmd.Parameters.AddWithValue("@ItemDiscountPer", Convert.ToInt16(txtdiscper.Text));
+                        cmd.Parameters.AddWithValue("@ItemDiscountPer", Convert.ToDecimal(txtdiscper.Text));
                         cmd.Parameters.AddWithValue("@ItemDiscountAmt", Convert.ToDecimal(txtdiscdispaly.Text));
                         cmd.Parameters.AddWithValue("@NetAmount", Convert.ToDecimal(txtNetAmt.Text));
                         cmd.ExecuteNonQuery();
@@ -144,6 +142,7 @@ namespace ERP_CONNECT
             }
             catch (System.Exception ex)
             {
+                bll.connection.Close();
                 string s = ex.Message;
                 Toast.MakeText(this, s.ToString(), ToastLength.Long).Show();
             }
@@ -265,17 +264,15 @@ namespace ERP_CONNECT
                     if (FloodCessInclusive == 1)
                     {
 
-                        // When actualrate is 0 and tax plus cess is 0, the divisor is zero. That
-                        // throws and lands in the catch.
-                        TaxKFC = ((actualrate / (actualrate + (tax + FloodCessPer))) * (tax));
-                        KFC = ((actualrate / (actualrate + (tax + FloodCessPer))) * (FloodCessPer));
-                        taxable = (actualrate / (actualrate + (tax + FloodCessPer))) * (actualrate);
+                        TaxKFC = ((actualrate / (100 + (tax + FloodCessPer))) * (tax));
+                        KFC = ((actualrate / (100 + (tax + FloodCessPer))) * (FloodCessPer));
+                        taxable = (actualrate / (100 + (tax + FloodCessPer))) * (100);
                     }
                     else
                     {
-                        TaxKFC = (actualrate / (actualrate + (tax))) * tax;
-                        KFC = ((actualrate / (actualrate + (tax))) * (FloodCessPer));
-                        taxable = (actualrate / (actualrate + (tax))) * (actualrate);
+                        TaxKFC = (actualrate / (100 + (tax))) * tax;
+                        KFC = ((actualrate / (100 + (tax))) * (FloodCessPer));
+                        taxable = (actualrate / (100 + (tax))) * (100);
                     }
                 }
             }
@@ -458,7 +455,7 @@ namespace ERP_CONNECT
 
                     if (bll.msyncsale == "1")
                     {
-                        
+                        bll.connection.Close();
                         // Online sale lines are read through obj.viewonlinesalesItem. CashDiscount
                         // keeps only the last row's value.
                         SqlDataReader dt1 = obj.viewonlinesalesItem(bll.mCloudName, bll.mCompanyCode, bll.mOrderNo);
@@ -678,17 +675,9 @@ namespace ERP_CONNECT
                                 }
                                 else
                                 {
-                                    // The first document with no rows to sync ends the whole
-                                    // listing. The screen then returns to headingactivity even if
-                                    // earlier documents were added.
-                                    dt.Close();
-                                    bll.connection.Close();
-                                    Toast.MakeText(this, "No offline transactions to sync", ToastLength.Long).Show();
-                                    Intent intent = new Intent(this, typeof(headingactivity));
-                                    this.Finish();
-                                    this.StartActivity(intent);
-                                    return;
-
+                                    // A document with no rows to sync is skipped; the documents
+                                    // after it are still listed.
+                                    continue;
                                 }
                             }
                       

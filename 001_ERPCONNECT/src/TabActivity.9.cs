@@ -329,7 +329,7 @@ namespace ERP_CONNECT
                                 {
                                     if (bll.searchbtn == true)
                                     {
-                                        command.CommandText = "Select distinct  Itemname,ItemCode,ItemId,TaxClassID,Tax,Srate,3 RateInclusive,FloodCessPer,FloodCessInclusive,QOH,Picture,BatchUnique,MRP,hsncode  from itemtable where " +
+                                        command.CommandText = "Select distinct  Itemname,ItemCode,ItemId,TaxClassID,Tax,Srate,RateInclusive,FloodCessPer,FloodCessInclusive,QOH,Picture,BatchUnique,MRP,hsncode  from itemtable where " +
                                            " itemname like @search or itemcode like @search  order by itemname ";
                                         // The typed text is passed as a parameter and wrapped in %
                                         // so it matches anywhere in the name or code.
@@ -461,6 +461,7 @@ namespace ERP_CONNECT
             }
             catch (System.Exception ex)
             {
+                bll.connection.Close();
                 // Exceptions are swallowed here, and the caller receives the list as it stands.
                 string message = ex.Message;
 
