@@ -202,6 +202,34 @@ namespace ERPConnect.Tests
         }
 
         [Fact]
+        public void CartLinesTakeTheItemsRulesAndAnEmptiedOfflineSaleHidesNoOther()
+        {
+            using var company = new Company();
+            using var phone = new Phone();
+            // SALT's rate includes its 5% tax and it carries 1% flood cess; the order cart's ids have passed 32767.
+            company.Query("TESTCO", "UPDATE vwItemsForMobApp SET Rateinclusive=1, FloodCessPer=1 WHERE ItemID=21");
+            phone.Run(Phone.Registration(company));
+            phone.Local("insert into sqlite_sequence(name, seq) values('temptable', 40000)");
+            string[] salt = { "tap txteditcustomername", "pick lv 1", "type txteditItemname SALT", "pick lv 0" };
+
+            // Offline sales B1 (SALT at a typed rate of 50) and B2; B1's only line is deleted. Then a return and an order of SALT.
+            var s = phone.SignedIn(company, new[] { "network off", "tap btnsales" }.Concat(salt).Concat(new[] { "type txtRate 50", "tap btnupdatecart", "tap btnCart", "tap imgcartsave",
+                "tap btnSave", "dialog Cancel", "back", "tap btnsales" }).Concat(salt).Concat(new[] { "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel", "back",
+                "tap btnofflineSale", "pick lv 1", "pick lv 0", "dialog Yes", "back", "tap btnofflineSale", "back", "tap btnSalesreturn" }).Concat(salt).Concat(new[] { "tap btnupdatecart",
+                "tap btnCart", "back", "tap btnOrder" }).Concat(salt).Concat(new[] { "type txtqty 2", "type txtdiscper 2.5", "tap btnupdatecart", "type txteditItemname SALT", "pick lv 0",
+                "type txtqty 4", "tap btnupdatecart", "tap btnCart" }).ToArray());
+
+            // B1's cess: 50 / (100 + 5) x 1 = 0.48.
+            Assert.Contains("txttotalKFC TextView \"0.48\"", s[9]);
+            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"MEENA STORES\" t2=\"InvNo: B2\"", s[29]);
+            // The return's SALT line is 20 with its tax in it.
+            Assert.Contains("[0] t1=\"SALT\" t2=\"Qty: 1\" t21=\"Rate: 20\" t23=\"Total:20\"", s[37]);
+            // The order line at 2.5% is added, and then replaced by the one of 4.
+            Assert.Contains("txtNoOfItems Button \"1   Items\"", s[45]);
+            Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\" t2=\"Qty: 4\" t21=\"Rate: 20\" t23=\"Total:80\"", s[51]);
+        }
+
+        [Fact]
         public void ACustomerCreatedOnThePhoneIsChosenAndNotMadeTwice()
         {
             using var company = new Company();
