@@ -461,7 +461,6 @@ namespace ERP_CONNECT
             }
             catch (System.Exception ex)
             {
-                bll.connection.Close();
                 // Exceptions are swallowed here, and the caller receives the list as it stands.
                 string message = ex.Message;
 

@@ -225,7 +225,7 @@ namespace ERPConnect.Tests
             // The return's SALT line is 20 with its tax in it.
             Assert.Contains("[0] t1=\"SALT\" t2=\"Qty: 1\" t21=\"Rate: 20\" t23=\"Total:20\"", s[37]);
             // The order line at 2.5% is added, and then replaced by the one of 4.
-            Assert.Contains("txtNoOfItems Button \"1   Items\"", s[45]);
+            Assert.Contains("txtNoOfItems Button \"1   Items\"", s[46]);
             Assert.Contains("lv ListView 1 rows\n  [0] t1=\"SALT\" t2=\"Qty: 4\" t21=\"Rate: 20\" t23=\"Total:80\"", s[51]);
         }
 
