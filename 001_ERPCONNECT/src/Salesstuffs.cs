@@ -161,7 +161,7 @@ namespace ERP_CONNECT
         /// The discount percent is an int, so fractional percentages cannot be held in this column.
         /// </summary>
         [MaxLength(15)]
-        public int ItemDiscountPer { get; set; }
+        public decimal ItemDiscountPer { get; set; }
         [MaxLength(15)]
         public decimal ItemDiscountAmt { get; set; }
         [MaxLength(15)]
@@ -205,7 +205,7 @@ namespace ERP_CONNECT
         [MaxLength(30)]
         public decimal OriginalRate { get; set; }
         [MaxLength(15)]
-        public int ItemDiscountPer { get; set; }
+        public decimal ItemDiscountPer { get; set; }
         [MaxLength(15)]
         public decimal ItemDiscountAmt { get; set; }
         /// <summary>
@@ -289,7 +289,7 @@ namespace ERP_CONNECT
         [MaxLength(30)]
         public decimal OriginalRate { get; set; }
         [MaxLength(15)]
-        public int ItemDiscountPer { get; set; }
+        public decimal ItemDiscountPer { get; set; }
         [MaxLength(15)]
         public decimal ItemDiscountAmt { get; set; }
         [MaxLength(15)]

@@ -196,7 +196,7 @@ namespace ERP_CONNECT
                         // must have been built from that same list in the same order.
                         ItemName = bll.CartViewModels[e.Position].Name.ToString();
                         ItemID = Convert.ToInt16(bll.CartViewModels[e.Position].itemid.ToString());
-                        QtyEdit = Convert.ToInt16(bll.CartViewModels[e.Position].qty.ToString());
+                        QtyEdit = Convert.ToDecimal(bll.CartViewModels[e.Position].qty.ToString());
                         Rate = Convert.ToDecimal(bll.CartViewModels[e.Position].rate.ToString());
                         RateInclusive = bll.CartViewModels[e.Position].RateInclusive.ToString();
 
@@ -259,7 +259,7 @@ namespace ERP_CONNECT
                             QtyEdit = 1;
                             while (reader.Read())
                             {
-                                QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                                QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                             }
                             cmd2.Dispose();
                             bll.connection.Close();
@@ -305,7 +305,7 @@ namespace ERP_CONNECT
                             QtyEdit = 1;
                             while (reader.Read())
                             {
-                                QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                                QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                             }
                             cmd2.Dispose();
                             bll.connection.Close();
@@ -548,7 +548,7 @@ namespace ERP_CONNECT
                                     QtyEdit = 1;
                                     while (reader.Read())
                                     {
-                                        QtyEdit = Convert.ToInt16(reader["qty"].ToString());
+                                        QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                                     }
                                     cmd2.Dispose();
                                     bll.connection.Close();

@@ -60,7 +60,7 @@ namespace ERP_CONNECT
         public static int ItemID;
         public static decimal MRP;
         public static string hsncode;
-        public static int QtyEdit;
+        public static decimal QtyEdit;
         public static decimal tax;
         public static decimal KFC,TaxKFC;
         public static string RateInclusive;

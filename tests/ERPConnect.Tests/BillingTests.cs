@@ -104,13 +104,14 @@ namespace ERPConnect.Tests
                 "(27, 'INK', 9, 5, 2, 12, 5, 1, 0, '', '', 6, 0, 0), (25, 'SOAP', 1, 35, 1, 5, 5, 1, 0, 'B', 'B1', 36, 0, 0)");
 
             var s = phone.SignedIn(company, "tap btnsales", "tap txteditcustomername", "pick lv 0", "pick lv 2", "pick spinnerbatch 1", "tap btnupdatecart",
-                "pick tabs 1", "pick lv 1", "type txtdiscper 2.5", "tap btnupdatecart", "tap btnCart");
+                "pick tabs 1", "pick lv 1", "type txtdiscper 2.5", "tap btnupdatecart", "tap btnCart", "network off", "tap imgcartsave", "tap btnSave", "dialog Cancel");
 
             Assert.Contains("txtRate EditText \"35\"", s[4]);
             // PENCIL: 20 less 2.5% = 19.50, cess 1.5% 0.29, tax 12% 2.34: 22.13.
             Assert.Contains("txtOrderNo TextView \"B40001\"", s[10]);
             Assert.Contains("[0] t1=\"PENCIL\" t2=\"Qty: 1\" t21=\"Rate: 20\" t23=\"Total:22.13\"\n  [1] t1=\"SOAP\" t2=\"Qty: 1\" t21=\"Rate: 35\" t23=\"Total:36.75\"", s[10]);
-            Assert.Equal("2.5|1.5|0.2925", phone.Local("select ItemDiscountPer || '|' || FloodCessPer || '|' || KFCAmt from TABLESALESITEM where ItemId=26"));
+            // The saved bill keeps the cart line's fractions.
+            Assert.Equal("2.5|1.5|0.2925", phone.Local("select ItemDiscountPer || '|' || FloodCessPer || '|' || KFCAmt from TABLESALESITEMTOSYNC where ItemId=26 and InvNo='B40001'"));
         }
 
         [Fact]
@@ -202,9 +203,11 @@ namespace ERPConnect.Tests
             phone.Local("INSERT INTO sqlite_sequence (name, seq) VALUES ('TABLESALES', 32767)");
 
             var s = phone.SignedIn(company, "network off", "tap btnsales", "tap txteditcustomername", "pick lv 1", "pick lv 1", "pick spinnerbatch 1", "type txtqty 1.5",
-                "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+                "tap btnupdatecart", "tap btnCart", "pick lv 0", "tap btnCancel", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel");
 
-            Assert.Contains("Do you want to print? [Yes] [Cancel]", s[10]);
+            // The cart line opens with its fractional quantity.
+            Assert.Contains("txtqty EditText \"1.5\"", s[9]);
+            Assert.Contains("Do you want to print? [Yes] [Cancel]", s[13]);
             Assert.Equal("32768|31.5", phone.Local("select _Id || '|' || BillAmt from TABLESALES where InvNo='B1'"));
             Assert.Equal("A:50.0|B:18.5", phone.Local("select group_concat(BatchCode || ':' || qoh, '|') from (select BatchCode, qoh from itemtable where ItemID=21 order by BatchCode)"));
         }
@@ -301,6 +304,10 @@ namespace ERPConnect.Tests
             Assert.Contains("TOAST: User already exists", s[11]);
             Assert.Equal(1L, phone.Local("select count(*) from customertable where Lname='RAJ STORES' and LID=-200 and GroupName='CUSTOMER' and blnBank='0'"));
             Assert.Equal("09000000009", phone.Local("select partyPhone from TABLESALES where partyName='RAJ STORES'"));
+
+            // A sale to ZEN STORES keeps its code 40001 in the bill and its line.
+            phone.SignedIn(company, "network off", "tap btnsales", "tap txteditcustomername", "pick lv 2", "pick lv 1", "tap btnupdatecart", "tap btnCart", "tap imgcartsave", "tap btnSave", "dialog Cancel");
+            Assert.Equal("40001|40001", phone.Local("select s.LedgerID || '|' || i.LID from TABLESALES s join TABLESALESITEMTOSYNC i on i.InvID=s._Id where s.partyName='ZEN STORES'"));
         }
 
         [Fact]
