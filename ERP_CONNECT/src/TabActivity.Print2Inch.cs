@@ -349,8 +349,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
-                Toast.MakeText(this, msg, ToastLength.Short).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Short).Show();
             }
             return bll.CartViewModels;
         }
@@ -708,8 +707,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string msg = ex.Message;
-                Toast.MakeText(this, msg, ToastLength.Short).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Short).Show();
             }
             return bll.CartViewModels;
         }

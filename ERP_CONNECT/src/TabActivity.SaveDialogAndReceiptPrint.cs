@@ -57,7 +57,7 @@ namespace ERP_CONNECT
             {
                 cashdiscount = Convert.ToDecimal(txtcashdisc.Text);
             }
-            txtNetAmtSave.Text = (totalNetAmt - Convert.ToDecimal(cashdiscount)).ToString();
+            txtNetAmtSave.Text = (totalNetAmt - cashdiscount).ToString();
             MOP.Clear();
             MOP.Add("CASH");
             MOP.Add("CREDIT");
@@ -311,8 +311,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
-                Toast.MakeText(this, str, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
         }
         /// <summary>
@@ -490,8 +489,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string str1 = ex.Message;
-                Toast.MakeText(this, str1, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
         }
         /// <summary>
@@ -663,8 +661,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string str1 = ex.Message;
-                Toast.MakeText(this, str1, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
         }
         /// <summary>
@@ -812,7 +809,7 @@ namespace ERP_CONNECT
                     }
                     printBuilder.Append(c + 1);
                     printBuilder.Append(" ");
-                    str = ((object)bll.CartViewModels[c].Name).ToString();
+                    str = bll.CartViewModels[c].Name.ToString();
                     length = str.Length;
                     int rem = 0;
                     int level = 8;
@@ -866,7 +863,7 @@ namespace ERP_CONNECT
                     }
                     else
                     {
-                        printBuilder.Append(((object)bll.CartViewModels[c].Name).ToString());
+                        printBuilder.Append(bll.CartViewModels[c].Name.ToString());
                         rem = 8 - length;
                     }
                     // The padding before the quantity depends on the last printed chunk. For a
@@ -886,8 +883,8 @@ namespace ERP_CONNECT
                             printBuilder.Append(" ");
                         }
                     }
-                    printBuilder.Append(((object)bll.CartViewModels[c].qty).ToString());
-                    int qtylength = ((object)bll.CartViewModels[c].qty).ToString().Length;
+                    printBuilder.Append(bll.CartViewModels[c].qty.ToString());
+                    int qtylength = bll.CartViewModels[c].qty.ToString().Length;
                     // Quantities shorter than 2 characters are padded to 2. Longer quantities get
                     // no padding, because the loop does not run when result is negative.
                     int result = 2 - qtylength;
@@ -895,7 +892,7 @@ namespace ERP_CONNECT
                     {
                         printBuilder.Append(" ");
                     }
-                    string lineto = ((object)bll.CartViewModels[c].total).ToString();
+                    string lineto = bll.CartViewModels[c].total.ToString();
                     lineto = decimal.Parse(lineto).ToString(bll.mBIZAMT);
                     // Right-aligns the formatted line total in a 5-character field. Values longer
                     // than 5 characters are printed unpadded and widen the row.
@@ -908,13 +905,13 @@ namespace ERP_CONNECT
                     // The running totals are taken from the unformatted model values, not from the
                     // rounded text that was printed, so the footer sum can differ slightly from
                     // the sum of the printed lines.
-                    amt = amt + System.Convert.ToDecimal(((object)bll.CartViewModels[c].total).ToString());
+                    amt = amt + System.Convert.ToDecimal(bll.CartViewModels[c].total.ToString());
                     // The quantity is accumulated as a decimal, so a quantity that is not a whole
                     // number is summed too.
-                    qty = qty + System.Convert.ToDecimal(((object)bll.CartViewModels[c].qty).ToString());
-                    rate = rate + System.Convert.ToDecimal(((object)bll.CartViewModels[c].rate).ToString());
-                    discAmt = discAmt + System.Convert.ToDecimal(((object)bll.CartViewModels[c].ItemDiscountAmt).ToString());
-                    salvalue = salvalue + System.Convert.ToDecimal(((object)bll.CartViewModels[c].Amount).ToString());
+                    qty = qty + System.Convert.ToDecimal(bll.CartViewModels[c].qty.ToString());
+                    rate = rate + System.Convert.ToDecimal(bll.CartViewModels[c].rate.ToString());
+                    discAmt = discAmt + System.Convert.ToDecimal(bll.CartViewModels[c].ItemDiscountAmt.ToString());
+                    salvalue = salvalue + System.Convert.ToDecimal(bll.CartViewModels[c].Amount.ToString());
                     printBuilder.Append("\n");
                 }
                 printBuilder.Append("\n");
@@ -1064,8 +1061,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
-                Toast.MakeText(this, str, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
             // Returns the same cart list it printed, even when formatting failed part way.
             return bll.CartViewModels;
