@@ -396,7 +396,7 @@ namespace ERP_CONNECT
                 int count = 0;
                 if (length > 18)
                 {
-                    List<string> iii = new List<string>();
+                    List<string> nameChunks = new List<string>();
                     // Splits the name into 18-character chunks. Each pass jumps j to the next
                     // multiple of 18 and the loop stops once 18 * count reaches the length.
                     // Example: a 40-character name gives chunks at 0..17, 18..35 and a last chunk
@@ -422,25 +422,25 @@ namespace ERP_CONNECT
                             rem = 18;
                             j = level * (count - 1);
                         }
-                        iii.Add(str.Substring(j, rem));
+                        nameChunks.Add(str.Substring(j, rem));
                         j = level * count;
                         if (level * count >= length)
                             break;
                     }
                     // Every chunk except the last is followed by a newline and three spaces, so
                     // continuation lines of a long name are indented under the first.
-                    int Countq = 1;
-                    for (int i1 = 0; i1 < iii.Count; i1++)
+                    int chunkNumber = 1;
+                    for (int chunkIndex = 0; chunkIndex < nameChunks.Count; chunkIndex++)
                     {
-                        printBuilder.Append(iii[i1].ToString());
-                        if (Countq < iii.Count)
+                        printBuilder.Append(nameChunks[chunkIndex].ToString());
+                        if (chunkNumber < nameChunks.Count)
                         {
                             printBuilder.Append("\n");
                             printBuilder.Append(" ");
                             printBuilder.Append(" ");
                             printBuilder.Append(" ");
                         }
-                        Countq++;
+                        chunkNumber++;
                     }
 
                 }
@@ -576,7 +576,7 @@ namespace ERP_CONNECT
                 // stops the loop after the final chunk.
                 if (length > 30)
                 {
-                    List<string> iii = new List<string>();
+                    List<string> nameChunks = new List<string>();
                     for (int j = 0; j <= length; j++)
                     {
                         count = count + 1;
@@ -597,23 +597,23 @@ namespace ERP_CONNECT
                             rem = 30;
                             j = level * (count - 1);
                         }
-                        iii.Add(str.Substring(j, rem));
+                        nameChunks.Add(str.Substring(j, rem));
                         j = level * count;
                         if (level * count >= length)
                             break;
                     }
-                    int Countq = 1;
-                    for (int i1 = 0; i1 < iii.Count; i1++)
+                    int chunkNumber = 1;
+                    for (int chunkIndex = 0; chunkIndex < nameChunks.Count; chunkIndex++)
                     {
-                        printBuilder2.Append(iii[i1].ToString());
-                        if (Countq < iii.Count)
+                        printBuilder2.Append(nameChunks[chunkIndex].ToString());
+                        if (chunkNumber < nameChunks.Count)
                         {
                             printBuilder2.Append("\n");
                             printBuilder2.Append(" ");
                             printBuilder2.Append(" ");
                             printBuilder2.Append(" ");
                         }
-                        Countq++;
+                        chunkNumber++;
                     }
 
                 }
@@ -819,7 +819,7 @@ namespace ERP_CONNECT
                     // column. Example: a 20-character name prints as 8, 8 and 4 characters.
                     if (length > 8)
                     {
-                        List<string> iii = new List<string>();
+                        List<string> nameChunks = new List<string>();
                         for (int j = 0; j <= length; j++)
                         {
                             count = count + 1;
@@ -841,23 +841,23 @@ namespace ERP_CONNECT
                                 rem = 8;
                                 j = level * (count - 1);
                             }
-                            iii.Add(str.Substring(j, rem));
+                            nameChunks.Add(str.Substring(j, rem));
                             j = level * count;
                             if (level * count >= length)
                                 break;
                         }
-                        int Countq = 1;
-                        for (int i = 0; i < iii.Count; i++)
+                        int chunkNumber = 1;
+                        for (int i = 0; i < nameChunks.Count; i++)
                         {
-                            printBuilder.Append(iii[i].ToString());
-                            if (Countq < iii.Count)
+                            printBuilder.Append(nameChunks[i].ToString());
+                            if (chunkNumber < nameChunks.Count)
                             {
                                 this.printBuilder.Append("\n");
                                 this.printBuilder.Append(" ");
                                 this.printBuilder.Append(" ");
                                 this.printBuilder.Append(" ");
                             }
-                            Countq++;
+                            chunkNumber++;
                         }
 
                     }
@@ -926,13 +926,13 @@ namespace ERP_CONNECT
                 {
                     printBuilder.Append(" ");
                 }
-                string nn = amt.ToString();
-                nn = decimal.Parse(nn).ToString(bll.mBIZAMT);
-                printBuilder.Append(nn);
+                string totalText = amt.ToString();
+                totalText = decimal.Parse(totalText).ToString(bll.mBIZAMT);
+                printBuilder.Append(totalText);
                 printBuilder.Append("\n");
                 
                 printBuilder.Append("========================");
-                string baa = null;
+                string billAmount = null;
                 // For anything other than a sales order (parent "14"), the footer prints cash
                 // discount, taxable, tax and a bill amount. A sales order prints only the raw line
                 // total as its bill amount.
@@ -945,21 +945,21 @@ namespace ERP_CONNECT
                 }
                 printBuilder.Append("CashDisc :");
                 printBuilder.Append(" ");
-                string discc = "0";
+                string cashDisc = "0";
                     // The discount defaults to "0" when the cash-discount field does not exist, so
                     // decimal.Parse always has a value. Otherwise it comes from bll.mCashDiscount,
                     // which must be numeric text.
                     if (txtcashdisc != null)
                     {
-                        discc = bll.mCashDiscount;
+                        cashDisc = bll.mCashDiscount;
                     }
-                discc = decimal.Parse(discc).ToString(bll.mBIZAMT);
-                int discountlength = 5 - discc.Length;
+                cashDisc = decimal.Parse(cashDisc).ToString(bll.mBIZAMT);
+                int discountlength = 5 - cashDisc.Length;
                 for (int a = 0; a < discountlength; a++)
                 {
                     printBuilder.Append(" ");
                 }
-                printBuilder.Append(discc);
+                printBuilder.Append(cashDisc);
                 printBuilder.Append("\n");
                 for (int i = 0; i < 2; i++)
                 {
@@ -995,19 +995,19 @@ namespace ERP_CONNECT
                     printBuilder.Append(" ");
                 }
                 printBuilder.Append("BillAmt  :");
-                baa = salvalue.ToString();
-                baa = decimal.Parse(baa).ToString(bll.mBIZAMT);
+                billAmount = salvalue.ToString();
+                billAmount = decimal.Parse(billAmount).ToString(bll.mBIZAMT);
                     // Bill amount = formatted sale value + tax - cash discount. Example: a sale
                     // value of 100.00, tax 18.00 and discount 5.00 gives 113.00. The result is not
                     // reformatted with mBIZAMT, so it prints as the decimal's own string.
-                    baa = (Convert.ToDecimal(baa) + Convert.ToDecimal(tax) - Convert.ToDecimal(discc)).ToString();
-                int bamtlength = 4 - baa.Length;
+                    billAmount = (Convert.ToDecimal(billAmount) + Convert.ToDecimal(tax) - Convert.ToDecimal(cashDisc)).ToString();
+                int bamtlength = 4 - billAmount.Length;
                 for (int a = 0; a < bamtlength; a++)
                 {
                     printBuilder.Append(" ");
                 }
                 }
-                // This branch also supplies the bill amount for the other vouchers, since baa was
+                // This branch also supplies the bill amount for the other vouchers, since billAmount was
                 // computed above without being appended.
                 if (bll.mParentID == "14")
                 {
@@ -1023,7 +1023,7 @@ namespace ERP_CONNECT
                 }
                 else
                 {
-                    printBuilder.Append(baa);
+                    printBuilder.Append(billAmount);
                 }
 
                 printBuilder.Append("\n");
