@@ -190,9 +190,9 @@ namespace ERP_CONNECT
                     else
                     {
                         printBuilder2.Append(bll.CartViewModels[i].Batchcode.ToString());
-                        var s = bll.CartViewModels[i].Batchcode.ToString().Length;
-                        var n = 10 - s;
-                        for (int j = 0; j < n; j++)
+                        var codeLength = bll.CartViewModels[i].Batchcode.ToString().Length;
+                        var padding = 10 - codeLength;
+                        for (int j = 0; j < padding; j++)
                         {
                             printBuilder2.Append(" ");
                         }
@@ -212,23 +212,23 @@ namespace ERP_CONNECT
                         printBuilder2.Append(" ");
                     }
 
-                    var s1 = (bll.CartViewModels[i].rate.ToString());
+                    var rateText = (bll.CartViewModels[i].rate.ToString());
                     // Rate and line total are formatted with the shop's mBIZAMT format string,
                     // then left-padded to 5 and 7 characters, e.g. "12.50" needs no padding and
                     // "150.00" gets one space. Longer values are not cut and widen the row.
-                    s1 = decimal.Parse(s1).ToString(bll.mBIZAMT);
-                    for (int j = 0; j < 5 - s1.Length; j++)
+                    rateText = decimal.Parse(rateText).ToString(bll.mBIZAMT);
+                    for (int j = 0; j < 5 - rateText.Length; j++)
                     {
                         printBuilder2.Append(" ");
                     }
-                    printBuilder2.Append(s1);
-                    var s2 = (bll.CartViewModels[i].total.ToString());
-                    s2 = decimal.Parse(s2).ToString(bll.mBIZAMT);
-                    for (int j = 0; j < 7 - s2.Length; j++)
+                    printBuilder2.Append(rateText);
+                    var lineTotalText = (bll.CartViewModels[i].total.ToString());
+                    lineTotalText = decimal.Parse(lineTotalText).ToString(bll.mBIZAMT);
+                    for (int j = 0; j < 7 - lineTotalText.Length; j++)
                     {
                         printBuilder2.Append(" ");
                     }
-                    printBuilder2.Append(s2);
+                    printBuilder2.Append(lineTotalText);
                     // Running sums: tot (line totals) and QTy are printed in the footer, amt feeds
                     // BillAmt; rat and disc are summed but not printed.
                     tot += Convert.ToDecimal((bll.CartViewModels[i].total).ToString());
@@ -252,9 +252,9 @@ namespace ERP_CONNECT
                 {
                     printBuilder2.Append(" ");
                 }
-                var s3 = tot.ToString();
-                s3 = decimal.Parse(s3).ToString(bll.mBIZAMT);
-                printBuilder2.Append(s3);
+                var totalText = tot.ToString();
+                totalText = decimal.Parse(totalText).ToString(bll.mBIZAMT);
+                printBuilder2.Append(totalText);
                 printBuilder2.Append("\n");
                 printBuilder2.Append("================================");
                 printBuilder2.Append("\n");
@@ -264,21 +264,21 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("CashDisc : ");
                 printBuilder2.Append(" ");
-                // d1 stays "0" only when txtcashdisc is null; otherwise it is bll.mCashDiscount,
+                // cashDisc stays "0" only when txtcashdisc is null; otherwise it is bll.mCashDiscount,
                 // and a null or empty value there makes decimal.Parse throw.
-                var d1 = "0";
+                var cashDisc = "0";
                 if (txtcashdisc != null)
                 {
-                    d1 = bll.mCashDiscount;
+                    cashDisc = bll.mCashDiscount;
                 }
-                d1 = decimal.Parse(d1).ToString(bll.mBIZAMT);
+                cashDisc = decimal.Parse(cashDisc).ToString(bll.mBIZAMT);
                 // CashDisc, Taxable and Tax values are each left-padded to 15 characters after
                 // their labels so the figures line up at the right.
-                for (int j = 0; j < 15 - d1.Length; j++)
+                for (int j = 0; j < 15 - cashDisc.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(d1);
+                printBuilder2.Append(cashDisc);
                 printBuilder2.Append("\n");
                 for (int i = 0; i < 3; i++)
                 {
@@ -286,13 +286,13 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("Taxable : ");
                 printBuilder2.Append(" ");
-                var tax1 = totaltaxable.ToString();
-                tax1 = decimal.Parse(tax1).ToString(bll.mBIZAMT);
-                for (int j = 0; j < 15 - tax1.Length; j++)
+                var taxableText = totaltaxable.ToString();
+                taxableText = decimal.Parse(taxableText).ToString(bll.mBIZAMT);
+                for (int j = 0; j < 15 - taxableText.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(tax1);
+                printBuilder2.Append(taxableText);
                 printBuilder2.Append("\n");
                 for (int i = 0; i < 10; i++)
                 {
@@ -300,13 +300,13 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("Tax : ");
                 printBuilder2.Append(" ");
-                var tax2 = totaltax.ToString();
-                tax2 = decimal.Parse(tax2).ToString(bll.mBIZAMT);
-                for (int j = 0; j < 15 - tax2.Length; j++)
+                var taxText = totaltax.ToString();
+                taxText = decimal.Parse(taxText).ToString(bll.mBIZAMT);
+                for (int j = 0; j < 15 - taxText.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(tax2);
+                printBuilder2.Append(taxText);
                 printBuilder2.Append("\n");
                 printBuilder3.Append("BillAmt :");
                 // Order rows carry the rate in Amount's place, so an order's bill is its line
@@ -321,7 +321,7 @@ namespace ERP_CONNECT
                 // rounded through mBIZAMT, e.g. 500.00 + 25.00 - 10.00 = 515.00. The result is not
                 // reformatted with mBIZAMT, and padding to 4 only matters for results shorter than
                 // four characters.
-                am = (Convert.ToDecimal(am) + Convert.ToDecimal(tax2) - Convert.ToDecimal(d1)).ToString();
+                am = (Convert.ToDecimal(am) + Convert.ToDecimal(taxText) - Convert.ToDecimal(cashDisc)).ToString();
                 for (int j = 0; j < 4 - am.Length; j++)
                 {
                     printBuilder3.Append(" ");
@@ -534,18 +534,18 @@ namespace ERP_CONNECT
                                 break;
                             }
                         }
-                        var i1 = 1;
+                        var pieceNumber = 1;
                         for (int j = 0; j < list.Count; j++)
                         {
                             printBuilder2.Append(list[j].ToString());
-                            if (i1 < list.Count)
+                            if (pieceNumber < list.Count)
                             {
                                 printBuilder2.Append("\n");
                                 printBuilder2.Append(" ");
                                 printBuilder2.Append(" ");
                                 printBuilder2.Append(" ");
                             }
-                            i1++;
+                            pieceNumber++;
                         }
                     }
                     else
@@ -582,13 +582,13 @@ namespace ERP_CONNECT
 
                     // The line total is mBIZAMT-formatted and left-padded to 7 characters, with no
                     // rate column in between.
-                    var s2 = (bll.CartViewModels[i].total.ToString());
-                    s2 = decimal.Parse(s2).ToString(bll.mBIZAMT);
-                    for (int j = 0; j < 7 - s2.Length; j++)
+                    var lineTotalText = (bll.CartViewModels[i].total.ToString());
+                    lineTotalText = decimal.Parse(lineTotalText).ToString(bll.mBIZAMT);
+                    for (int j = 0; j < 7 - lineTotalText.Length; j++)
                     {
                         printBuilder2.Append(" ");
                     }
-                    printBuilder2.Append(s2);
+                    printBuilder2.Append(lineTotalText);
                     tot += Convert.ToDecimal((bll.CartViewModels[i].total).ToString());
                     QTy += Convert.ToDecimal((bll.CartViewModels[i].qty).ToString());
                     rat += Convert.ToDecimal((bll.CartViewModels[i].rate).ToString());
@@ -611,9 +611,9 @@ namespace ERP_CONNECT
                 {
                     printBuilder2.Append(" ");
                 }
-                var s3 = tot.ToString();
-                s3 = decimal.Parse(s3).ToString(bll.mBIZAMT);
-                printBuilder2.Append(s3);
+                var totalText = tot.ToString();
+                totalText = decimal.Parse(totalText).ToString(bll.mBIZAMT);
+                printBuilder2.Append(totalText);
                 printBuilder2.Append("\n");
                 printBuilder2.Append("=============================");
                 printBuilder2.Append("\n");
@@ -623,19 +623,19 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("CashDisc : ");
                 printBuilder2.Append(" ");
-                var d1 = "0";
+                var cashDisc = "0";
                 // Checks the value itself for null, so an empty string still makes decimal.Parse
                 // throw.
                 if (bll.mCashDiscount != null)
                 {
-                    d1 = bll.mCashDiscount;
+                    cashDisc = bll.mCashDiscount;
                 }
-                d1 = decimal.Parse(d1).ToString(bll.mBIZAMT);
-                for (int j = 0; j < 15 - d1.Length; j++)
+                cashDisc = decimal.Parse(cashDisc).ToString(bll.mBIZAMT);
+                for (int j = 0; j < 15 - cashDisc.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(d1);
+                printBuilder2.Append(cashDisc);
                 printBuilder2.Append("\n");
                 for (int i = 0; i < 3; i++)
                 {
@@ -643,13 +643,13 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("Taxable : ");
                 printBuilder2.Append(" ");
-                var tax1 = totaltaxable.ToString();
-                tax1 = decimal.Parse(tax1).ToString(bll.mBIZAMT);
-                for (int j = 0; j < 15 - tax1.Length; j++)
+                var taxableText = totaltaxable.ToString();
+                taxableText = decimal.Parse(taxableText).ToString(bll.mBIZAMT);
+                for (int j = 0; j < 15 - taxableText.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(tax1);
+                printBuilder2.Append(taxableText);
                 printBuilder2.Append("\n");
                 for (int i = 0; i < 10; i++)
                 {
@@ -657,13 +657,13 @@ namespace ERP_CONNECT
                 }
                 printBuilder2.Append("Tax : ");
                 printBuilder2.Append(" ");
-                var tax2 = totaltax.ToString();
-                tax2 = decimal.Parse(tax2).ToString(bll.mBIZAMT);
-                for (int j = 0; j < 15 - tax2.Length; j++)
+                var taxText = totaltax.ToString();
+                taxText = decimal.Parse(taxText).ToString(bll.mBIZAMT);
+                for (int j = 0; j < 15 - taxText.Length; j++)
                 {
                     printBuilder2.Append(" ");
                 }
-                printBuilder2.Append(tax2);
+                printBuilder2.Append(taxText);
                 printBuilder2.Append("\n");
                 printBuilder3.Append("BillAmt :");
                 // Order rows carry the rate in Amount's place, so an order's bill is its line
@@ -674,7 +674,7 @@ namespace ERP_CONNECT
                 }
                 var am = amt.ToString();
                 am = decimal.Parse(am).ToString(bll.mBIZAMT);
-                am = (Convert.ToDecimal(am) + Convert.ToDecimal(tax2) - Convert.ToDecimal(d1)).ToString();
+                am = (Convert.ToDecimal(am) + Convert.ToDecimal(taxText) - Convert.ToDecimal(cashDisc)).ToString();
                 for (int j = 0; j < 4 - am.Length; j++)
                 {
                     printBuilder3.Append(" ");
