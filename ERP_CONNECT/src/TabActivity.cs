@@ -252,9 +252,9 @@ namespace ERP_CONNECT
 
                         // The payment mode list is fixed; SpinnerMOP_ItemSelected compares against
                         // the literal "BANK", so these strings must stay in step with it.
-                        List<string> l2 = new List<string>();
-                        l2.Add("CASH");
-                        l2.Add("BANK");
+                        List<string> paymentModes = new List<string>();
+                        paymentModes.Add("CASH");
+                        paymentModes.Add("BANK");
 
                         
                         // A null input type stops the soft keyboard so the date can only be set
@@ -263,7 +263,7 @@ namespace ERP_CONNECT
                         txtChecqueDate.RequestFocus();
                         txtChecqueDate.Text = DateTime.Now.ToString("dd-MMM-yyyy");
 
-                        ArrayAdapter adp = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, l2);
+                        ArrayAdapter adp = new ArrayAdapter(this, Android.Resource.Layout.SimpleDropDownItem1Line, paymentModes);
 
                         spinnerMOP.Adapter = adp;
 
@@ -628,16 +628,16 @@ namespace ERP_CONNECT
                     cmd.Parameters.AddWithValue("@LID", bll.mLID);
                     cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
 
-                    SqliteDataReader sc = cmd.ExecuteReader();
+                    SqliteDataReader reader = cmd.ExecuteReader();
 
-                    while (sc.Read())
+                    while (reader.Read())
                     {
 
                         // The count stays unchanged when the row is empty; with no matching rows
                         // count returns 0.
-                        if (sc["Id"].ToString() != "")
+                        if (reader["Id"].ToString() != "")
                         {
-                            bll.mnoofitems = Convert.ToInt16(sc["Id"].ToString());
+                            bll.mnoofitems = Convert.ToInt16(reader["Id"].ToString());
                         }
                     }
                     bll.connection.Close();
