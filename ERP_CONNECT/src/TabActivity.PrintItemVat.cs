@@ -206,12 +206,12 @@ namespace ERP_CONNECT
                 // One block per cart line. An empty cart prints only the headings and zero totals.
                 for (int i = 0; i < bll.CartViewModels.Count; i++)
                 {
-                    // idct holds the number of digits in the serial. A single-digit serial gets
+                    // serialDigits holds the number of digits in the serial. A single-digit serial gets
                     // one leading space, so serials 1 to 99 stay two characters wide.
-                    string idct = (i + 1).ToString().Length.ToString();
-                    string space = (2 - Convert.ToDecimal(idct)).ToString();
+                    string serialDigits = (i + 1).ToString().Length.ToString();
+                    string space = (2 - Convert.ToDecimal(serialDigits)).ToString();
 
-                    if (Convert.ToInt16(idct) == 1)
+                    if (Convert.ToInt16(serialDigits) == 1)
                     {
                         printBuilder2.Append(" ");
                     }
@@ -331,8 +331,8 @@ namespace ERP_CONNECT
 
 
                     printBuilder2.Append(bll.CartViewModels[i].qty);
-                    string qutyCount = bll.CartViewModels[i].qty.ToString();
-                    int qntycount = qutyCount.Length;
+                    string strqty = bll.CartViewModels[i].qty.ToString();
+                    int qntycount = strqty.Length;
 
                     int remQnty = 4 - qntycount;
 
@@ -471,8 +471,8 @@ namespace ERP_CONNECT
                 string strtotalKFC = totalKFC.ToString();
                 strtotalKFC = decimal.Parse(strtotalKFC).ToString(bll.mBIZAMT);
                 int StrtotalKFCcount = strtotalKFC.Length;
-                int remtPrice = 15 - StrtotalKFCcount;
-                for (int i = 0; i < remtPrice; i++)
+                int remKFC = 15 - StrtotalKFCcount;
+                for (int i = 0; i < remKFC; i++)
                 {
                     printBuilder2.Append(" ");
 
@@ -588,8 +588,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                var ss = ex.Message;
-                Toast.MakeText(this, ss, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
             // The shared cart list is returned whether formatting succeeded or not.
             return bll.CartViewModels;
@@ -763,12 +762,12 @@ namespace ERP_CONNECT
 
                     for (int i = 0; i < bll.CartViewModels.Count; i++)
                     {
-                        string idct = (i + 1).ToString().Length.ToString();
-                        string space = (2 - Convert.ToDecimal(idct)).ToString();
+                        string serialDigits = (i + 1).ToString().Length.ToString();
+                        string space = (2 - Convert.ToDecimal(serialDigits)).ToString();
 
                         // A single-digit serial gets one leading space to keep the column two
                         // characters wide.
-                        if (Convert.ToInt16(idct) == 1)
+                        if (Convert.ToInt16(serialDigits) == 1)
                         {
                             printBuilder2.Append(" ");
                         }
@@ -857,8 +856,8 @@ namespace ERP_CONNECT
 
 
                         printBuilder2.Append(bll.CartViewModels[i].qty);
-                        string qutyCount = bll.CartViewModels[i].qty.ToString();
-                        int qntycount = qutyCount.Length;
+                        string strqty = bll.CartViewModels[i].qty.ToString();
+                        int qntycount = strqty.Length;
 
                         // Qty is padded to 3 characters, then the rate is left-padded to 5 and the
                         // amount to 10. Longer values get no padding and push the line wider.
@@ -1061,8 +1060,8 @@ namespace ERP_CONNECT
                 string strtotalKFC = totalKFC.ToString();
                 strtotalKFC = decimal.Parse(strtotalKFC).ToString(bll.mBIZAMT);
                 int StrtotalKFCcount = strtotalKFC.Length;
-                int remtPrice = 15 - StrtotalKFCcount;
-                for (int i = 0; i < remtPrice; i++)
+                int remKFC = 15 - StrtotalKFCcount;
+                for (int i = 0; i < remKFC; i++)
                 {
                     printBuilder2.Append(" ");
 
@@ -1173,8 +1172,7 @@ namespace ERP_CONNECT
             }
             catch (Exception ex)
             {
-                var ss = ex.Message;
-                Toast.MakeText(this, ss, ToastLength.Long).Show();
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
             // The shared cart list is returned even if an exception cut the receipt short.
             return bll.CartViewModels;
