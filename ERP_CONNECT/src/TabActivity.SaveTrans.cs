@@ -30,7 +30,7 @@ namespace ERP_CONNECT
         private void SaveTrans()
         {
             string mMsg = "";
-            decimal i = 0;
+            decimal stock = 0;
             // Closing first means Open never runs on a connection that is already open, since
             // earlier handlers may have left it open.
             bll.connection.Close();
@@ -103,7 +103,7 @@ namespace ERP_CONNECT
                                 syncstatus = 1;  //IT WIL BE UPDATED WHEN INVOICE AND ALL ITEMS ARE TRANSFERED  TO TABLESALES
                             }
                             //To Prevent Zero Stock
-                            for (int result = 0; result < bll.CartViewModels.Count; result++)
+                            for (int line = 0; line < bll.CartViewModels.Count; line++)
                             {
                                 // Sales returns ("3") add stock back, so only the other kinds are
                                 // checked against qoh.
@@ -116,22 +116,22 @@ namespace ERP_CONNECT
                                     // the stock update further down.
                                     if (bll.mblnbatchcode == 1)
                                     {
-                                        cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[result].Batchcode.ToString());
-                                        cmd.CommandText = "select qoh from itemtable where ItemID=" + bll.CartViewModels[result].itemid.ToString() + " and ccid=@ccid and BatchCode=@BatchCode";
+                                        cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[line].Batchcode.ToString());
+                                        cmd.CommandText = "select qoh from itemtable where ItemID=" + bll.CartViewModels[line].itemid.ToString() + " and ccid=@ccid and BatchCode=@BatchCode";
                                     }
                                     else
                                     {
-                                        cmd.CommandText = "select qoh from itemtable where ItemID=" + bll.CartViewModels[result].itemid.ToString() + " and ccid=@ccid";
+                                        cmd.CommandText = "select qoh from itemtable where ItemID=" + bll.CartViewModels[line].itemid.ToString() + " and ccid=@ccid";
                                     }
-                                    // If no row matches, the item has no stock (i is 0), so it
+                                    // If no row matches, the item has no stock (stock is 0), so it
                                     // does not pass the check on another item's stock.
-                                    i = 0;
+                                    stock = 0;
                                     SqliteDataReader reader1 = cmd.ExecuteReader();
                                     while (reader1.Read())
                                     {
                                         if (reader1["qoh"].ToString() != "")
                                         {
-                                            i = Convert.ToDecimal(reader1["qoh"].ToString());
+                                            stock = Convert.ToDecimal(reader1["qoh"].ToString());
                                         }
                                     }
                                     reader1.Close();
@@ -142,9 +142,9 @@ namespace ERP_CONNECT
                                     ISharedPreferences mShrdPrefSpinner = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
                                     string nozeroStock = mShrdPrefSpinner.GetString("ZeroStock", "");
                                     //**********CHECKED THE STOCK**********
-                                    if (nozeroStock == "1" && i < Convert.ToDecimal(bll.CartViewModels[result].qty.ToString()))
+                                    if (nozeroStock == "1" && stock < Convert.ToDecimal(bll.CartViewModels[line].qty.ToString()))
                                     {
-                                        Toast.MakeText(this, "Insufficient stock for the Item :   <" + bll.CartViewModels[result].Name.ToString() + "> Please update stock", ToastLength.Short).Show();
+                                        Toast.MakeText(this, "Insufficient stock for the Item :   <" + bll.CartViewModels[line].Name.ToString() + "> Please update stock", ToastLength.Short).Show();
 
                                         // Rolling back drops the header and any lines already
                                         // inserted for this invoice. The activity then restarts
@@ -163,15 +163,15 @@ namespace ERP_CONNECT
                                 }
                                 cmd.Parameters.Clear();
                                 cmd.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
-                                cmd.Parameters.AddWithValue("@ItemName", bll.CartViewModels[result].Name.ToString());
-                                cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[result].Batchcode.ToString());
-                                cmd.Parameters.AddWithValue("@BatchUnique", bll.CartViewModels[result].BatchUnique.ToString());
-                                cmd.Parameters.AddWithValue("@mrp", bll.CartViewModels[result].mrp.ToString());
-                                cmd.Parameters.AddWithValue("@hsncode", bll.CartViewModels[result].hsncode.ToString());
+                                cmd.Parameters.AddWithValue("@ItemName", bll.CartViewModels[line].Name.ToString());
+                                cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[line].Batchcode.ToString());
+                                cmd.Parameters.AddWithValue("@BatchUnique", bll.CartViewModels[line].BatchUnique.ToString());
+                                cmd.Parameters.AddWithValue("@mrp", bll.CartViewModels[line].mrp.ToString());
+                                cmd.Parameters.AddWithValue("@hsncode", bll.CartViewModels[line].hsncode.ToString());
                                 // Rate and SRate both get the cart SRate. INetAmount takes the
                                 // item's total. The two inclusive flags pass through
                                 // Convert.ToInt16; the percentages keep their fractions.
-                                cmd.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,mrp,hsncode) Values (" + invid.ToString() + ",@InvNo," + Convert.ToInt16(bll.CartViewModels[result].itemid.ToString()).ToString() + ",@ItemName," + Convert.ToDecimal(bll.CartViewModels[result].qty.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].TaxAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].Amount.ToString()).ToString() + ",@BatchCode," + Convert.ToDecimal(bll.CartViewModels[result].OriginalRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ItemDiscountPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ItemDiscountAmt.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].RateInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].FloodCessPer.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].FloodCessInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].KFCAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].ITaxableAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].total.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[result].TaxClassID.ToString()).ToString() + "," + Convert.ToInt32(bll.CartViewModels[result].LID.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].CGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].SGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[result].IGSTTaxAmt.ToString()).ToString() + ",@BatchUnique,@mrp,@hsncode)";
+                                cmd.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,mrp,hsncode) Values (" + invid.ToString() + ",@InvNo," + Convert.ToInt16(bll.CartViewModels[line].itemid.ToString()).ToString() + ",@ItemName," + Convert.ToDecimal(bll.CartViewModels[line].qty.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].TaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].TaxAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].Amount.ToString()).ToString() + ",@BatchCode," + Convert.ToDecimal(bll.CartViewModels[line].OriginalRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].ItemDiscountPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].ItemDiscountAmt.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[line].RateInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].FloodCessPer.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[line].FloodCessInclusive.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].KFCAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].SRate.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].ITaxableAmount.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].total.ToString()).ToString() + "," + Convert.ToInt16(bll.CartViewModels[line].TaxClassID.ToString()).ToString() + "," + Convert.ToInt32(bll.CartViewModels[line].LID.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].CGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].CGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].SGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].SGSTTaxAmt.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].IGSTTaxPer.ToString()).ToString() + "," + Convert.ToDecimal(bll.CartViewModels[line].IGSTTaxAmt.ToString()).ToString() + ",@BatchUnique,@mrp,@hsncode)";
                                 cmd.ExecuteNonQuery();   //EXCUTING THE INSERT QUERY
                                 // mMsg records the last step reached and is put in front of the
                                 // error text in the catch toast.
@@ -183,14 +183,14 @@ namespace ERP_CONNECT
                                               //To UPDATE THE STOCK IN STOCKTABLE
                             if (syncstatus == 2)
                             {
-                                string t;
-                                for (int result = 0; result < bll.CartViewModels.Count(); result++)
+                                string itemId;
+                                for (int line = 0; line < bll.CartViewModels.Count(); line++)
                                 {
-                                    t = bll.CartViewModels[result].itemid.ToString();
+                                    itemId = bll.CartViewModels[line].itemid.ToString();
                                     // TABLESALESITEM rows are deleted for every item in the cart
                                     // for this customer (LID), clearing the held cart lines before
                                     // stock is adjusted.
-                                    cmd.CommandText = "delete from TABLESALESITEM where ItemID=" + t + " and LID=" + bll.mLID.ToString();  //THIS IS  THE FIX FOR THE SAME ITEM HAVING MULTIPLE ROW; BECAUSE WE ARE CONSIDERING THE STOCK OF THE TOP ROW'THIS CMD WILL DELETE TABLESALESITEM ROW FOLLOWING THE PREVIOUS ROW'IMP!!
+                                    cmd.CommandText = "delete from TABLESALESITEM where ItemID=" + itemId + " and LID=" + bll.mLID.ToString();  //THIS IS  THE FIX FOR THE SAME ITEM HAVING MULTIPLE ROW; BECAUSE WE ARE CONSIDERING THE STOCK OF THE TOP ROW'THIS CMD WILL DELETE TABLESALESITEM ROW FOLLOWING THE PREVIOUS ROW'IMP!!
                                     cmd.ExecuteNonQuery();
 
                                     //**************UPDATING THE STOCK
@@ -202,35 +202,35 @@ namespace ERP_CONNECT
                                     if (bll.mblnbatchcode == 1)
                                     {
                                         batch = " and BatchCode=@BatchCode";
-                                        cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[result].Batchcode.ToString());
+                                        cmd.Parameters.AddWithValue("@BatchCode", bll.CartViewModels[line].Batchcode.ToString());
                                     }
-                                    cmd.CommandText = "select qoh from itemtable where ItemID=" + t + " and ccid=@ccid" + batch;
+                                    cmd.CommandText = "select qoh from itemtable where ItemID=" + itemId + " and ccid=@ccid" + batch;
                                     SqliteDataReader reader1 = cmd.ExecuteReader();
                                     while (reader1.Read())
                                     {
                                         if (reader1["qoh"].ToString() != "")
                                         {
-                                            i = Convert.ToDecimal(reader1["qoh"].ToString());
+                                            stock = Convert.ToDecimal(reader1["qoh"].ToString());
                                         }
                                     }
                                     reader1.Close();
                                     reader1.Dispose();
                                     // Example: qoh 10 and qty 3 gives 7 for a sale and 13 for a
                                     // return ("3").
-                                    decimal qty = Convert.ToDecimal(bll.CartViewModels[result].qty.ToString());
+                                    decimal qty = Convert.ToDecimal(bll.CartViewModels[line].qty.ToString());
                                     if (bll.mParentID != "3")
                                     {
-                                        i -= qty;
+                                        stock -= qty;
                                     }
                                     else
                                     {
-                                        i += qty;
+                                        stock += qty;
                                     }
                                     // The new qoh goes in as culture-formatted text, with the same
                                     // decimal-comma risk as the header insert.
-                                    cmd.CommandText = "update itemtable set qoh=" + i.ToString() + " where ItemID=" + t + " and ccid=@ccid" + batch;
+                                    cmd.CommandText = "update itemtable set qoh=" + stock.ToString() + " where ItemID=" + itemId + " and ccid=@ccid" + batch;
                                     cmd.ExecuteNonQuery();
-                                    mMsg = "updated " + result.ToString();
+                                    mMsg = "updated " + line.ToString();
                                 //**************UPDATED THE STOCK
                                 }
                                 //FINISHED SAVING OFFLINE TRANSACTION, NOW COMMIT AND CLOSE THE CONNECTION
@@ -314,7 +314,7 @@ namespace ERP_CONNECT
                         // The order branch does not use the transaction opened above. Each line
                         // reopens the connection and is committed on its own.
                         dt = DateTime.Now.ToString("dd-MMM-yyyy HH:mm:ss");
-                        for (int result = 0; result < bll.CartViewModels.Count(); result++)
+                        for (int line = 0; line < bll.CartViewModels.Count(); line++)
                         {
                             bll.connection.Close();
                             bll.connection.Open();
@@ -324,10 +324,10 @@ namespace ERP_CONNECT
                             // Values go in as quoted string literals, except LID, CCID and the
                             // discounts. mPrimaryCCIDS is pasted in unquoted, so a comma-separated
                             // list of several cost centres would produce an extra column value.
-                            cmd.CommandText = "Insert into OrderTable(OrderNo,OrderNo1,LID,ItemID,qty,Rate,VchID,UserName,Date,CCID,ItemDiscountPer,ItemDiscountAmt) Values (@OrderNo,'" + bll.mNo.ToString() + "'," + bll.mLID.ToString() + ",'" + bll.CartViewModels[result].itemid.ToString() + "','" + bll.CartViewModels[result].qty.ToString() + "','" + bll.CartViewModels[result].rate.ToString() + "','" + Convert.ToInt16(bll.mVchID.ToString()).ToString() + "',@UserName,'" + dt.ToString() + "'," + bll.mPrimaryCCIDS + "," + bll.CartViewModels[result].ItemDiscountPer.ToString() + "," + bll.CartViewModels[result].ItemDiscountAmt.ToString() + ")";
+                            cmd.CommandText = "Insert into OrderTable(OrderNo,OrderNo1,LID,ItemID,qty,Rate,VchID,UserName,Date,CCID,ItemDiscountPer,ItemDiscountAmt) Values (@OrderNo,'" + bll.mNo.ToString() + "'," + bll.mLID.ToString() + ",'" + bll.CartViewModels[line].itemid.ToString() + "','" + bll.CartViewModels[line].qty.ToString() + "','" + bll.CartViewModels[line].rate.ToString() + "','" + Convert.ToInt16(bll.mVchID.ToString()).ToString() + "',@UserName,'" + dt.ToString() + "'," + bll.mPrimaryCCIDS + "," + bll.CartViewModels[line].ItemDiscountPer.ToString() + "," + bll.CartViewModels[line].ItemDiscountAmt.ToString() + ")";
                             cmd.ExecuteNonQuery();  //EXCUTING THE INSERT QUERY
                                                     //###  CLEAR THE TEMPTABLE MEANS, IT WILL CLSOE THE ORDER FOR FILTER OUT CLOSED ORDERS OF NON SYNCED DEVICES
-                            cmd.CommandText = "delete from temptable where ItemID=" + bll.CartViewModels[result].itemid.ToString() + " and LID=" + bll.mLID.ToString();
+                            cmd.CommandText = "delete from temptable where ItemID=" + bll.CartViewModels[line].itemid.ToString() + " and LID=" + bll.mLID.ToString();
                             // The reader is never closed. The connection Close on the next pass
                             // releases it before the next command runs.
                             SqliteDataReader reader = cmd.ExecuteReader();
@@ -426,8 +426,7 @@ namespace ERP_CONNECT
             {
                 // mMsg tells how far the save got, for example "Master; " once item lines were
                 // inserted or "updated 2" for the third stock update.
-                string mMsg1 = mMsg + "  " + ex.Message;
-                Toast.MakeText(this, mMsg1.ToString(), ToastLength.Short).Show();
+                Toast.MakeText(this, mMsg + "  " + ex.Message, ToastLength.Short).Show();
                 // No Rollback happens here. Only the connection close ends the open transaction.
                 bll.connection.Close();
                 btnSave.Enabled = true;
@@ -651,11 +650,11 @@ namespace ERP_CONNECT
                     bll.connection.Close();
                 }
                 getnoofItems();  //UPDATING GRID WITH ITEMS OF RESPECTED CUSTOMER
-                decimal a = Convert.ToDecimal(bll.mCurrentbalance);//CALCULATE PENDING AMOUNTF AND SHOW
+                decimal currentBalance = Convert.ToDecimal(bll.mCurrentbalance);//CALCULATE PENDING AMOUNTF AND SHOW
                 // The balance is rounded to bll.decimalpoint places for display only. For example,
                 // 1234.567 with 2 places shows 1234.57.
-                a = Math.Round(a, bll.decimalpoint);
-                pending.Text = "Current Balance : " + a.ToString(); //DISPLAY THE BALNCE DIRECTLY FROM LEDGER ACCOUNT...I.E THE BALANCE AMOUNT FROM THE LAST BILL
+                currentBalance = Math.Round(currentBalance, bll.decimalpoint);
+                pending.Text = "Current Balance : " + currentBalance.ToString(); //DISPLAY THE BALNCE DIRECTLY FROM LEDGER ACCOUNT...I.E THE BALANCE AMOUNT FROM THE LAST BILL
 
             }
             catch (Exception ex)
