@@ -23,16 +23,16 @@ namespace ERP_CONNECT
             try
             {
                 string mOrderNoPrefix;
-                using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                using (SqliteCommand cmd = bll.connection.CreateCommand())
                 {
                     string mOrderno = string.Empty;
                     string mOrderNoMax = string.Empty;
                     bll.connection.Open();
                     // OrderNo+1 is the counter stored for this voucher type; a missing row makes
                     // r.Read() false and r[0] DBNull, so the number starts at 1 with no prefix.
-                    cmd2.CommandText = "SELECT OrderNo+1,Prefix FROM vouchertable where VchID=@VchID";
-                    cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
-                    SqliteDataReader r = cmd2.ExecuteReader();
+                    cmd.CommandText = "SELECT OrderNo+1,Prefix FROM vouchertable where VchID=@VchID";
+                    cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
+                    SqliteDataReader r = cmd.ExecuteReader();
                     r.Read();
                     mOrderno = r[0].ToString();
                     mOrderNoPrefix = r[1].ToString();
@@ -42,7 +42,7 @@ namespace ERP_CONNECT
                     {
                         mOrderno = "1";
                     }
-                    cmd2.Dispose();
+                    cmd.Dispose();
                     bll.connection.Close();
                     // The connection is reopened because the first reader was never disposed; the
                     // second query runs on a fresh open.
@@ -51,22 +51,22 @@ namespace ERP_CONNECT
                     // (parent 7) use ReceiptNo, parent 14 uses OrderNo1, all others orderno.
                     if (bll.mParentID == "7")
                     {
-                        cmd2.CommandText = "SELECT max(ReceiptNo)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+                        cmd.CommandText = "SELECT max(ReceiptNo)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
                     }
                     else if (bll.mParentID == "14")
                     {
-                        cmd2.CommandText = "SELECT max(OrderNo1)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+                        cmd.CommandText = "SELECT max(OrderNo1)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
 
                     }
                     else
                     {
-                        cmd2.CommandText = "SELECT max(orderno)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
+                        cmd.CommandText = "SELECT max(orderno)+1 as MaxOrderNo  FROM vouchertable where VchID=@VchID";
                     }
                     // Parameters must be cleared before re-adding @VchID, otherwise the command
                     // would carry the name twice.
-                    cmd2.Parameters.Clear();
-                    cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
-                    SqliteDataReader reader = cmd2.ExecuteReader();
+                    cmd.Parameters.Clear();
+                    cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
+                    SqliteDataReader reader = cmd.ExecuteReader();
                     // An aggregate over no rows still yields one row with NULL, so this loop runs
                     // once and an empty table gives "1".
                     while (reader.Read())
@@ -101,13 +101,13 @@ namespace ERP_CONNECT
                     txtOrderNo.Text = mOrderNoPrefix + bll.mNo.ToString();
                     bll.mOrderNo = mOrderNoPrefix + bll.mNo.ToString();
                     txtCustomer.Text = bll.mLname.ToString();
-                    decimal lmbal = Convert.ToDecimal(bll.mCurrentbalance);
+                    decimal balance = Convert.ToDecimal(bll.mCurrentbalance);
                     // Balance is rounded to the company's decimal places before display; a
                     // non-numeric mCurrentbalance throws into the catch.
-                    lmbal = Math.Round(lmbal, bll.decimalpoint);
-                    txtCustomerBalnce.Text = lmbal.ToString();
+                    balance = Math.Round(balance, bll.decimalpoint);
+                    txtCustomerBalnce.Text = balance.ToString();
                     bll.connection.Close();
-                    cmd2.Dispose();
+                    cmd.Dispose();
 
                 }
 
@@ -126,9 +126,9 @@ namespace ERP_CONNECT
             {
                 // A failure is shown and the connection closed; the order number, customer and
                 // balance fields keep their previous text.
-                string mInnerException = ex.Message;
+                string errorMessage = ex.Message;
                 bll.connection.Close();
-                Toast.MakeText(this, mInnerException, ToastLength.Long).Show();
+                Toast.MakeText(this, errorMessage, ToastLength.Long).Show();
 
             }
            
@@ -248,20 +248,20 @@ namespace ERP_CONNECT
                         // If this item is already in the sales table for this customer and
                         // voucher, its saved quantity prefills the dialog; otherwise it defaults
                         // to 1. With several matching rows the last one read wins.
-                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        using (SqliteCommand cmd = bll.connection.CreateCommand())
                         {
                             bll.connection.Open();
-                            cmd2.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
-                            cmd2.Parameters.AddWithValue("@ItemId", ItemID);
-                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
-                            cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
-                            SqliteDataReader reader = cmd2.ExecuteReader();
+                            cmd.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
+                            cmd.Parameters.AddWithValue("@ItemId", ItemID);
+                            cmd.Parameters.AddWithValue("@LID", bll.mLID);
+                            cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
+                            SqliteDataReader reader = cmd.ExecuteReader();
                             QtyEdit = 1;
                             while (reader.Read())
                             {
                                 QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                             }
-                            cmd2.Dispose();
+                            cmd.Dispose();
                             bll.connection.Close();
                         }
 
@@ -294,20 +294,20 @@ namespace ERP_CONNECT
                         TaxClassID = Convert.ToInt16(Model6Returnss[e.Position].taxclassid.ToString());
                         MRP = Convert.ToDecimal(Model6Returnss[e.Position].mrp.ToString());
                         hsncode = Model6Returnss[e.Position].hsncode.ToString();
-                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        using (SqliteCommand cmd = bll.connection.CreateCommand())
                         {
                             bll.connection.Open();
-                            cmd2.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
-                            cmd2.Parameters.AddWithValue("@ItemId", ItemID);
-                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
-                            cmd2.Parameters.AddWithValue("@VchID", bll.mVchID);
-                            SqliteDataReader reader = cmd2.ExecuteReader();
+                            cmd.CommandText = "select * from  TABLESALESITEM  where ItemId=@ItemId and LID=@LID and VchID=@VchID";
+                            cmd.Parameters.AddWithValue("@ItemId", ItemID);
+                            cmd.Parameters.AddWithValue("@LID", bll.mLID);
+                            cmd.Parameters.AddWithValue("@VchID", bll.mVchID);
+                            SqliteDataReader reader = cmd.ExecuteReader();
                             QtyEdit = 1;
                             while (reader.Read())
                             {
                                 QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                             }
-                            cmd2.Dispose();
+                            cmd.Dispose();
                             bll.connection.Close();
                         }
                         dialoguedisplay();
@@ -407,12 +407,12 @@ namespace ERP_CONNECT
                         bll.mCashDiscount = bll.CartViewModels[e.Position].TaxAmount.ToString();
                         // The customer's state decides whether lines added to the sale are
                         // interstate, as when the customer is picked; an empty state counts as 0.
-                        using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                        using (SqliteCommand cmd = bll.connection.CreateCommand())
                         {
                             bll.connection.Open();
-                            cmd2.CommandText = "select StateID from customertable where LID=@LID";
-                            cmd2.Parameters.AddWithValue("@LID", bll.mLID);
-                            string state = Convert.ToString(cmd2.ExecuteScalar());
+                            cmd.CommandText = "select StateID from customertable where LID=@LID";
+                            cmd.Parameters.AddWithValue("@LID", bll.mLID);
+                            string state = Convert.ToString(cmd.ExecuteScalar());
                             bll.mCustomerStateID = state == "" ? 0 : Convert.ToInt16(state);
                             interstate = bll.mCustomerStateID != bll.mStateID;
                             bll.connection.Close();
@@ -535,22 +535,22 @@ namespace ERP_CONNECT
                                 MRP = Convert.ToDecimal(Model6Returnss[e.Position].mrp.ToString());
                                 hsncode = Model6Returnss[e.Position].hsncode.ToString();
                                
-                                using (SqliteCommand cmd2 = bll.connection.CreateCommand())
+                                using (SqliteCommand cmd = bll.connection.CreateCommand())
                                 {
                                     bll.connection.Open();
                                     // Saved offline invoices are read from TABLESALESITEMTOSYNC by
                                     // invoice number, which the offlinesale branch placed in
                                     // mOrderNo.
-                                    cmd2.CommandText = "select * from  TABLESALESITEMTOSYNC  where ItemId=@ItemId and InvNo=@InvNo";
-                                    cmd2.Parameters.AddWithValue("@ItemId", ItemID);
-                                    cmd2.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
-                                    SqliteDataReader reader = cmd2.ExecuteReader();
+                                    cmd.CommandText = "select * from  TABLESALESITEMTOSYNC  where ItemId=@ItemId and InvNo=@InvNo";
+                                    cmd.Parameters.AddWithValue("@ItemId", ItemID);
+                                    cmd.Parameters.AddWithValue("@InvNo", bll.mOrderNo);
+                                    SqliteDataReader reader = cmd.ExecuteReader();
                                     QtyEdit = 1;
                                     while (reader.Read())
                                     {
                                         QtyEdit = Convert.ToDecimal(reader["qty"].ToString());
                                     }
-                                    cmd2.Dispose();
+                                    cmd.Dispose();
                                     bll.connection.Close();
                                 }
 
