@@ -648,7 +648,7 @@ namespace ERP_CONNECT
                                 taxable = Math.Round(taxable, bll.decimalpoint);
                                 txttaxableamount.Text = taxable.ToString();
 
-                                taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                                taxAmt = (gross * ((tax / 100)));
                                 taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
                                 txttaxamount.Text = taxAmt.ToString();
                                 txtNetAmt.Text = (taxable + taxAmt).ToString();
@@ -680,7 +680,7 @@ namespace ERP_CONNECT
                                 taxable = Math.Round(taxable, bll.decimalpoint);
                                 txttaxableamount.Text = taxable.ToString();
 
-                                taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                                taxAmt = (gross * ((tax / 100)));
                                 taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
                                 txttaxamount.Text = taxAmt.ToString();
                                 txtNetAmt.Text = (taxable + taxAmt).ToString();
@@ -696,10 +696,10 @@ namespace ERP_CONNECT
                             // Without cess an inclusive rate strips GST from gross: 270 at 12%
                             // gives taxable 241.07 and tax 28.93. The net amount is the displayed
                             // gross.
-                            taxable = gross / (100 + Convert.ToDecimal(tax)) * 100;
+                            taxable = gross / (100 + tax) * 100;
                             taxable = Math.Round(taxable, bll.decimalpoint);
                             txttaxableamount.Text = taxable.ToString();
-                            taxAmt = gross - (gross / (100 + Convert.ToDecimal(tax)) * 100);
+                            taxAmt = gross - (gross / (100 + tax) * 100);
                             taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
                             txttaxamount.Text = taxAmt.ToString();
                             txtNetAmt.Text = Convert.ToDecimal(txtgross.Text).ToString();
@@ -712,7 +712,7 @@ namespace ERP_CONNECT
 
                             // An exclusive rate charges GST on gross: 270 at 12% gives tax 32.40
                             // and net 302.40.
-                            taxAmt = (gross * ((Convert.ToDecimal(tax) / 100)));
+                            taxAmt = (gross * ((tax / 100)));
                             taxAmt = (Math.Round(taxAmt, bll.decimalpoint));
                             txttaxamount.Text = taxAmt.ToString();
                             txtNetAmt.Text = (taxable + taxAmt).ToString();
