@@ -61,12 +61,12 @@ namespace ERP_CONNECT
 
                 // If the item already has a line for this ledger and voucher, its discount and
                 // rate are loaded and the dialog opens in edit mode.
-                using (var cmdtax = bll.connection.CreateCommand())
+                using (var cmdsalesitem = bll.connection.CreateCommand())
                 {
                     bll.connection.Open();
-                    cmdtax.CommandText = "select * from  TABLESALESITEM  where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString() + " and VchID=" + bll.mVchID;
+                    cmdsalesitem.CommandText = "select * from  TABLESALESITEM  where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString() + " and VchID=" + bll.mVchID;
 
-                    var dataReader = cmdtax.ExecuteReader();
+                    var dataReader = cmdsalesitem.ExecuteReader();
                     if (dataReader.Read())
                     {
                         Toast.MakeText(this, "Item is opening in editmode", ToastLength.Long).Show();
@@ -77,7 +77,7 @@ namespace ERP_CONNECT
                         bll.edit = "1";
                     }
 
-                    cmdtax.Dispose();
+                    cmdsalesitem.Dispose();
                     bll.connection.Close();
 
                 }
@@ -578,7 +578,7 @@ namespace ERP_CONNECT
                         }
                         else
                         {
-                            cmditemdelet.CommandText = "delete from  TABLESALESITEM where _Id=" + Convert.ToInt32(id).ToString();
+                            cmditemdelet.CommandText = "delete from  TABLESALESITEM where _Id=" + id.ToString();
                         }
                         var dataReader1 = cmditemdelet.ExecuteReader();
                         cmditemdelet.Dispose();
@@ -622,19 +622,19 @@ namespace ERP_CONNECT
                         // Within the state, the tax percent and the tax amount are split evenly
                         // between CGST and SGST, and IGST stays at zero. For example, 18% on a tax
                         // amount of 36 gives CGST 9% / 18 and SGST 9% / 18.
-                        decimal atax = Convert.ToDecimal(tax.ToString()) / 2;
-                        decimal aamt = Convert.ToDecimal(txttaxamount.Text) / 2;
+                        decimal halftax = Convert.ToDecimal(tax.ToString()) / 2;
+                        decimal halftaxamt = Convert.ToDecimal(txttaxamount.Text) / 2;
 
-                        cgst = atax;                        
-                        cgstamt = aamt;
-                        sgst = atax;
-                        sgstamt = aamt;
+                        cgst = halftax;                        
+                        cgstamt = halftaxamt;
+                        sgst = halftax;
+                        sgstamt = halftaxamt;
                         igst = 0;
                         igstamt = 0;
                     }
                     decimal onhnad = 0;
 
-                    using (var cmdupdateitemnooforders = bll.connection.CreateCommand())
+                    using (var cmdinsertitem = bll.connection.CreateCommand())
                     {
 
                         decimal nooforders = Convert.ToDecimal(txtqty.Text) + qty;
@@ -656,8 +656,8 @@ namespace ERP_CONNECT
                         if ((bll.mviewVchID == "offlinesaleedit"))
                         {
                             #region Insert into TABLESALESITEMTOSYNC
-                            cmdupdateitemnooforders.CommandText = "select qoh from itemtable where ItemID=" + ItemID.ToString() + " ";
-                            var dataReader1check = cmdupdateitemnooforders.ExecuteReader();
+                            cmdinsertitem.CommandText = "select qoh from itemtable where ItemID=" + ItemID.ToString() + " ";
+                            var dataReader1check = cmdinsertitem.ExecuteReader();
 
                             while (dataReader1check.Read())
                             {
@@ -695,7 +695,7 @@ namespace ERP_CONNECT
                                     return;
                                 }
                             }
-                            cmdupdateitemnooforders.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode) Values ("
+                            cmdinsertitem.CommandText = "Insert into TABLESALESITEMTOSYNC(InvID,InvNo,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode) Values ("
                                     + bll.mInvId + ",@InvNo," + ItemID.ToString() + ",@ItemName," + qty.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString()
                                     + "," + Convert.ToDecimal(tax.ToString()).ToString() + "," + taxamt.ToString() + "," + taxableamt.ToString() + ",@BatchCode,"
                                     + gross.ToString() + "," + Convert.ToDecimal(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
@@ -704,31 +704,31 @@ namespace ERP_CONNECT
                                     + Convert.ToInt32(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
                             // The invoice number, names, batch values and HSN code are bound as
                             // parameters. A null value is bound as an empty string.
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@InvNo", Convert.ToString((object)bll.mOrderNo));
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@ItemName", ItemName ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@BatchCode", batchcodevalue ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@BatchUnique", batchunique ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@hsncode", hsncode ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@InvNo", Convert.ToString((object)bll.mOrderNo));
+                            cmdinsertitem.Parameters.AddWithValue("@ItemName", ItemName ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@BatchCode", batchcodevalue ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@BatchUnique", batchunique ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@hsncode", hsncode ?? "");
                             #endregion
                         }
                         else
                         {
 
                             #region Insert int TABLESALESITEM
-                            cmdupdateitemnooforders.CommandText = "insert into TABLESALESITEM(VchID,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode)values(" + bll.mVchID + ","
+                            cmdinsertitem.CommandText = "insert into TABLESALESITEM(VchID,ItemId,ItemName,Qty,Rate,TaxPer,TaxAmount,Amount,BatchCode,OriginalRate,ItemDiscountPer,ItemDiscountAmt,RateInclusive,FloodCessPer,FloodCessInclusive,KFCAmt,SRate,ITaxableAmount,INetAmount,TaxClassID,LID,CGSTTaxPer,CGSTTaxAmt,SGSTTaxPer,SGSTTaxAmt,IGSTTaxPer,IGSTTaxAmt,BatchUnique,MRP,hsncode)values(" + bll.mVchID + ","
                                 + ItemID.ToString() + ",@ItemName," + qty.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString() + "," + Convert.ToDecimal(tax.ToString()).ToString() + "," + taxamt.ToString() + "," + taxableamt.ToString() + ",@BatchCode,"
                                 + gross.ToString() + "," + Convert.ToDecimal(txtdiscper.Text).ToString() + "," + Convert.ToDecimal(txtdiscdispaly.Text).ToString() + ","
                                 + Convert.ToInt16(RateInclusive).ToString() + "," + FloodCessPer.ToString() + "," + Convert.ToInt16(FloodCessInclusive).ToString() + ","
                                 + KFC.ToString() + "," + Convert.ToDecimal(txtRate.Text).ToString() + "," + taxableamt.ToString() + "," + totalamt.ToString() + "," + Convert.ToInt16(TaxClassID.ToString()).ToString() + ","
                                 + Convert.ToInt32(bll.mLID).ToString() + "," + cgst.ToString() + "," + cgstamt.ToString() + "," + sgst.ToString() + "," + sgstamt.ToString() + "," + igst.ToString() + "," + igstamt.ToString() + ",@BatchUnique,'" + MRP.ToString() + "',@hsncode)";
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@ItemName", ItemName ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@BatchCode", batchcodevalue ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@BatchUnique", batchunique ?? "");
-                            cmdupdateitemnooforders.Parameters.AddWithValue("@hsncode", hsncode ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@ItemName", ItemName ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@BatchCode", batchcodevalue ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@BatchUnique", batchunique ?? "");
+                            cmdinsertitem.Parameters.AddWithValue("@hsncode", hsncode ?? "");
                             #endregion
                         }
 
-                        cmdupdateitemnooforders.ExecuteNonQuery();
+                        cmdinsertitem.ExecuteNonQuery();
 
 
 
