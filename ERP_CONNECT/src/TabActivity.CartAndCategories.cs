@@ -158,11 +158,11 @@ namespace ERP_CONNECT
             {
                 txteditItemaname.Text = "";
                 bll.searchbtn = false;
-                int a = tabLayout.SelectedTabPosition;
-                string tabText = tabLayout.GetTabAt(a).Text.ToString();
+                int position = tabLayout.SelectedTabPosition;
+                string tabText = tabLayout.GetTabAt(position).Text.ToString();
                 // Category codes must parse as Int32. The trailing "All" entry has code "00",
                 // which parses to 0.
-                categoryID = Convert.ToInt32(obj.sdata.ElementAt(a).Code.ToString());
+                categoryID = Convert.ToInt32(obj.sdata.ElementAt(position).Code.ToString());
                 ls.Adapter = new Model6Adapter(this, Resource.Layout.items, getAllNotes());
             }
             catch (System.Exception ex)
@@ -231,7 +231,7 @@ namespace ERP_CONNECT
                     // Dividing first and multiplying by 100 afterwards keeps the base rate. If tax
                     // is -100 this divides by zero, and the exception is caught below.
                     actualrate = actualrate / (100 + Convert.ToDecimal(tax)) * 100;
-                    actualrate = System.Math.Round(actualrate, (int)bll.decimalpoint);
+                    actualrate = System.Math.Round(actualrate, bll.decimalpoint);
                     if (txtRate.Text != "")
                     {
                         originalrate = Convert.ToDecimal(txtRate.Text);
@@ -382,7 +382,7 @@ namespace ERP_CONNECT
                             while (dt.Read())
                             {
                                 decimal temprate = 0;
-                                decimal ate = 0;
+                                decimal lineamount = 0;
                                 if (bll.mParentID == "14")
                                 {
                                     decimal ItemRate = Convert.ToDecimal(dt["Rate"].ToString());
@@ -396,11 +396,11 @@ namespace ERP_CONNECT
                                     temprate = qty * ItemRate;
                                     // Line amounts are rounded to 2 places with midpoint away from
                                     // zero. Example: 3 × 1.105 = 3.315, which becomes 3.32.
-                                    ate = decimal.Round(temprate, 2, MidpointRounding.AwayFromZero);
-                                    rate = rate + ate;
+                                    lineamount = decimal.Round(temprate, 2, MidpointRounding.AwayFromZero);
+                                    rate = rate + lineamount;
                                     id = id + 1;
                                     bll.CartViewModels.Add(new CartViewModel(id.ToString(), dt["ItemName"].ToString(), dt["ItemId"].ToString(), dt["qty"].ToString(), dt["Rate"].ToString(),
-                                        ate.ToString(), "", "", "", dt["ItemDiscountPer"].ToString(), dt["ItemDiscountAmt"].ToString(), "", "", "", "", "", dt["Rate"].ToString(),
+                                        lineamount.ToString(), "", "", "", dt["ItemDiscountPer"].ToString(), dt["ItemDiscountAmt"].ToString(), "", "", "", "", "", dt["Rate"].ToString(),
                                         "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
 
                                 }
@@ -411,7 +411,7 @@ namespace ERP_CONNECT
                                     // name. The query must return them, so only the
                                     // TABLESALESITEMTOSYNC and TABLESALESITEM queries fit; a row
                                     // from TABLESALES throws and is caught.
-                                    decimal sgstper = Convert.ToDecimal(dt["CGSTTaxPer"].ToString());
+                                    decimal cgstper = Convert.ToDecimal(dt["CGSTTaxPer"].ToString());
 
                                     bll.CartViewModels.Add(new CartViewModel(id.ToString(), dt["ItemName"].ToString(), dt["ItemId"].ToString(), dt["Qty"].ToString(), dt["Rate"].ToString(),
                                     dt["INetAmount"].ToString(), dt["TaxPer"].ToString(), dt["TaxAmount"].ToString(), dt["OriginalRate"].ToString(), dt["ItemDiscountPer"].ToString(),
@@ -650,8 +650,8 @@ namespace ERP_CONNECT
 
                     }
                    
-                    SqliteDataReader dt = getcommand.ExecuteReader();
-                    while (dt.Read())
+                    SqliteDataReader reader = getcommand.ExecuteReader();
+                    while (reader.Read())
                     {
                         
                             using (SqliteCommand getcommand1 = bll.connection.CreateCommand())
@@ -659,14 +659,14 @@ namespace ERP_CONNECT
                                 // A sales header is listed only if matching rows exist in
                                 // TABLESALESITEMTOSYNC. Orders and receipts have no lines there.
                                 getcommand1.CommandText = "SELECT * from TABLESALESITEMTOSYNC  where InvNo=@InvNo";
-                                getcommand1.Parameters.AddWithValue("@InvNo", dt["InvNo"].ToString());
+                                getcommand1.Parameters.AddWithValue("@InvNo", reader["InvNo"].ToString());
                                 SqliteDataReader dr = getcommand1.ExecuteReader();
                                 if (dr.HasRows || bll.mviewVchID == "offlineorder" || bll.mviewVchID == "offlinereceipt")
                                 {
-                                    decimal Amt = Convert.ToDecimal(dt["BillAmt"].ToString());
-                                    this.dt = dt["Date"].ToString();
-                                    bll.CartViewModels.Add(new CartViewModel(dt["LedgerID"].ToString(), dt["LName"].ToString(), dt["mop"].ToString(), dt["InvNo"].ToString(), dt["Date"].ToString(),
-                                        System.Math.Round(Amt, (int)bll.decimalpoint).ToString(), dt["InvId"].ToString(), dt["CashDiscount"].ToString(), "", "", "", "", "", "", "", 
+                                    decimal Amt = Convert.ToDecimal(reader["BillAmt"].ToString());
+                                    this.dt = reader["Date"].ToString();
+                                    bll.CartViewModels.Add(new CartViewModel(reader["LedgerID"].ToString(), reader["LName"].ToString(), reader["mop"].ToString(), reader["InvNo"].ToString(), reader["Date"].ToString(),
+                                        System.Math.Round(Amt, bll.decimalpoint).ToString(), reader["InvId"].ToString(), reader["CashDiscount"].ToString(), "", "", "", "", "", "", "", 
                                         "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
 
                                     // The adapter is rebuilt after every added row, so the list
@@ -683,7 +683,7 @@ namespace ERP_CONNECT
                       
                       
                     }
-                    dt.Close();
+                    reader.Close();
                     bll.connection.Close();
 
                 }
