@@ -28,7 +28,6 @@ using Java.Util;
 using Mono.Data.Sqlite;
 using static Android.Provider.Telephony;
 using Math = System.Math;
-using XFunc = Android.Graphics.Xfermode;
 using ERP_CONNECT;
 
 namespace ERP_CONNECT
@@ -404,8 +403,8 @@ namespace ERP_CONNECT
                         Model6Returnss.Clear();
                         while (dr.Read())
                         {
-                            decimal taxp;
-                            taxp = 0;
+                            decimal salerate;
+                            salerate = 0;
                             decimal qoh;
                             qoh = 0;
                             // An empty selling rate is read as 0. Otherwise it is rounded to
@@ -413,11 +412,11 @@ namespace ERP_CONNECT
                             // places gives 12.34, and 12.355 gives 12.36.
                             if (dr["srate"].ToString() == "")
                             {
-                                taxp = 0;
+                                salerate = 0;
                             }
                             else
                             {
-                                taxp = Math.Round(Convert.ToDecimal(dr["srate"].ToString()), bll.decimalpoint);
+                                salerate = Math.Round(Convert.ToDecimal(dr["srate"].ToString()), bll.decimalpoint);
                             }
                             if (dr["QOH"].ToString() != "")
                             {
@@ -438,7 +437,7 @@ namespace ERP_CONNECT
                             byte[] bytes = (byte[])dr["Picture"];
                             string mrp = dr["mrp"].ToString();
 
-                            Model6Returnss.Add(new Model6Returns(sItemName,dr["itemid"].ToString(),taxp.ToString(),dr["tax"].ToString(),dr["RateInclusive"].ToString(),dr["taxclassid"].ToString(),
+                            Model6Returnss.Add(new Model6Returns(sItemName,dr["itemid"].ToString(),salerate.ToString(),dr["tax"].ToString(),dr["RateInclusive"].ToString(),dr["taxclassid"].ToString(),
                                 qoh.ToString(), bytes, dr["BatchUnique"].ToString(), dr["FloodCessPer"].ToString(), dr["FloodCessInclusive"].ToString(),mrp,dr["hsncode"].ToString()));
                            
                         }
@@ -615,11 +614,11 @@ namespace ERP_CONNECT
                     {
                         obj.sdataBank.Add(new spinnerdata() { ccid = dr["GSTIN"].ToString(), Name = dr["Lname"].ToString(), Code = dr["LID"].ToString() });
                     }
-                    ArrayAdapter<spinnerdata> adaptercategory = new ArrayAdapter<spinnerdata>(this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdataBank);
-                    spinnerBankName.Adapter = adaptercategory;
+                    ArrayAdapter<spinnerdata> adapterbank = new ArrayAdapter<spinnerdata>(this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdataBank);
+                    spinnerBankName.Adapter = adapterbank;
 
 
-                    spinnerBankName.Adapter = adaptercategory;
+                    spinnerBankName.Adapter = adapterbank;
                 }
                 bll.connection.Close();
             }
@@ -678,9 +677,9 @@ namespace ERP_CONNECT
 
                     }
 
-                    ArrayAdapter<spinnerdata> adaptercategory = new ArrayAdapter<spinnerdata>(this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdataVoucherType);
-                    VoucheTypeSpinner.Adapter = adaptercategory;
-                    spinnerReceiptVoucher.Adapter = adaptercategory;
+                    ArrayAdapter<spinnerdata> adaptervoucher = new ArrayAdapter<spinnerdata>(this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdataVoucherType);
+                    VoucheTypeSpinner.Adapter = adaptervoucher;
+                    spinnerReceiptVoucher.Adapter = adaptervoucher;
                     command.Dispose();
                     bll.connection.Close();
                     // The first voucher type becomes the default selection. An empty result makes
