@@ -31,7 +31,7 @@ namespace ERP_CONNECT
         LinearLayout layout;
         Spinner spinner;
         Button select ,ok ,delete;
-        int i, update;
+        int companyCount, update;
 
       
         private string telephonyDeviceID = string.Empty;
@@ -73,22 +73,22 @@ namespace ERP_CONNECT
             // Two handlers are attached to ok. This anonymous one is added first, so it runs
             // before ok_Click on every tap. When cloud name, client ID and mobile are all filled,
             // its first branch does nothing and ok_Click does the work; otherwise ok_Click returns.
-            ok.Click += delegate (object e, EventArgs s)
+            ok.Click += delegate (object sender, EventArgs args)
             {
                 try
                 {
 
                     Intent intent = new Intent(this, typeof(loginactivity));
-                    SqlDataReader n = obj.countcompany(txtclientid.Text, txtcloudname.Text);
-                    n.Read();
+                    SqlDataReader countReader = obj.countcompany(txtclientid.Text, txtcloudname.Text);
+                    countReader.Read();
 
                     // Convert.ToInt16 throws if "id" is not numeric or is above 32767. The catch
                     // below shows the message as a toast, and ok_Click still runs afterwards.
-                    i = Convert.ToInt16(n["id"].ToString());
+                    companyCount = Convert.ToInt16(countReader["id"].ToString());
                     if (txtcloudname.Text != "" && txtclientid.Text != "" && txtmobile.Text != "")
                     {
                     }
-                    else if (bll.mRegistered == true && i > 0)
+                    else if (bll.mRegistered == true && companyCount > 0)
                     {
                         bll.mExist = "1";
                         this.Finish();
@@ -100,10 +100,9 @@ namespace ERP_CONNECT
                         Toast.MakeText(this, "Check CloudDetails , ClientID & MobileNumber ", ToastLength.Long).Show();
                     }
                 }
-                catch (System.Exception a)
+                catch (System.Exception ex)
                 {
-                    string o = a.Message;
-                    Toast.MakeText(this, o, ToastLength.Long).Show();
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
 
             };
@@ -166,12 +165,12 @@ namespace ERP_CONNECT
                     if (CheckSelfPermission(Android.Manifest.Permission.ReadPhoneState) == Permission.Granted || Build.VERSION.SdkInt == BuildVersionCodes.Kitkat || Build.VERSION.SdkInt == BuildVersionCodes.LollipopMr1)
                     {
                         TelephonyManager telephonyManager = (TelephonyManager)GetSystemService(Context.TelephonyService);
-                        var tm = "";
-                        tm = telephonyManager.Line1Number;
+                        var lineNumber = "";
+                        lineNumber = telephonyManager.Line1Number;
                         // Builds a device key as id, device name and line number joined by
                         // underscores. For example, id "abc", name "X1" and number "5551234" give
                         // "abc_X1_5551234". The line number can be empty.
-                        bll.mIMEI = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_" + tm;
+                        bll.mIMEI = CrossDeviceInfo.Current.Id + "_" + CrossDeviceInfo.Current.DeviceName + "_" + lineNumber;
                     }
                 }
 
@@ -309,29 +308,29 @@ namespace ERP_CONNECT
 
         public void readsettings()
         {
-            SqlDataReader dr11 = obj.readsettings(bll.mCloudName, bll.mCompanyCode);
+            SqlDataReader settingsReader = obj.readsettings(bll.mCloudName, bll.mCompanyCode);
             // Each key is committed on its own. If the reader returns several rows, the values
             // from the last row are the ones kept.
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
-            while (dr11.Read())
+            while (settingsReader.Read())
             {
 
-                prefs.Edit().PutString("PrintCopies", dr11["PrintCopies"].ToString()).Commit();
-                prefs.Edit().PutString("PrintScheme", dr11["PrintScheme"].ToString()).Commit();
-                prefs.Edit().PutString("ZeroStock", dr11["ZeroStock"].ToString()).Commit();          
-                prefs.Edit().PutString("barcodescaner", dr11["barcodescaner"].ToString()).Commit();
-                prefs.Edit().PutString("fingerscaner", dr11["fingerscaner"].ToString()).Commit();
-                prefs.Edit().PutString("locationScaner", dr11["locationScaner"].ToString()).Commit();
-                prefs.Edit().PutString("PrintSchemeReturn", dr11["PrintSchemeReturn"].ToString()).Commit();
-                prefs.Edit().PutString("PrintSchemeOrder", dr11["PrintSchemeOrder"].ToString()).Commit();
+                prefs.Edit().PutString("PrintCopies", settingsReader["PrintCopies"].ToString()).Commit();
+                prefs.Edit().PutString("PrintScheme", settingsReader["PrintScheme"].ToString()).Commit();
+                prefs.Edit().PutString("ZeroStock", settingsReader["ZeroStock"].ToString()).Commit();          
+                prefs.Edit().PutString("barcodescaner", settingsReader["barcodescaner"].ToString()).Commit();
+                prefs.Edit().PutString("fingerscaner", settingsReader["fingerscaner"].ToString()).Commit();
+                prefs.Edit().PutString("locationScaner", settingsReader["locationScaner"].ToString()).Commit();
+                prefs.Edit().PutString("PrintSchemeReturn", settingsReader["PrintSchemeReturn"].ToString()).Commit();
+                prefs.Edit().PutString("PrintSchemeOrder", settingsReader["PrintSchemeOrder"].ToString()).Commit();
 
-                prefs.Edit().PutString("PrintSchemeReceipt", dr11["PrintSchemeReceipt"].ToString()).Commit();
-                prefs.Edit().PutString("CompanyName", dr11["CompanyName"].ToString()).Commit();
-                prefs.Edit().PutString("Address", dr11["Address"].ToString()).Commit();
-                prefs.Edit().PutString("Phone", dr11["Phone"].ToString()).Commit();
-                prefs.Edit().PutString("Footer", dr11["Footer"].ToString()).Commit();
-                prefs.Edit().PutString("SalesMan", dr11["SalesMan"].ToString()).Commit();
-                prefs.Edit().PutString("ItemNameSearch", dr11["ItemNameSearch"].ToString()).Commit();
+                prefs.Edit().PutString("PrintSchemeReceipt", settingsReader["PrintSchemeReceipt"].ToString()).Commit();
+                prefs.Edit().PutString("CompanyName", settingsReader["CompanyName"].ToString()).Commit();
+                prefs.Edit().PutString("Address", settingsReader["Address"].ToString()).Commit();
+                prefs.Edit().PutString("Phone", settingsReader["Phone"].ToString()).Commit();
+                prefs.Edit().PutString("Footer", settingsReader["Footer"].ToString()).Commit();
+                prefs.Edit().PutString("SalesMan", settingsReader["SalesMan"].ToString()).Commit();
+                prefs.Edit().PutString("ItemNameSearch", settingsReader["ItemNameSearch"].ToString()).Commit();
             }
         }
 
@@ -430,14 +429,14 @@ namespace ERP_CONNECT
                         });
                     }
                     layout.Visibility = ViewStates.Visible;
-                    ArrayAdapter<spinnerdata> aa = new  ArrayAdapter<spinnerdata> (this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdata);
+                    ArrayAdapter<spinnerdata> adapter = new  ArrayAdapter<spinnerdata> (this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdata);
 
 
-                    spinner.Adapter = aa;                
+                    spinner.Adapter = adapter;                
                     // Selecting index 0 raises ItemSelected, which fills the bll company fields
                     // even if the user never touches the spinner.
                     spinner.SetSelection(0);
-                    aa.SetDropDownViewResource(Android.Resource.Layout.SimpleDropDownItem1Line);
+                    adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleDropDownItem1Line);
                 }
                 else
                 {
@@ -473,9 +472,7 @@ namespace ERP_CONNECT
         {
             TelephonyManager mTelephonyMgr = (TelephonyManager)GetSystemService(Context.TelephonyService);
 
-            string android_id = mTelephonyMgr.GetDeviceId(1);
-
-            return android_id;
+            return mTelephonyMgr.GetDeviceId(1);
         }
 
 
@@ -500,7 +497,7 @@ namespace ERP_CONNECT
                     var dr = command.ExecuteReader();
                     dr.Read();
 
-                    var n = Convert.ToInt16(dr["count"].ToString());
+                    var loginCount = Convert.ToInt16(dr["count"].ToString());
                     command.Dispose();
                     
                   
@@ -509,7 +506,7 @@ namespace ERP_CONNECT
                     command.CommandText = "delete from LOGINTABLE";
 
                     // ExecuteReader still runs the DELETE even though no rows come back.
-                    var dr11 = command.ExecuteReader();
+                    var deleteReader = command.ExecuteReader();
                     command.Dispose();
                   
                     bll.connection.Close();
@@ -591,29 +588,29 @@ namespace ERP_CONNECT
 
                             delete.Visibility = ViewStates.Visible;
                             
-                            SqlDataReader drr = obj.viewcompany(txtclientid.Text.ToString(), txtcloudname.Text.ToString());
+                            SqlDataReader companyReader = obj.viewcompany(txtclientid.Text.ToString(), txtcloudname.Text.ToString());
                             obj.sdata.Clear();
-                            if (drr.HasRows == true)
+                            if (companyReader.HasRows == true)
                             {
-                                while (drr.Read())
+                                while (companyReader.Read())
                                 {
                                     obj.sdata.Add(new spinnerdata()
                                     {
-                                        Name = drr["COMPANYNAME"].ToString(),
-                                        Code = drr["COMPANYCODE"].ToString(),
-                                        last1 = drr["applicationid"].ToString()
+                                        Name = companyReader["COMPANYNAME"].ToString(),
+                                        Code = companyReader["COMPANYCODE"].ToString(),
+                                        last1 = companyReader["applicationid"].ToString()
                                     });
                                 }
                                 layout.Visibility = ViewStates.Visible;
-                                ArrayAdapter<spinnerdata> aa = new  ArrayAdapter<spinnerdata> (this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdata);
+                                ArrayAdapter<spinnerdata> adapter = new  ArrayAdapter<spinnerdata> (this, Android.Resource.Layout.SimpleDropDownItem1Line, obj.sdata);
 
 
-                                spinner.Adapter = aa;
+                                spinner.Adapter = adapter;
                               
                                 // This restores the company chosen when the login was saved. The
                                 // stored position must still lie within the reloaded list.
                                 spinner.SetSelection(bll.mcompposition);
-                                aa.SetDropDownViewResource(Android.Resource.Layout.SimpleDropDownItem1Line);
+                                adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleDropDownItem1Line);
                             }
                             else
                             {
@@ -667,13 +664,12 @@ namespace ERP_CONNECT
                     bll.mRegistered = true;
                 }
             }
-            catch (System.Exception c)
+            catch (System.Exception ex)
             {
-                string a = c.Message;
 
                 // Only this exact message marks the app as unregistered. Any other error leaves
                 // mRegistered unchanged.
-                if (a == "SQLite error\r\nno such table: LOGINTABLE")
+                if (ex.Message == "SQLite error\r\nno such table: LOGINTABLE")
                 {
                     bll.mRegistered = false;
                 }
