@@ -43,14 +43,14 @@ namespace ERP_CONNECT
 
         Button login;
         EditText uname, pwd;
-        bool username;
+        bool loginFailed;
         Spinner s;
         CheckBox chkrmember;
         TextView txtactionbarheading;
         bll obj = new bll();
         sqconnection objsqconnection = new sqconnection();
         Button btnsync;
-        string z = "";
+        string encodedPassword = "";
         Button btnback;
         ProgressDialog progressDialog;
         private ISharedPreferences prefs = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
@@ -84,19 +84,19 @@ namespace ERP_CONNECT
                  
                var settings = PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
                 
-                string rm = settings.GetString("loginremember", "");
+                string rememberLogin = settings.GetString("loginremember", "");
 
                 txtactionbarheading.Text = bll.mCompanyCode;
-                string u = settings.GetString("uname", "");
-                string p = settings.GetString("password", "");
+                string savedUserName = settings.GetString("uname", "");
+                string savedPassword = settings.GetString("password", "");
 
                 bll.mStateID = objsqconnection.getstatecode();
                 
-                if (rm == "1")
+                if (rememberLogin == "1")
                 {
 
-                    uname.Text = u;
-                    pwd.Text = p;
+                    uname.Text = savedUserName;
+                    pwd.Text = savedPassword;
                     chkrmember.Checked = true;
                 }
                 login.Click += Login_Click;
@@ -317,31 +317,31 @@ namespace ERP_CONNECT
 
                 TextView cloudname = (TextView)view.FindViewById(Resource.Id.txtcompanyname);
                 TextView txtcompanycode = (TextView)view.FindViewById(Resource.Id.txtcompanycode);
-                TextView I1 = (TextView)view.FindViewById(Resource.Id.I1);
-                TextView I2 = (TextView)view.FindViewById(Resource.Id.I2);
-                TextView I3 = (TextView)view.FindViewById(Resource.Id.I3);
-                TextView I4 = (TextView)view.FindViewById(Resource.Id.I4);
-                TextView I5 = (TextView)view.FindViewById(Resource.Id.I5);
-                TextView I6 = (TextView)view.FindViewById(Resource.Id.I6);
-                TextView I7 = (TextView)view.FindViewById(Resource.Id.I7);
-                TextView I8 = (TextView)view.FindViewById(Resource.Id.I8);
-                TextView I9 = (TextView)view.FindViewById(Resource.Id.I9);
+                TextView date = (TextView)view.FindViewById(Resource.Id.I1);
+                TextView newTotalItem = (TextView)view.FindViewById(Resource.Id.I2);
+                TextView oldTotalItem = (TextView)view.FindViewById(Resource.Id.I3);
+                TextView newStockItem = (TextView)view.FindViewById(Resource.Id.I4);
+                TextView oldStockItem = (TextView)view.FindViewById(Resource.Id.I5);
+                TextView newZeroStockItem = (TextView)view.FindViewById(Resource.Id.I6);
+                TextView oldZeroStockItem = (TextView)view.FindViewById(Resource.Id.I7);
+                TextView newLedger = (TextView)view.FindViewById(Resource.Id.I8);
+                TextView oldLedger = (TextView)view.FindViewById(Resource.Id.I9);
                 ImageButton BtnOK = (ImageButton)view.FindViewById(Resource.Id.btnOK);
 
 
                 cloudname.Text = bll.mCloudName;
                 txtcompanycode.Text = bll.mCompanyCode;
-                I1.Text = DateTime.Now.ToString("dd-MM-yyyy HH:mm");
+                date.Text = DateTime.Now.ToString("dd-MM-yyyy HH:mm");
 
                 var stockitem = prefs.GetString("stockItem", "");
                 var ZeroStockItem = prefs.GetString("ZeroStockItem", "");
                 var TotalLedger = prefs.GetString("TotalLedger", "");
                 var TotalItem = prefs.GetString("TotalItem", "");
 
-                I4.Text = stockitem;
-                I2.Text = TotalItem;
-                I6.Text = ZeroStockItem;
-                I8.Text = TotalLedger;
+                newStockItem.Text = stockitem;
+                newTotalItem.Text = TotalItem;
+                newZeroStockItem.Text = ZeroStockItem;
+                newLedger.Text = TotalLedger;
 
                 int gettotteditems = 0;
                 int getstockitems = 0;
@@ -380,10 +380,10 @@ namespace ERP_CONNECT
                     }
                 }
 
-                I3.Text = gettotteditems.ToString();
-                I5.Text = getstockitems.ToString();
-                I7.Text = getzerostockitems.ToString();
-                I9.Text = gettotledger.ToString();
+                oldTotalItem.Text = gettotteditems.ToString();
+                oldStockItem.Text = getstockitems.ToString();
+                oldZeroStockItem.Text = getzerostockitems.ToString();
+                oldLedger.Text = gettotledger.ToString();
 
 
                 BtnOK.Click += BtnOK_ClickAsync;
@@ -429,12 +429,12 @@ namespace ERP_CONNECT
 
                         if (pwd.Text == "admin")
                         {
-                            z = "admin";
+                            encodedPassword = "admin";
                         }
                         else if (bll.mApplicationID == "101")
                         {
                             sqconnection objsqconnection = new sqconnection();
-                            z = objsqconnection.Decrypt(pwd.Text);
+                            encodedPassword = objsqconnection.Decrypt(pwd.Text);
                         }
                         else
                         {
@@ -448,13 +448,13 @@ namespace ERP_CONNECT
                             bll.connection.Open();
                             cmd.CommandText = "select * from usertable where UserName=@UserName and pwd=@pwd";
                             cmd.Parameters.AddWithValue("@UserName", uname.Text.ToUpper());
-                            cmd.Parameters.AddWithValue("@pwd", z);
+                            cmd.Parameters.AddWithValue("@pwd", encodedPassword);
 
                             SqliteDataReader sqlite_datareader;
                             sqlite_datareader = cmd.ExecuteReader();
                             List<string> username1 = new List<string>();
-                            z = "";
-                            username = true;
+                            encodedPassword = "";
+                            loginFailed = true;
                             while (sqlite_datareader.Read())
                             {
                                 ISharedPreferences settings = Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context);
@@ -499,16 +499,16 @@ namespace ERP_CONNECT
                         if (sqlite_datareader["GroupID"].ToString() != "1")
                         {
                             bll.mPrivilage = "admin";
-                            username = false;
+                            loginFailed = false;
                             this.Finish();
                             StartActivity(intent);
-                            username = false;
+                            loginFailed = false;
                         }
                         else
                         {
                             this.Finish();
                             StartActivity(intent);
-                            username = false;
+                            loginFailed = false;
                             bll.mPrivilage = "";
                         }
 
@@ -529,7 +529,7 @@ namespace ERP_CONNECT
                     string ss = e.Message;
                 }
 
-                if (username)
+                if (loginFailed)
                 {
                     Toast.MakeText(this, "Check Username and password", ToastLength.Long).Show();
                     login.Visibility = ViewStates.Visible;
@@ -542,7 +542,7 @@ namespace ERP_CONNECT
             byte[] navi = System.Text.Encoding.ASCII.GetBytes(word);
             for (int n = 0; n < navi.Length; n++)
             {
-                z = z + navi[n].ToString();
+                encodedPassword = encodedPassword + navi[n].ToString();
             }
 
         }
