@@ -221,23 +221,23 @@ namespace ERP_CONNECT
 
         private void Imgbtnreport_Click(object sender, EventArgs e)
         {
-            Intent headingactivity = new Intent(this, typeof(ReportActivity));
+            Intent intent = new Intent(this, typeof(ReportActivity));
             bll.mviewVchID = "closingreport";
             bll.mview = 1;
             // Finish removes this screen from the back stack, so coming back means creating it
             // again.
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
         }
 
         private void Imgofflinereceipt_Click(object sender, EventArgs e)
         {
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "7";
             bll.mview = 1;
             bll.mviewVchID = "offlinereceipt";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
         }
 
         /// <summary>
@@ -282,7 +282,7 @@ namespace ERP_CONNECT
                 newLedger.Text = totalledgervalue;
 
                 // Each count stays 0 when its query returns no rows.
-                int TotalItem = 0, QOH=0, Zero=0,Ledger=0;
+                int TotalItem = 0, stockItems=0, zeroStockItems=0,Ledger=0;
                 using (var command = bll.connection.CreateCommand())
                 {
                     bll.connection.Open();
@@ -300,7 +300,7 @@ namespace ERP_CONNECT
                     SqliteDataReader reader1 = command.ExecuteReader();
                     if (reader1.HasRows)
                     {
-                        QOH = Convert.ToInt16(reader1["TotalItem"].ToString());
+                        stockItems = Convert.ToInt16(reader1["TotalItem"].ToString());
                     }
                     command.Dispose();
                   
@@ -308,7 +308,7 @@ namespace ERP_CONNECT
                     SqliteDataReader reader2 = command.ExecuteReader();
                     if (reader2.HasRows)
                     {
-                        Zero = Convert.ToInt16(reader2["TotalItem"].ToString());
+                        zeroStockItems = Convert.ToInt16(reader2["TotalItem"].ToString());
                     }
                     command.Dispose();
 
@@ -321,8 +321,8 @@ namespace ERP_CONNECT
                     }
                 }
                 oldtotalItem.Text = TotalItem.ToString(); ;
-                oldStockItem.Text = QOH.ToString();
-                oldZeroStockItem.Text = Zero.ToString();
+                oldStockItem.Text = stockItems.ToString();
+                oldZeroStockItem.Text = zeroStockItems.ToString();
                 oldLedger.Text = Ledger.ToString();
                 // OK goes to the login screen, not back to this one.
                 yesBtn.Click += BtnOK_ClickAsync;
@@ -564,9 +564,9 @@ namespace ERP_CONNECT
         {
             try
             {
-                Intent headingactivity = new Intent(this, typeof(headingactivity));
+                Intent intent = new Intent(this, typeof(headingactivity));
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
             }
             catch (Exception ex)
             {
@@ -670,14 +670,14 @@ namespace ERP_CONNECT
                 // local preferences alone.
                 if (IsConnected)
                 {
-                    obj1.savesettings();
+                    settingsConnection.savesettings();
                 }
                 Toast.MakeText(this, "Settings Saved", ToastLength.Long).Show();
                 // Restarting this screen is what closes the settings dialog, since the dialog
                 // belongs to the finished instance.
-                Intent headingactivity = new Intent(this, typeof(headingactivity));
+                Intent intent = new Intent(this, typeof(headingactivity));
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
 
             }
             catch (Exception ex)
@@ -686,11 +686,11 @@ namespace ERP_CONNECT
             }
         }
         /// <summary>
-        /// obj1 and objsqconnection are separate instances, and upload() creates a third of its
+        /// settingsConnection and objsqconnection are separate instances, and upload() creates a third of its
         /// own.
         /// </summary>
         private bll obj = new bll();
-        private sqconnection obj1 = new sqconnection();
+        private sqconnection settingsConnection = new sqconnection();
         private sqconnection objsqconnection = new sqconnection();
         private async Task sync()
         {
@@ -720,7 +720,7 @@ namespace ERP_CONNECT
                         // This closes the shared connection, and synclog opens the same connection
                         // again right after the refresh finishes.
                         bll.connection.Close();
-                        obj1.savesettings();
+                        settingsConnection.savesettings();
                     }
                     else
                     {
@@ -747,12 +747,12 @@ namespace ERP_CONNECT
 
             if (IsConnected)
             {
-                Intent headingactivity = new Intent(this, typeof(TabActivity));
+                Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "7";
                 bll.mview = 1;
                 bll.mviewVchID = "onlinereceipt";
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
 
             }
             else
@@ -771,7 +771,7 @@ namespace ERP_CONNECT
                 Toast.MakeText(this, "Please Assign VoucherType To This User", ToastLength.Long).Show();
                 return;
             }
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             // mParentID values used on this screen: "1" for sales, "3" for returns, "7" for
             // receipts and online sales, and "14" for orders.
             bll.mParentID = "7";
@@ -779,31 +779,31 @@ namespace ERP_CONNECT
             bll.mview = 0;
             bll.mLname = "";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
             return;
         }
 
         private void ImgofflineOrder_Click(object sender, EventArgs e)
         {
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "14";
             bll.mview = 0;
             bll.mPrint= "offlineorder";
             bll.mviewVchID = "offlineorder";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
         }
 
         private void ImgonlineOrder_Click(object sender, EventArgs e)
         {
             if (IsConnected)
             {
-                Intent headingactivity = new Intent(this, typeof(TabActivity));
+                Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "14";
                 bll.mview = 1;
                 bll.mviewVchID = "onlineorder";
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
 
             }
             else
@@ -816,12 +816,12 @@ namespace ERP_CONNECT
 
         private void ImgofflineSaleReturn_Click(object sender, EventArgs e)
         {
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "3";
             bll.mview = 1;
             bll.mviewVchID = "offlinesalereturn";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
 
         }
 
@@ -830,12 +830,12 @@ namespace ERP_CONNECT
             if (IsConnected)
             {
 
-                Intent headingactivity = new Intent(this, typeof(TabActivity));
+                Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "3";
                 bll.mview = 1;
                 bll.mviewVchID = "onlinesalereturn";
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
 
             }
             else
@@ -849,13 +849,13 @@ namespace ERP_CONNECT
 
         private void ImgofflineSale_Click(object sender, EventArgs e)
         {
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
             bll.mview = 0;
             bll.mviewVchID = "offlinesale";
             bll.mPrint = "offlinesale";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
 
         }
 
@@ -863,12 +863,12 @@ namespace ERP_CONNECT
         {
             if (IsConnected)
             {
-                Intent headingactivity = new Intent(this, typeof(TabActivity));
+                Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "7";
                 bll.mview = 1;
                 bll.mviewVchID = "onlinesale";
                 Finish();
-                StartActivity(headingactivity);
+                StartActivity(intent);
 
             }
             else
@@ -917,7 +917,7 @@ namespace ERP_CONNECT
                 Toast.MakeText(this, "Please Assign VoucherType To This User", ToastLength.Long).Show();
                 return;
             }
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "14";
             bll.mviewVchID = "";
             // Sales, orders and returns reset msetspinnerposition to -2 here. Receipts leave it as
@@ -927,7 +927,7 @@ namespace ERP_CONNECT
             bll.mPrint = "";
             bll.mLname = "";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
             
         }
 
@@ -938,7 +938,7 @@ namespace ERP_CONNECT
                 Toast.MakeText(this, "Please Assign VoucherType To This User", ToastLength.Long).Show();
                 return;
             }
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "3";
             bll.mview = 0;
             bll.mviewVchID = "";
@@ -947,7 +947,7 @@ namespace ERP_CONNECT
             bll.msetspinnerposition = -2;
             bll.mLname = "";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
            
         }
 
@@ -958,7 +958,7 @@ namespace ERP_CONNECT
                 Toast.MakeText(this, "Please Assign VoucherType To This User", ToastLength.Long).Show();
                 return;
             }
-            Intent headingactivity = new Intent(this, typeof(TabActivity));
+            Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
             bll.mviewVchID = "";
             bll.mview = 0;
@@ -968,7 +968,7 @@ namespace ERP_CONNECT
             bll.msetspinnerposition = -2;
             bll.mLname = "";
             Finish();
-            StartActivity(headingactivity);
+            StartActivity(intent);
         }
     }
 }
