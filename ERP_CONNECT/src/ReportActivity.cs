@@ -233,45 +233,45 @@ namespace ERP_CONNECT
             {
                 using (SqliteCommand command1 = bll.connection.CreateCommand())
                 {
-                    ((DbConnection)bll.connection).Open();
-                    ((DbCommand)command1).CommandText = "select * from TABLECOMPANY";
+                    bll.connection.Open();
+                    command1.CommandText = "select * from TABLECOMPANY";
                     Mono.Data.Sqlite.SqliteDataReader dr = command1.ExecuteReader();
-                    while (((DbDataReader)dr).Read())
+                    while (dr.Read())
                     {
                         companyname = prefsq.GetString("CompanyName", "");
                         Address = prefsq.GetString("Address", "");
-                        PIN = ((DbDataReader)dr)["PIN"].ToString();
-                        companystate = ((DbDataReader)dr)["State"].ToString();
+                        PIN = dr["PIN"].ToString();
+                        companystate = dr["State"].ToString();
                         phone = prefsq.GetString("Phone", "");
-                        compaystatecode = ((DbDataReader)dr)["StateID"].ToString();
-                        kgst = ((DbDataReader)dr)["kgst"].ToString();
+                        compaystatecode = dr["StateID"].ToString();
+                        kgst = dr["kgst"].ToString();
                     }
-                    ((Component)command1).Dispose();
-                    ((DbConnection)bll.connection).Close();
+                    command1.Dispose();
+                    bll.connection.Close();
                 }
 
                 // Copies the selected customer's (bll.mLID) GSTIN, address, state and phone into
                 // static bll fields. The printout built here does not use any of them.
                 using (SqliteCommand command1 = bll.connection.CreateCommand())
                 {
-                    ((DbConnection)bll.connection).Open();
-                    ((DbCommand)command1).CommandText = "select * from customertable where LID=@lid";
+                    bll.connection.Open();
+                    command1.CommandText = "select * from customertable where LID=@lid";
                     command1.Parameters.Add(new SqliteParameter("@lid", bll.mLID));
                     Mono.Data.Sqlite.SqliteDataReader dr = command1.ExecuteReader();
-                    while (((DbDataReader)dr).Read())
+                    while (dr.Read())
                     {
-                        bll.mGSTIN = ((DbDataReader)dr)["GSTIN"].ToString();
-                        bll.mpartyaddress = ((DbDataReader)dr)["Address"].ToString();
+                        bll.mGSTIN = dr["GSTIN"].ToString();
+                        bll.mpartyaddress = dr["Address"].ToString();
                         // An empty StateID is skipped, so Convert.ToInt16 never sees an empty
                         // string. A non-numeric value would still throw and end up in the toast.
-                        if (((DbDataReader)dr)["StateID"].ToString() != "")
+                        if (dr["StateID"].ToString() != "")
                         {
-                            bll.mstate = Convert.ToInt16(((DbDataReader)dr)["StateID"].ToString());
+                            bll.mstate = Convert.ToInt16(dr["StateID"].ToString());
                         }
-                        bll.mpartyphone = ((DbDataReader)dr)["Phone"].ToString();
+                        bll.mpartyphone = dr["Phone"].ToString();
                     }
-                    ((Component)command1).Dispose();
-                    ((DbConnection)bll.connection).Close();
+                    command1.Dispose();
+                    bll.connection.Close();
                 }
             }
             catch (System.Exception ex)
@@ -797,7 +797,7 @@ namespace ERP_CONNECT
                 if (IsConnected == true)
                 {
                     dr = obj1.viewItemSummary(bll.mCloudName, bll.mCompanyCode, txtFromDate.Text, txtToDate.Text);
-                    txtcolumnheader1.Text = ("ITEM").ToString();
+                    txtcolumnheader1.Text = "ITEM";
                     txtcolumnheader2.Text = "QTY";
                     txtcolumnheader3.Text = "AMOUNT";
                     txtcolumnheader3.Visibility = ViewStates.Visible;
@@ -811,11 +811,11 @@ namespace ERP_CONNECT
                 using (SqliteCommand cmd = bll.connection.CreateCommand())
                 {
                     CartViewModels.Clear();
-                    ((DbConnection)bll.connection).Open();
-                    ((DbCommand)cmd).CommandText = "select ItemName,srate as value,qoh from itemtable where qoh>0  and ccid=@ccid ORDER BY iTEMnAME";
+                    bll.connection.Open();
+                    cmd.CommandText = "select ItemName,srate as value,qoh from itemtable where qoh>0  and ccid=@ccid ORDER BY iTEMnAME";
                     cmd.Parameters.Add(new SqliteParameter("@ccid", bll.selectedccid));
                     Mono.Data.Sqlite.SqliteDataReader dr1 = cmd.ExecuteReader();
-                    while (((DbDataReader)dr1).Read())
+                    while (dr1.Read())
                     {
                         idlinheading.Visibility = ViewStates.Visible;
                         decimal amount = Convert.ToDecimal(dr1["qoh"].ToString());
@@ -827,12 +827,12 @@ namespace ERP_CONNECT
                        
 
                     }
-                    txtcolumnheader1.Text = ("ITEM").ToString();
+                    txtcolumnheader1.Text = "ITEM";
                     txtcolumnheader2.Text = "QTY";
                     txtcolumnheader2.Visibility = ViewStates.Visible;
                     txtcolumnheader3.Visibility = ViewStates.Gone;
-                    ((Component)cmd).Dispose();
-                    ((DbConnection)bll.connection).Close();
+                    cmd.Dispose();
+                    bll.connection.Close();
 
                 }
             }
@@ -842,45 +842,45 @@ namespace ERP_CONNECT
                 using (SqliteCommand cmd = bll.connection.CreateCommand())
                 {
                     CartViewModels.Clear();
-                    ((DbConnection)bll.connection).Open();
-                    ((DbCommand)cmd).CommandText = "SELECT        'CashSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM TABLESALES WHERE MOP = 'CASH' and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT  'CreditSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH') and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT   'CashReturn' as Particulars, SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_2 WHERE     (MOP = 'CASH') and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'CreditReturn' as Particulars,   SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH')  and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'Cashreceipt' as Particulars,  SUM(Amount) AS Expr1 FROM         TABLERECEIPT WHERE     (transType = 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs + " UNION SELECT   'BankReceipt' as Particulars , SUM(Amount) FROM         TABLERECEIPT WHERE     (transType <> 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs;
+                    bll.connection.Open();
+                    cmd.CommandText = "SELECT        'CashSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM TABLESALES WHERE MOP = 'CASH' and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT  'CreditSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH') and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT   'CashReturn' as Particulars, SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_2 WHERE     (MOP = 'CASH') and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'CreditReturn' as Particulars,   SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH')  and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'Cashreceipt' as Particulars,  SUM(Amount) AS Expr1 FROM         TABLERECEIPT WHERE     (transType = 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs + " UNION SELECT   'BankReceipt' as Particulars , SUM(Amount) FROM         TABLERECEIPT WHERE     (transType <> 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs;
                     Mono.Data.Sqlite.SqliteDataReader dr1 = cmd.ExecuteReader();
-                    while (((DbDataReader)dr1).Read())
+                    while (dr1.Read())
                     {
                         idlinheading.Visibility = ViewStates.Visible;
                         decimal amount = 0;
                         // Null sums read as an empty string, and those become 0 instead of failing
                         // Convert.ToDecimal.
-                        if (((DbDataReader)dr1)["Expr1"].ToString() != "")
+                        if (dr1["Expr1"].ToString() != "")
                         {
-                            amount = Convert.ToDecimal(((DbDataReader)dr1)["Expr1"].ToString());
+                            amount = Convert.ToDecimal(dr1["Expr1"].ToString());
                         }
                         amount = Math.Round(amount, bll.decimalpoint);
-                        CartViewModels.Add(new CartViewModel(((DbDataReader)dr1)["Particulars"].ToString(), "", amount.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
+                        CartViewModels.Add(new CartViewModel(dr1["Particulars"].ToString(), "", amount.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
                         ls.DividerHeight = 0;
                         // Only cash lines affect Total Cash, calculated as cash sales plus cash
                         // receipts minus cash returns. Credit and bank lines are listed but not
                         // counted.
-                        if (((DbDataReader)dr1)["Particulars"].ToString() == "CashSales")
+                        if (dr1["Particulars"].ToString() == "CashSales")
                         {
                             cashsales += amount;
 
                         }
-                        else if (((DbDataReader)dr1)["Particulars"].ToString() == "Cashreceipt")
+                        else if (dr1["Particulars"].ToString() == "Cashreceipt")
                         {
                             receipt += amount;
                         }
-                        else if (((DbDataReader)dr1)["Particulars"].ToString() == "CashReturn")
+                        else if (dr1["Particulars"].ToString() == "CashReturn")
                         {
                             cashreturn += amount;
                         }
                     }
-                    txtcolumnheader1.Text = ("PARTICULARS").ToString();
+                    txtcolumnheader1.Text = "PARTICULARS";
                     txtcolumnheader2.Visibility = ViewStates.Gone;
                     txtcolumnheader3.Text = "AMOUNT";
                     txtcolumnheader3.Visibility = ViewStates.Visible;
-                    ((Component)cmd).Dispose();
-                    ((DbConnection)bll.connection).Close();
+                    cmd.Dispose();
+                    bll.connection.Close();
 
                 }
             }
