@@ -122,7 +122,7 @@ namespace ERP_CONNECT
             txtToDate.Click += delegate
             {
                 DateTime day = DateTime.Today;
-                DatePickerDialog datePicker = new DatePickerDialog(this, OnDateSet1, day.Year, day.Month - 1, day.Day);
+                DatePickerDialog datePicker = new DatePickerDialog(this, OnToDateSet, day.Year, day.Month - 1, day.Day);
                 datePicker.DatePicker.MinDate = (long)day.Millisecond;
                 datePicker.Show();
             };
@@ -175,7 +175,7 @@ namespace ERP_CONNECT
                     }
                 }
 
-                var name = BluetoothAdapter.DefaultAdapter.BondedDevices;
+                var bondedDevices = BluetoothAdapter.DefaultAdapter.BondedDevices;
                 BluetoothSocket bluetoothSocket = null;
                 BufferedReader bufferedReader = null;
                 BufferedWriter bufferedWriter = null;
@@ -287,8 +287,8 @@ namespace ERP_CONNECT
         {
             try
             {
-                decimal i = 0;
-                decimal j = 0;
+                decimal totalQty = 0;
+                decimal totalAmount = 0;
                 printBuilder.Append("\n");
                 printBuilder.Append("\n");
                 printBuilder.Append("_____________________________________________________________________________");
@@ -339,14 +339,14 @@ namespace ERP_CONNECT
                         printBuilder.Append(" ");
                         printBuilder.Append(" ");
                     }
-                    string a1 = CartViewModels[k].id.ToString();
-                    printBuilder.Append(a1);
+                    string name = CartViewModels[k].id.ToString();
+                    printBuilder.Append(name);
 
-                    int a = a1.Length;
+                    int nameLength = name.Length;
                     // The padding count is 70 minus the text length. For a 12-character name that
                     // gives 58 spaces. When the text is 70 characters or longer, no padding is
                     // added.
-                    for (int aa = 70 - a, aaa = 0; aaa < aa; aaa++)
+                    for (int padding = 70 - nameLength, spaces = 0; spaces < padding; spaces++)
                     {
                         printBuilder.Append(" ");
                     }
@@ -354,10 +354,10 @@ namespace ERP_CONNECT
                     {
 
                         printBuilder.Append(CartViewModels[k].Name.ToString());
-                        int a2 = CartViewModels[k].Name.ToString().Length;
+                        int qtyLength = CartViewModels[k].Name.ToString().Length;
                         // Pads the quantity to 7 characters before the amount. A value of "12.5"
                         // (length 4) gets 3 spaces.
-                        for (int aa = 7 - a2, aaa = 0; aaa < aa; aaa++)
+                        for (int padding = 7 - qtyLength, spaces = 0; spaces < padding; spaces++)
                         {
                             printBuilder.Append(" ");
                         }
@@ -372,22 +372,22 @@ namespace ERP_CONNECT
                     {
                         if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() != "Summary On Device")
                         {
-                            // Only i is printed, as TotalQty. For the item and category tabs it
+                            // Only totalQty is printed, as TotalQty. For the item and category tabs it
                             // sums the Name column, which holds the quantity. A non-numeric value
                             // throws, and the catch shows a toast with the text built so far.
-                            i += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
+                            totalQty += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
                         }
                         else
                         {
                             // On the device summary tab, the itemid column holds the rounded
                             // amount, so the total is the sum of every particulars line, including
                             // credit lines.
-                            i += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
-                            j += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
+                            totalQty += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
+                            totalAmount += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
                         }
                     }
                     else
-                        i += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
+                        totalQty += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
                 }
                 printBuilder.Append("\n");
                 printBuilder.Append("_____________________________________________________________________________");
@@ -406,7 +406,7 @@ namespace ERP_CONNECT
                 printBuilder.Append(" ");
                 printBuilder.Append(" ");
                 printBuilder.Append(" ");
-                printBuilder.Append("TotalQty :  " + i.ToString());
+                printBuilder.Append("TotalQty :  " + totalQty.ToString());
                 printBuilder.Append("\n");
                 printBuilder.Append("=============================================================================");
                 printBuilder.Append("\n");
@@ -437,7 +437,7 @@ namespace ERP_CONNECT
         {
             try
             {
-                decimal i = 0;
+                decimal totalQty = 0;
                 for (int z = 0; z < 9; z++)
                 {
                     printBuilder.Append(" ");
@@ -507,7 +507,7 @@ namespace ERP_CONNECT
                     {
                         b = 26;
                     }
-                    int result1 = 0;
+                    int chunkCount = 0;
                     // Splits the name into chunks of at most b characters. Example with a = 50 and
                     // b = 23: chunk [0,23), then [23,46), then on the next pass 50 − 69 < 23, so
                     // count = 50 − 46 = 4 and row steps back to 46, giving [46,50). Then 69 ≥ 50
@@ -517,11 +517,11 @@ namespace ERP_CONNECT
                         List<string> results = new List<string>();
                         for (var row = 0; row <= a; row++)
                         {
-                            result1 += 1;
-                            count = b * result1;
+                            chunkCount += 1;
+                            count = b * chunkCount;
                             if (a - count < b && row != 0)
                             {
-                                count = a - (b * (result1 - 1));
+                                count = a - (b * (chunkCount - 1));
                                 if (count > b && count != b)
                                 {
                                     count = b;
@@ -536,8 +536,8 @@ namespace ERP_CONNECT
                             // Row is set to the next chunk start here, and then the for statement
                             // adds 1, which is why the short final chunk does row-- before its
                             // Substring.
-                            row = b * result1;
-                            if ((b * result1) >= a)
+                            row = b * chunkCount;
+                            if ((b * chunkCount) >= a)
                             {
                                 break;
                             }
@@ -582,10 +582,10 @@ namespace ERP_CONNECT
                     }
                     if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() != "Summary On Device")
                     {
-                        int a1 = CartViewModels[k].itemid.ToString().Length;
+                        int itemidLength = CartViewModels[k].itemid.ToString().Length;
                         // The padding length is taken from itemid, but the value printed after it
                         // is Name, which is the quantity column on these tabs.
-                        for (int aa = 10 - a1, aaa = 0; aaa < aa; aaa++)
+                        for (int padding = 10 - itemidLength, spaces = 0; spaces < padding; spaces++)
                         {
                             printBuilder.Append(" ");
                         }
@@ -597,11 +597,11 @@ namespace ERP_CONNECT
                     {
                         // A quantity or amount that is not numeric throws. The catch then shows a
                         // toast, and the partial text is still printed.
-                        i += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
+                        totalQty += System.Convert.ToDecimal(CartViewModels[k].Name.ToString());
                     }
                     else
                     {
-                        i += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
+                        totalQty += Convert.ToDecimal(CartViewModels[k].itemid.ToString());
                     }
                 }
                 printBuilder.Append("\n");
@@ -621,7 +621,7 @@ namespace ERP_CONNECT
                 printBuilder.Append(" ");
                 printBuilder.Append(" ");
                 printBuilder.Append(" ");
-                printBuilder.Append("Total :  " + i.ToString());
+                printBuilder.Append("Total :  " + totalQty.ToString());
                 printBuilder.Append("\n");
                 printBuilder.Append("===============================================");
                 printBuilder.Append("\n");
@@ -657,7 +657,7 @@ namespace ERP_CONNECT
         {
             txtFromDate.Text = e.Date.ToString("dd-MMM-yyyy");
         }
-        private void OnDateSet1(object sender, DatePickerDialog.DateSetEventArgs e)
+        private void OnToDateSet(object sender, DatePickerDialog.DateSetEventArgs e)
         {
             txtToDate.Text = e.Date.ToString("dd-MMM-yyyy");
         }
@@ -734,12 +734,12 @@ namespace ERP_CONNECT
                 // The sender must be a View because the Snackbar is anchored to it.
                 View view = (View)sender;
                 Java.IO.File folder = new Java.IO.File(Android.OS.Environment.ExternalStorageDirectory, "pdf");
-                string folder1 = folder.ToString();
-                if (!Directory.Exists(folder1))
+                string folderPath = folder.ToString();
+                if (!Directory.Exists(folderPath))
                 {
-                    Directory.CreateDirectory(folder1);
+                    Directory.CreateDirectory(folderPath);
                 }
-                string pdfFilePath = System.IO.Path.Combine(folder1, "Report.pdf");
+                string pdfFilePath = System.IO.Path.Combine(folderPath, "Report.pdf");
                 if (System.IO.File.Exists(pdfFilePath))
                 {
                     System.IO.File.Delete(pdfFilePath);
@@ -814,16 +814,16 @@ namespace ERP_CONNECT
                     bll.connection.Open();
                     cmd.CommandText = "select ItemName,srate as value,qoh from itemtable where qoh>0  and ccid=@ccid ORDER BY iTEMnAME";
                     cmd.Parameters.Add(new SqliteParameter("@ccid", bll.selectedccid));
-                    Mono.Data.Sqlite.SqliteDataReader dr1 = cmd.ExecuteReader();
-                    while (dr1.Read())
+                    Mono.Data.Sqlite.SqliteDataReader deviceReader = cmd.ExecuteReader();
+                    while (deviceReader.Read())
                     {
                         idlinheading.Visibility = ViewStates.Visible;
-                        decimal amount = Convert.ToDecimal(dr1["qoh"].ToString());
+                        decimal amount = Convert.ToDecimal(deviceReader["qoh"].ToString());
                         // amount is rounded but never used. The unrounded qoh string is what goes
                         // into the row and the total.
                         amount = Math.Round(amount, bll.decimalpoint);
-                        CartViewModels.Add(new CartViewModel(dr1["ItemName"].ToString(), dr1["qoh"].ToString(), "qoh", " ", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
-                        total += System.Convert.ToDecimal(dr1["qoh"].ToString());
+                        CartViewModels.Add(new CartViewModel(deviceReader["ItemName"].ToString(), deviceReader["qoh"].ToString(), "qoh", " ", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
+                        total += System.Convert.ToDecimal(deviceReader["qoh"].ToString());
                        
 
                     }
@@ -844,33 +844,33 @@ namespace ERP_CONNECT
                     CartViewModels.Clear();
                     bll.connection.Open();
                     cmd.CommandText = "SELECT        'CashSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM TABLESALES WHERE MOP = 'CASH' and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT  'CreditSales' as Particulars,  SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH') and VchType=" + bll.mSalesVchTypeIDs + " UNION SELECT   'CashReturn' as Particulars, SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_2 WHERE     (MOP = 'CASH') and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'CreditReturn' as Particulars,   SUM(BillAmt) AS Expr1 FROM         TABLESALES AS tblAndroidSales_1 WHERE     (MOP <> 'CASH')  and VchType=" + bll.mSalesReturnVchtypeIDs + " UNION SELECT   'Cashreceipt' as Particulars,  SUM(Amount) AS Expr1 FROM         TABLERECEIPT WHERE     (transType = 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs + " UNION SELECT   'BankReceipt' as Particulars , SUM(Amount) FROM         TABLERECEIPT WHERE     (transType <> 'CASH') and VchTypeID=" + bll.mAccountsVchtypeIDs;
-                    Mono.Data.Sqlite.SqliteDataReader dr1 = cmd.ExecuteReader();
-                    while (dr1.Read())
+                    Mono.Data.Sqlite.SqliteDataReader deviceReader = cmd.ExecuteReader();
+                    while (deviceReader.Read())
                     {
                         idlinheading.Visibility = ViewStates.Visible;
                         decimal amount = 0;
                         // Null sums read as an empty string, and those become 0 instead of failing
                         // Convert.ToDecimal.
-                        if (dr1["Expr1"].ToString() != "")
+                        if (deviceReader["Expr1"].ToString() != "")
                         {
-                            amount = Convert.ToDecimal(dr1["Expr1"].ToString());
+                            amount = Convert.ToDecimal(deviceReader["Expr1"].ToString());
                         }
                         amount = Math.Round(amount, bll.decimalpoint);
-                        CartViewModels.Add(new CartViewModel(dr1["Particulars"].ToString(), "", amount.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
+                        CartViewModels.Add(new CartViewModel(deviceReader["Particulars"].ToString(), "", amount.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
                         ls.DividerHeight = 0;
                         // Only cash lines affect Total Cash, calculated as cash sales plus cash
                         // receipts minus cash returns. Credit and bank lines are listed but not
                         // counted.
-                        if (dr1["Particulars"].ToString() == "CashSales")
+                        if (deviceReader["Particulars"].ToString() == "CashSales")
                         {
                             cashsales += amount;
 
                         }
-                        else if (dr1["Particulars"].ToString() == "Cashreceipt")
+                        else if (deviceReader["Particulars"].ToString() == "Cashreceipt")
                         {
                             receipt += amount;
                         }
-                        else if (dr1["Particulars"].ToString() == "CashReturn")
+                        else if (deviceReader["Particulars"].ToString() == "CashReturn")
                         {
                             cashreturn += amount;
                         }
@@ -938,9 +938,9 @@ namespace ERP_CONNECT
                     }
                     else if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() == "Sales Day Book")
                     {
-                        decimal v = System.Convert.ToDecimal(dr["BillAmt"].ToString());
-                        v = Math.Round(v, bll.decimalpoint);
-                        CartViewModels.Add(new CartViewModel(dr["InvNo"].ToString(), dr["CashDiscount"].ToString(), dr["RoundOff"].ToString(), "SD", v.ToString(), "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
+                        decimal billAmt = System.Convert.ToDecimal(dr["BillAmt"].ToString());
+                        billAmt = Math.Round(billAmt, bll.decimalpoint);
+                        CartViewModels.Add(new CartViewModel(dr["InvNo"].ToString(), dr["CashDiscount"].ToString(), dr["RoundOff"].ToString(), "SD", billAmt.ToString(), "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
                         // The unrounded bill amount is added to the total, and the total is
                         // rounded only once at the end.
                         total += System.Convert.ToDecimal(dr["BillAmt"].ToString());
@@ -949,9 +949,9 @@ namespace ERP_CONNECT
                     else
                     {
                         idlinheading.Visibility = ViewStates.Visible;
-                        decimal v = System.Convert.ToDecimal(dr["Amount"].ToString());
-                        v = Math.Round(v, bll.decimalpoint);
-                        CartViewModels.Add(new CartViewModel(dr["Name"].ToString(), dr["Qty"].ToString(), v.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
+                        decimal amount = System.Convert.ToDecimal(dr["Amount"].ToString());
+                        amount = Math.Round(amount, bll.decimalpoint);
+                        CartViewModels.Add(new CartViewModel(dr["Name"].ToString(), dr["Qty"].ToString(), amount.ToString(), "C", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
                         total += System.Convert.ToDecimal(dr["Amount"].ToString());
 
                     }
@@ -961,7 +961,7 @@ namespace ERP_CONNECT
             // The adapter is rebuilt on every load so the list shows the newly filled
             // CartViewModels.
             ls.Adapter = new CartViewModelAdapter(this, Resource.Layout.ReportListRowADS, CartViewModels);
-            LinearLayout ll = FindViewById<LinearLayout>(Resource.Id.linClosing);
+            LinearLayout linClosing = FindViewById<LinearLayout>(Resource.Id.linClosing);
             TextView txtnote = FindViewById<TextView>(Resource.Id.txtnote);
             if (idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() == "Closing Report" | idtab.GetTabAt(idtab.SelectedTabPosition).Text.ToString() == "Summary On Device")
             {
@@ -971,7 +971,7 @@ namespace ERP_CONNECT
                 total = Math.Round(total, bll.decimalpoint);
                 txttotal.Text = total.ToString();
                 txtParticulars.Text = "Total Cash  : ";
-                ll.Visibility = ViewStates.Visible;
+                linClosing.Visibility = ViewStates.Visible;
                 txtnote.Text = "(The value is from this device only)";
 
             }
