@@ -263,8 +263,7 @@ namespace ERP_CONNECT
                         {
                             bll.mZeroStock = bll.mZeroStock + 1;
                         }
-                        byte[] byteArray = readerItem["Picture"] as byte[];
-                        byte[] BImage = byteArray;
+                        byte[] BImage = readerItem["Picture"] as byte[];
                         if (BImage == null)
                         {
                             BImage = BitConverter.GetBytes(0);
@@ -277,8 +276,8 @@ namespace ERP_CONNECT
                             prevItemid = readerItem["ItemID"].ToString();
                            
                             tblItem.ItemID = readerItem["ItemID"].ToString();
-                            tblItem.ItemCode = readerItem["ItemCode"].ToString().ToString().Replace("'", string.Empty);
-                            tblItem.ItemName = readerItem["ItemName"].ToString().ToString().Replace("'", string.Empty);
+                            tblItem.ItemCode = readerItem["ItemCode"].ToString().Replace("'", string.Empty);
+                            tblItem.ItemName = readerItem["ItemName"].ToString().Replace("'", string.Empty);
                             tblItem.cid = readerItem["CategoryID"].ToString();
                             tblItem.Srate = readerItem["Srate"].ToString();
                             tblItem.TaxClassID = readerItem["TaxClassID"].ToString();
@@ -1313,7 +1312,7 @@ namespace ERP_CONNECT
             if (truncateHash != null)
             {
                 Array.Copy(truncateHash, hash,
-                System.Math.Min((int)(length - 1 + 1), (int)(truncateHash.Length)));
+                System.Math.Min(length - 1 + 1, truncateHash.Length));
             }
             return hash;
         }
