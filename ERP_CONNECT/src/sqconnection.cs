@@ -710,15 +710,14 @@ namespace ERP_CONNECT
                     bll.connection.Close();
                     for (int k = 0; k < myList.Count; k++)
                     {
-                        string pm = myList[k].ToString();
-                        string[] oar = pm.Split(new Char[] { '@' });
+                        string[] parts = myList[k].Split(new Char[] { '@' });
 
-                        string OrderNo3 = oar[0];
-                        string vid1 = oar[1];
+                        string InvNo = parts[0];
+                        string vchId = parts[1];
                         using (SqliteCommand cmd3 = bll.connection.CreateCommand())
                         {
                             cmd3.CommandText = "delete from TABLESALES where InvNo=@InvNo";
-                            cmd3.Parameters.AddWithValue("@InvNo", OrderNo3);
+                            cmd3.Parameters.AddWithValue("@InvNo", InvNo);
                             bll.connection.Close();
                             bll.connection.Open();
                             SqliteDataReader readerDel = cmd3.ExecuteReader();
@@ -729,12 +728,12 @@ namespace ERP_CONNECT
                         {
                             bll.connection.Open();
                             cmd2.CommandText = "delete from TABLESALESITEMTOSYNC where InvNo=@InvNo";
-                            cmd2.Parameters.AddWithValue("@InvNo", OrderNo3);
+                            cmd2.Parameters.AddWithValue("@InvNo", InvNo);
                             SqliteDataReader readerDel1 = cmd2.ExecuteReader();
                             cmd2.Dispose();
                             bll.connection.Close();
                         }
-                        maxorderno(OrderNo3, vid1);
+                        maxorderno(InvNo, vchId);
                     }
                 }
 
@@ -862,11 +861,10 @@ namespace ERP_CONNECT
                     {
                         using (SqliteCommand cmd1 = bll.connection.CreateCommand())
                         {
-                            string pm = myList[k].ToString();
-                            string[] oar = pm.Split(new Char[] { '@' });
+                            string[] parts = myList[k].Split(new Char[] { '@' });
 
-                            string OrderNo1 = oar[0];
-                            string vid1 = oar[1];
+                            string OrderNo1 = parts[0];
+                            string vchId = parts[1];
                             bll.connection.Close();
                             cmd1.CommandText = "delete from OrderTable where orderno1=@orderno1";
                             cmd1.Parameters.AddWithValue("@orderno1", OrderNo1);
@@ -874,7 +872,7 @@ namespace ERP_CONNECT
                             SqliteDataReader readerDel = cmd1.ExecuteReader();
                             cmd1.Dispose();
                             bll.connection.Close();
-                            maxorderno(OrderNo1, vid1);
+                            maxorderno(OrderNo1, vchId);
                         }
                     }
                 }
@@ -970,8 +968,8 @@ namespace ERP_CONNECT
                                 {
                                     nextVchId = 1;
                                 }
-                                string InvDate = reader["VchDate"].ToString();
-                                string InvDate1 = reader["ChequeDate"].ToString();
+                                string VchDate = reader["VchDate"].ToString();
+                                string ChequeDate = reader["ChequeDate"].ToString();
                                 string ChqStatus="";
                                 if(reader["ChequeNo"].ToString()!="")
                                 {
@@ -981,7 +979,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.Clear();
                                 objCMD.Parameters.AddWithValue("@VchId", nextVchId.ToString());
                                 objCMD.Parameters.AddWithValue("@VchNo", reader["VchNo"].ToString());
-                                objCMD.Parameters.AddWithValue("@VchDate", Convert.ToDateTime(InvDate).ToString("dd-MMM-yyyy HH:mm:ss"));
+                                objCMD.Parameters.AddWithValue("@VchDate", Convert.ToDateTime(VchDate).ToString("dd-MMM-yyyy HH:mm:ss"));
                                 objCMD.Parameters.AddWithValue("@CrLID", reader["DrLID"].ToString());
                                 objCMD.Parameters.AddWithValue("@DrLID", reader["CrLID"].ToString());
                                 objCMD.Parameters.AddWithValue("@amount", reader["Amount"].ToString());
@@ -991,7 +989,7 @@ namespace ERP_CONNECT
                                 objCMD.Parameters.AddWithValue("@VchType", reader["VchType"].ToString());
                                 objCMD.Parameters.AddWithValue("@VchTypeID", reader["VchTypeID"].ToString());
                                 objCMD.Parameters.AddWithValue("@ChequeNo", reader["ChequeNo"].ToString());
-                                objCMD.Parameters.AddWithValue("@ChequeDate", Convert.ToDateTime(InvDate1).ToString("dd-MMM-yyyy HH:mm:ss"));
+                                objCMD.Parameters.AddWithValue("@ChequeDate", Convert.ToDateTime(ChequeDate).ToString("dd-MMM-yyyy HH:mm:ss"));
                                 objCMD.Parameters.AddWithValue("@BankName", reader["BankName"].ToString());
                                 objCMD.Parameters.AddWithValue("@ccid", reader["ccid"].ToString());
                                 objCMD.Parameters.AddWithValue("@TransType", reader["Transtype"].ToString());
@@ -1059,17 +1057,17 @@ namespace ERP_CONNECT
         {
             try
             {
-                string n = no;
-                string[] ab = n.Split(new Char[] { '@' });
+                string orderNo = no;
+                string[] parts = orderNo.Split(new Char[] { '@' });
                 string VchType = VchID;
-                foreach (string s in ab)
+                foreach (string s in parts)
                 {
-                    n = s.ToString();
+                    orderNo = s;
                 }
-                bll.mOrderNo = n;
-                if (Convert.ToInt64(n) < Convert.ToInt64(bll.mOrderNo))
+                bll.mOrderNo = orderNo;
+                if (Convert.ToInt64(orderNo) < Convert.ToInt64(bll.mOrderNo))
                 {
-                    n = (Convert.ToInt64(bll.mOrderNo) + 1).ToString();
+                    orderNo = (Convert.ToInt64(bll.mOrderNo) + 1).ToString();
                 }
 
                 using (SqliteCommand cmd = bll.connection.CreateCommand())
@@ -1087,7 +1085,7 @@ namespace ERP_CONNECT
                     {
                         cmd.CommandText = "update vouchertable set orderno=@No where VchID=@VchID";
                     }
-                    cmd.Parameters.AddWithValue("@No", n);
+                    cmd.Parameters.AddWithValue("@No", orderNo);
                     cmd.Parameters.AddWithValue("@VchID", VchID ?? "");
                     SqliteDataReader reader = cmd.ExecuteReader();
                     cmd.Dispose();
@@ -1105,7 +1103,7 @@ namespace ERP_CONNECT
         }
         public int getstatecode()
         {
-            int blnstatecode = 0;
+            int statecode = 0;
             try
             {
                 using (SqliteCommand cmd = bll.connection.CreateCommand())
@@ -1120,7 +1118,7 @@ namespace ERP_CONNECT
                         string keyname = reader["KeyName"].ToString();
                         if (reader["KeyName"].ToString() == "INTIMPLEMENTINGSTATECODE")
                         {
-                            blnstatecode = Convert.ToInt16(reader["ValueName"].ToString());
+                            statecode = Convert.ToInt16(reader["ValueName"].ToString());
                         }
 
 
@@ -1133,7 +1131,7 @@ namespace ERP_CONNECT
             {
                 string msg = ex.Message;
             }
-            return blnstatecode;
+            return statecode;
         }
         public int getblnGST()
         {
@@ -1283,10 +1281,10 @@ namespace ERP_CONNECT
         public string Decrypt(string pwd)
         {
             New1("");
-            byte[] bd = System.Text.Encoding.Unicode.GetBytes(pwd);
+            byte[] plaintextBytes = System.Text.Encoding.Unicode.GetBytes(pwd);
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, TripleDes.CreateEncryptor(), CryptoStreamMode.Write);
-            cs.Write(bd, 0, bd.Length);
+            cs.Write(plaintextBytes, 0, plaintextBytes.Length);
             cs.FlushFinalBlock();
             return Convert.ToBase64String(ms.ToArray());
         }
