@@ -7,61 +7,58 @@ namespace ERP_CONNECT
 {
     class dll
     {
-        string str = @"Data Source=sqlhost.example,3300;Initial Catalog=DCSONLINE;User ID=sa;Password=YOUR_PASSWORD";
+        string connectionString = @"Data Source=sqlhost.example,3300;Initial Catalog=DCSONLINE;User ID=sa;Password=YOUR_PASSWORD";
 
-        public SqlDataReader read(string s, string cloud)
+        public SqlDataReader read(string query, string cloud)
         {
-            string str = @"Data Source=" + cloud + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
-            SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(s);
+            string connectionString = @"Data Source=" + cloud + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
+            SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return dr;
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
-        public DataTable read1(string s, string cloud)
+        public DataTable read1(string query, string cloud)
         {
 
-            string str = @"Data Source=" + cloud + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
-            using SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(s);
+            string connectionString = @"Data Source=" + cloud + ";Initial Catalog=RALNEZOStartup;User ID=sa;Password=YOUR_PASSWORD";
+            using SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
-            SqlDataAdapter dr = new SqlDataAdapter(cmd);
+            SqlDataAdapter adapter = new SqlDataAdapter(cmd);
             DataTable dt = new DataTable();
-            dr.Fill(dt);
+            adapter.Fill(dt);
             cmd.Connection.Close();
             con.Close();
             return dt;
 
         }
 
-        public SqlDataReader read3(string s, string cloud, string database)
+        public SqlDataReader read3(string query, string cloud, string database)
         {
-            string str = @"Data Source=" + cloud + ";Initial Catalog=" + database + ";User ID=sa;Password=YOUR_PASSWORD";
-            SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(s);
+            string connectionString = @"Data Source=" + cloud + ";Initial Catalog=" + database + ";User ID=sa;Password=YOUR_PASSWORD";
+            SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return dr;
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
-        public SqlDataReader read4(string s)
+        public SqlDataReader read4(string query)
         {
-            SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(s);
+            SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
-            SqlDataReader dr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return dr;
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         public int insert(string spname, string[] param, string[] values, string cloud, string database)
         {
-            string str = @"Data Source=" + cloud + ";Initial Catalog=" + database + ";User ID=sa;Password=YOUR_PASSWORD";
-            using SqlConnection con = new SqlConnection(str);
+            string connectionString = @"Data Source=" + cloud + ";Initial Catalog=" + database + ";User ID=sa;Password=YOUR_PASSWORD";
+            using SqlConnection con = new SqlConnection(connectionString);
             SqlCommand cmd = new SqlCommand(spname);
             cmd.Connection = con;
             con.Open();
@@ -79,7 +76,7 @@ namespace ERP_CONNECT
 
         public int insert1(string spname, string[] param, string[] values)
         {
-            using SqlConnection con = new SqlConnection(str);
+            using SqlConnection con = new SqlConnection(connectionString);
             SqlCommand cmd = new SqlCommand(spname);
             cmd.Connection = con;
             con.Open();
@@ -97,21 +94,20 @@ namespace ERP_CONNECT
 
 
 
-        public SqlDataReader dataread(string spname)
+        public SqlDataReader dataread(string query)
         {
-            SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(spname);
+            SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
-            SqlDataReader dr1 = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return dr1;
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
-        public DataSet DL_datasetfilling(string s, string cloud, string clientid)
+        public DataSet DL_datasetfilling(string query, string cloud, string clientid)
         {
-            string str = @"Data Source=" + cloud + ";Initial Catalog=" + clientid + ";User ID=sa;Password=YOUR_PASSWORD";
-            SqlConnection con = new SqlConnection(str);
-            SqlCommand cmd = new SqlCommand(s);
+            string connectionString = @"Data Source=" + cloud + ";Initial Catalog=" + clientid + ";User ID=sa;Password=YOUR_PASSWORD";
+            SqlConnection con = new SqlConnection(connectionString);
+            SqlCommand cmd = new SqlCommand(query);
             cmd.Connection = con;
             con.Open();
             SqlDataAdapter da = new SqlDataAdapter(cmd);
