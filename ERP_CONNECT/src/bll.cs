@@ -148,8 +148,7 @@ namespace ERP_CONNECT
             {
                 string[] name = new string[] { "@clientid", "@imei", "@date", "@mobile", "@email", "@status" };
                 string[] value = new string[] { CLIENTID, IMEI, DATE, MOBILE, EMAIL, status };
-                int dr = insert1("sp_inserterpconnect", name, value);
-                return dr;
+                return insert1("sp_inserterpconnect", name, value);
             }
         public SqlDataReader getclientwithimei(string imei,string clientid)
         {
@@ -266,17 +265,16 @@ namespace ERP_CONNECT
             }
             return dr;
         }
-        public SqlDataReader viewrate(string cloud, string code,  string name)
+        public SqlDataReader viewrate(string cloud, string code,  string itemid)
         {
-            SqlDataReader dr = read3("select Srate from tblItemMaster where ItemId=" + name, cloud, code);
+            SqlDataReader dr = read3("select Srate from tblItemMaster where ItemId=" + itemid, cloud, code);
             return dr;
         }
         public int sync (string itemid, string rate, string qty, string status, string orderno, string LID,  string username, string date,string CCID, string VchID, string cloud, string database)
         { 
            string[] name = new string[] { "@itemid", "@rate", "@qty", "@status", "@orderno", "@LID", "@date", "@username", "@CCID", "@VchID" };
             string[] value = new string[] { itemid , rate , qty , status , orderno , LID, date, username, CCID, VchID };
-            int dr = insert("sp_sync", name, value,  cloud , database);
-            return dr;
+            return insert("sp_sync", name, value,  cloud , database);
         }
 
 
@@ -284,9 +282,7 @@ namespace ERP_CONNECT
         {
             string[] name = new string[] {"@InvNo","@InvDate","@VchType","@LedgerID","@TaxAmt","@GrossAmt","@BillAmt","@StateID","@PartyGSTIN","@CGSTTotal","@SGSTTotal","@IGSTTotal","@TaxableAmt","@UserName","@CashDiscount","@MOP", "@PrimaryCCIDS" };
             string[] value = new string[] {InvNo,InvDate,VchType,LedgerID,TaxAmt,GrossAmt,BillAmt,StateID,PartyGSTIN,CGSTTotal,SGSTTotal,IGSTTotal,TaxableAmt,UserName,CashDiscount,MOP , PrimaryCCIDS };
-            int dr = insert("sp_syncsales", name, value, cloud, database);
-
-            return dr;
+            return insert("sp_syncsales", name, value, cloud, database);
 
         }
 
@@ -299,8 +295,7 @@ namespace ERP_CONNECT
 {
             string[] name = new string[] { "@InvId", "@InvNo" , "@ItemId" , "@Qty", "@Rate" , "@TaxPer", "@TaxAmount" ,"@Amount" , "@BatchCode" , "@OriginalRate", "@ItemDiscountPer" , "@ItemDiscountAmt" , "@RateInclusive" , "@FloodCessPer" , "@FloodCessInclusive" ,"@ITaxableAmount" , "@INetAmount", "@TaxClassID" , "@CGSTTaxPer" , "@CGSTTaxAmt" , "@SGSTTaxPer" , "@SGSTTaxAmt","@IGSTTaxPer", "@IGSTTaxAmt" };
             string[] value = new string[] { InvId, InvNo, ItemId, Qty, Rate, TaxPer, TaxAmount, Amount, BatchCode, OriginalRate, ItemDiscountPer, ItemDiscountAmt, RateInclusive, FloodCessPer, FloodCessInclusive, ITaxableAmount, INetAmount, TaxClassID, CGSTTaxPer, CGSTTaxAmt, SGSTTaxPer, SGSTTaxAmt, IGSTTaxPer, IGSTTaxAmt } ;
-            int dr = insert("sp_syncsalesitem", name, value, cloud, code);
-            return dr;
+            return insert("sp_syncsalesitem", name, value, cloud, code);
         }
 
        
