@@ -81,13 +81,13 @@ namespace ERP_CONNECT
             v.FindViewById<TextView>(Resource.Id.Model6Phone).Text = "QOH: " + Model6Returnss[position].QOH;
             // Four bytes of the integer zero, used to tell whether the stored picture starts with
             // zero bytes.
-            Byte[] jpg = BitConverter.GetBytes(0);
-            // Reading jp[0] to jp[3] needs picData to be non-null and at least four bytes long, or
+            Byte[] zeroBytes = BitConverter.GetBytes(0);
+            // Reading picData[0] to picData[3] needs it to be non-null and at least four bytes long, or
             // the check throws.
-            Byte[] jp = Model6Returnss[position].picData;
+            Byte[] picData = Model6Returnss[position].picData;
             // The single & evaluates all four comparisons; a picture is decoded only when none of
             // its first four bytes is zero, otherwise the default icon is shown.
-            if (jpg[0].ToString() != jp[0].ToString() & jpg[1].ToString() != jp[1].ToString() & jpg[2].ToString() != jp[2].ToString() & jpg[3].ToString() != jp[3].ToString())
+            if (zeroBytes[0].ToString() != picData[0].ToString() & zeroBytes[1].ToString() != picData[1].ToString() & zeroBytes[2].ToString() != picData[2].ToString() & zeroBytes[3].ToString() != picData[3].ToString())
             {
 
     
@@ -110,11 +110,11 @@ namespace ERP_CONNECT
                         {
                             bll.bitmap = BitmapFactory.DecodeStream(streams);
                             bll.bitmap = bll.bitmap.Copy(Bitmap.Config.Argb8888, true);
-                            LayoutInflater vie;
-                            vie = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
+                            LayoutInflater inflater;
+                            inflater = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
                             // This reassigns the captured v, so later taps on the same row work on
                             // the popup view rather than the row.
-                            v = vie.Inflate(Resource.Layout.PopUpImage, parent, false);
+                            v = inflater.Inflate(Resource.Layout.PopUpImage, parent, false);
                             builder = new Android.App.AlertDialog.Builder(Context);
                             builder.SetView(v);
                             ImageButton image = (ImageButton)v.FindViewById(Resource.Id.Model6Pic);
