@@ -168,11 +168,6 @@ namespace Android.Graphics
     {
         internal ColorSpace() { }
     }
-
-    public class Xfermode : Java.Lang.Object
-    {
-        internal Xfermode() { }
-    }
 }
 
 namespace Android.Print
