@@ -189,7 +189,7 @@ namespace ERP_CONNECT
                 bufferedReader = new BufferedReader(new InputStreamReader(bluetoothSocket.InputStream));
                 bufferedWriter = new BufferedWriter(new OutputStreamWriter(bluetoothSocket.OutputStream));
                 // ESC ! n selects the print mode. 0x20 turns on double width for the company name,
-                // and ESC ! 0 at line 165 restores normal mode for the body. Writer.Write(int)
+                // and ESC ! 0 below restores normal mode for the body. Writer.Write(int)
                 // sends a single character, so each of these calls emits one byte.
                 bufferedWriter.Write(0x1B);
                 bufferedWriter.Write(0x21);

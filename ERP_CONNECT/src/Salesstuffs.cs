@@ -158,7 +158,7 @@ namespace ERP_CONNECT
         [MaxLength(15)]
         public string VchID { get; set; }
         /// <summary>
-        /// The discount percent is an int, so fractional percentages cannot be held in this column.
+        /// The discount percent is a decimal, so a fractional percentage keeps its fraction.
         /// </summary>
         [MaxLength(15)]
         public decimal ItemDiscountPer { get; set; }
