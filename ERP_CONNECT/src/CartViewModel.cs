@@ -105,7 +105,7 @@ namespace ERP_CONNECT
             if (row == null)
             {
                 LayoutInflater inflater = (LayoutInflater)Context.GetSystemService(Context.LayoutInflaterService);
-                if (bll.mviewVchID == "closingreport")
+                if (bll.mViewMode == "closingreport")
                 {
                     row = inflater.Inflate(Resource.Layout.home_closingreport, parent, false);
 
@@ -120,7 +120,7 @@ namespace ERP_CONNECT
                 }
             }
 
-                if (bll.mviewVchID == "onlinesale" || bll.mviewVchID == "offlinesale" || bll.mviewVchID == "onlinesalereturn" || bll.mviewVchID == "onlineorder" || bll.mviewVchID == "offlinesalereturn" || bll.mviewVchID == "offlineorder"|| bll.mviewVchID == "onlinereceipt" || bll.mviewVchID == "offlinereceipt")
+                if (bll.mViewMode == "onlinesale" || bll.mViewMode == "offlinesale" || bll.mViewMode == "onlinesalereturn" || bll.mViewMode == "onlineorder" || bll.mViewMode == "offlinesalereturn" || bll.mViewMode == "offlineorder"|| bll.mViewMode == "onlinereceipt" || bll.mViewMode == "offlinereceipt")
 
                 {
                     row.FindViewById<TextView>(Resource.Id.t22).Visibility = ViewStates.Gone;
@@ -132,7 +132,7 @@ namespace ERP_CONNECT
                     row.FindViewById<TextView>(Resource.Id.t23).Text = "BillAmount:" + CartViewModels[position].total;
                 }
 
-                else if (bll.mviewVchID == "closingreport")
+                else if (bll.mViewMode == "closingreport")
                 {
                     l1 = row.FindViewById<LinearLayout>(Resource.Id.l1);
                     l2 = row.FindViewById<LinearLayout>(Resource.Id.l2);

@@ -67,20 +67,20 @@ namespace ERP_CONNECT
                 idsavebalance.Visibility = ViewStates.Gone;
                 txtviewHeading.Visibility = ViewStates.Visible;
                 idlinreporttotal.Visibility = ViewStates.Gone;
-                // Any mviewVchID value not matched below is shown as a sales return.
-                if (bll.mviewVchID == "onlinesale")
+                // Any mViewMode value not matched below is shown as a sales return.
+                if (bll.mViewMode == "onlinesale")
                 {
                     txtviewHeading.Text = "ONLINE SALEVIEW";
                 }
-                else if (bll.mviewVchID == "onlineorder")
+                else if (bll.mViewMode == "onlineorder")
                 {
                     txtviewHeading.Text = "ONLINE ORDER";
                 }
-                else if (bll.mviewVchID == "onlinereceipt")
+                else if (bll.mViewMode == "onlinereceipt")
                 {
                     txtviewHeading.Text = "ONLINE RECEIPT";
                 }
-                else if (bll.mviewVchID == "closingreport")
+                else if (bll.mViewMode == "closingreport")
                 {
                     txtviewHeading.Text = "CLOSING REPORT";
                 }
@@ -102,7 +102,7 @@ namespace ERP_CONNECT
                         // For the closing report each row is a Particulars/amount pair. Every
                         // other view lists one invoice per row: ledger name, ledger id, invoice
                         // number, date and bill amount.
-                        if (bll.mviewVchID == "closingreport")
+                        if (bll.mViewMode == "closingreport")
                         {
                             bll.CartViewModels.Add(new CartViewModel(dr["Particulars"].ToString(), dr["Expr1"].ToString(), "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", ""));
                             ls.DividerHeight = 0;
@@ -171,7 +171,7 @@ namespace ERP_CONNECT
             try
             {
           
-            if (bll.mviewVchID != "offlinesaleedit")
+            if (bll.mViewMode != "offlinesaleedit")
             {
                 // A comma in mPrimaryCCIDS means the selected voucher type lists more than one
                 // primary cost centre, so the save stops until exactly one is set.
@@ -231,7 +231,7 @@ namespace ERP_CONNECT
                         bll.mParentID = "1";
                         printAsync();
                         Intent ints = new Intent(this, typeof(TabActivity));
-                        bll.mviewVchID = "offlinesale";
+                        bll.mViewMode = "offlinesale";
                         bll.mPrint = "offlinesale";
                         // Finish comes before StartActivity, so the edit screen is replaced by a
                         // new TabActivity instead of staying on the back stack.
@@ -243,7 +243,7 @@ namespace ERP_CONNECT
                     {
                         Intent ints = new Intent(this, typeof(TabActivity));
                         bll.mParentID = "1";
-                        bll.mviewVchID = "offlinesale";
+                        bll.mViewMode = "offlinesale";
                         bll.mPrint = "offlinesale";
                         Finish();
                         StartActivity(ints);
@@ -272,7 +272,7 @@ namespace ERP_CONNECT
             bll.mParentID = "1";
             printAsync();
             Intent ints = new Intent(this, typeof(TabActivity));
-            bll.mviewVchID = "offlinesale";
+            bll.mViewMode = "offlinesale";
             bll.mPrint = "offlinesale";
             Finish();
             StartActivity(ints);
@@ -286,7 +286,7 @@ namespace ERP_CONNECT
         {
             Intent ints = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
-            bll.mviewVchID = "offlinesale";
+            bll.mViewMode = "offlinesale";
             bll.mPrint = "offlinesale";
             Finish();
             StartActivity(ints);

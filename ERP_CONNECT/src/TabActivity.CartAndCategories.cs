@@ -329,7 +329,7 @@ namespace ERP_CONNECT
                     // mclick "0", then msyncsale "2", then the default.
                     if (bll.mParentID == "14")
                     {
-                        if (bll.mviewVchID == "offlineorder")
+                        if (bll.mViewMode == "offlineorder")
                         {
                             getcommand.CommandText = "SELECT o._Id,i.ItemName,o.Rate,o.qty,o.ItemID,o.ItemDiscountPer,o.ItemDiscountAmt " +
                             "from  OrderTable o inner join itemtable i on o.ItemID=i.ItemID " +
@@ -591,7 +591,7 @@ namespace ERP_CONNECT
             }
         }
         /// <summary>
-        /// Lists offline documents waiting to sync. The heading and query follow bll.mviewVchID;
+        /// Lists offline documents waiting to sync. The heading and query follow bll.mViewMode;
         /// any unrecognised value is treated as sales filtered by bll.mParentID.
         /// </summary>
         public void bindOfflineSale()
@@ -608,15 +608,15 @@ namespace ERP_CONNECT
                 idsavecustomer.Visibility = ViewStates.Gone;
                 idsavebalance.Visibility = ViewStates.Gone;
                 txtviewHeading.Visibility = ViewStates.Visible;
-                if (bll.mviewVchID == "offlinesalereturn")
+                if (bll.mViewMode == "offlinesalereturn")
                 {
                     txtviewHeading.Text = "OFFLINE SALERETURN";
                 }
-                else if (bll.mviewVchID == "offlineorder")
+                else if (bll.mViewMode == "offlineorder")
                 {
                     txtviewHeading.Text = "OFFLINEORDER";
                 }
-                else if (bll.mviewVchID == "offlinereceipt")
+                else if (bll.mViewMode == "offlinereceipt")
                 {
                     txtviewHeading.Text = "OFFLINE RECEIPT";
                 }
@@ -630,14 +630,14 @@ namespace ERP_CONNECT
                 using (SqliteCommand getcommand = bll.connection.CreateCommand())
                 {
                     bll.connection.Open();
-                    if (bll.mviewVchID == "offlineorder")
+                    if (bll.mViewMode == "offlineorder")
                     {
                         // Orders have no stored invoice total, so BillAmt is qty × rate summed per
                         // order. MOP and InvId are returned as 0.
                         getcommand.CommandText = "SELECT s.LID as LedgerID,OrderNo as InvNo,Date  as Date,0 as MOP,c.Lname,sum(qty*rate)  as BillAmt,0 as InvId,0 as CashDiscount " +
                            "from  ordertable s inner join customertable c on s.LID=c.LID group by s.LID,orderno,date,lname";
                     } 
-                    else if(bll.mviewVchID == "offlinereceipt")
+                    else if(bll.mViewMode == "offlinereceipt")
                     {
                         getcommand.CommandText = "SELECT s.DrLID as LedgerID,VchNo as InvNo,VchDate  as Date,c.Lname,Amount as BillAmt,0 as MOP," +
                            "0 as InvId,0 as CashDiscount from  TABLERECEIPT s inner join customertable c on s.DrLID=c.LID order by Vchdate desc";
@@ -661,7 +661,7 @@ namespace ERP_CONNECT
                                 getcommand1.CommandText = "SELECT * from TABLESALESITEMTOSYNC  where InvNo=@InvNo";
                                 getcommand1.Parameters.AddWithValue("@InvNo", reader["InvNo"].ToString());
                                 SqliteDataReader dr = getcommand1.ExecuteReader();
-                                if (dr.HasRows || bll.mviewVchID == "offlineorder" || bll.mviewVchID == "offlinereceipt")
+                                if (dr.HasRows || bll.mViewMode == "offlineorder" || bll.mViewMode == "offlinereceipt")
                                 {
                                     decimal Amt = Convert.ToDecimal(reader["BillAmt"].ToString());
                                     this.dt = reader["Date"].ToString();

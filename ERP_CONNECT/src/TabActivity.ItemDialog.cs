@@ -149,7 +149,7 @@ namespace ERP_CONNECT
                 {
                     // When editing an offline sale, quantity starts at 1 instead of the stored
                     // QtyEdit.
-                    if (bll.mviewVchID == "offlinesaleedit")
+                    if (bll.mViewMode == "offlinesaleedit")
                     {
                         txtqty.Text = "1";
                     }
@@ -185,7 +185,7 @@ namespace ERP_CONNECT
                 {
                     btndelete.Visibility = ViewStates.Visible;
                 }
-                else if ((bll.mviewVchID == "offlinesaleedit") && (!bll.offlineedit))
+                else if ((bll.mViewMode == "offlinesaleedit") && (!bll.offlineedit))
                 {
                     btndelete.Visibility = ViewStates.Visible;
                 }
@@ -370,7 +370,7 @@ namespace ERP_CONNECT
                         cmditemdelet.CommandText = "delete from temptable where ItemId=" + ItemID.ToString() + " and LID=" + bll.mLID.ToString() + " and VchID=@VchID";
                         cmditemdelet.Parameters.AddWithValue("@VchID", bll.mVchID);
                     }
-                    else if ((bll.mviewVchID == "offlinesaleedit") && (!bll.offlineedit))
+                    else if ((bll.mViewMode == "offlinesaleedit") && (!bll.offlineedit))
                     {
                         Toast.MakeText(this, "1", ToastLength.Long).Show();
                         cmditemdelet.CommandText = "delete from TABLESALESITEMTOSYNC where ItemId=" + ItemID.ToString() + " and InvNo=@InvNo";
@@ -484,7 +484,7 @@ namespace ERP_CONNECT
                 {
                     tempsaletable();
                 }
-                if ((bll.mviewVchID == "offlinesaleedit"))
+                if ((bll.mViewMode == "offlinesaleedit"))
                 {
                     Intent menu1 = new Intent(this, typeof(TabActivity));
 
@@ -492,7 +492,7 @@ namespace ERP_CONNECT
                     // before the activity restarts.
                     bll.mParentID = "1";
                     bll.viewcart = "";
-                    bll.mviewVchID = "offlinesale";
+                    bll.mViewMode = "offlinesale";
                     bll.mPrint = "offlinesale";
 
                     Finish();
@@ -544,7 +544,7 @@ namespace ERP_CONNECT
                 {
                     bll.connection.Open();
 
-                    if ((bll.mviewVchID == "offlinesaleedit"))
+                    if ((bll.mViewMode == "offlinesaleedit"))
                     {
                         cmditemdelet.CommandText = "select * from  TABLESALESITEMTOSYNC  where ItemId=" + ItemID.ToString() + " and InvNo=@InvNo";
                         cmditemdelet.Parameters.AddWithValue("@InvNo", Convert.ToString((object)bll.mOrderNo));
@@ -567,7 +567,7 @@ namespace ERP_CONNECT
                         bll.connection.Open();
                         cmditemdelet.Parameters.Clear();
 
-                        if ((bll.mviewVchID == "offlinesaleedit"))
+                        if ((bll.mViewMode == "offlinesaleedit"))
                         {
                             cmditemdelet.CommandText = "delete from TABLESALESITEMTOSYNC where _Id=@Id";
                             cmditemdelet.Parameters.AddWithValue("@Id", id);
@@ -653,7 +653,7 @@ namespace ERP_CONNECT
                             batchunique = Batchunique;
                             batchcodevalue = Batchunique;
                         }
-                        if ((bll.mviewVchID == "offlinesaleedit"))
+                        if ((bll.mViewMode == "offlinesaleedit"))
                         {
                             #region Insert into TABLESALESITEMTOSYNC
                             cmdinsertitem.CommandText = "select qoh from itemtable where ItemID=" + ItemID.ToString() + " ";

@@ -178,7 +178,7 @@ namespace ERP_CONNECT
         }
         /// <summary>
         /// A list tap means different things by mode: with viewcart "1" it edits a cart line;
-        /// otherwise the branch is picked by mParentID and mviewVchID. Order matters: the cart
+        /// otherwise the branch is picked by mParentID and mViewMode. Order matters: the cart
         /// check runs first, and offline sale/order rows are only reached when no earlier branch
         /// matched. mview == 1 disables all taps.
         /// </summary>
@@ -217,7 +217,7 @@ namespace ERP_CONNECT
 
                         Window.SetSoftInputMode(SoftInput.StateHidden);
                     }
-                    else if (bll.mParentID == "1" && bll.mviewVchID != "offlinesale")
+                    else if (bll.mParentID == "1" && bll.mViewMode != "offlinesale")
                     {
                         if (txteditcustomername.Text == "")
                         {
@@ -328,7 +328,7 @@ namespace ERP_CONNECT
                         dialoguedisplay();
                         Window.SetSoftInputMode(SoftInput.StateHidden);
                     }
-                    else if (bll.mParentID == "14" && bll.mviewVchID != "offlineorder")
+                    else if (bll.mParentID == "14" && bll.mViewMode != "offlineorder")
                     {
                         if (txteditcustomername.Text == "")
                         {
@@ -355,7 +355,7 @@ namespace ERP_CONNECT
                         dialoguedisplay();
                         Window.SetSoftInputMode(SoftInput.StateHidden);
                     }
-                    else if (bll.mviewVchID=="offlineorder")
+                    else if (bll.mViewMode=="offlineorder")
                     {
                         bll.mLID = Convert.ToInt32(bll.CartViewModels[e.Position].id.ToString());
                         bll.mOrderNo = bll.CartViewModels[e.Position].qty.ToString();
@@ -375,7 +375,7 @@ namespace ERP_CONNECT
                                 else
                                 {
                                     Toast.MakeText(this, "You Have An Empty Cart", ToastLength.Long).Show();
-                                    // This return skips the resets below, so mviewVchID and
+                                    // This return skips the resets below, so mViewMode and
                                     // mParentID stay "offlineorder" when the cart is empty.
                                     return;
                                 }
@@ -384,7 +384,7 @@ namespace ERP_CONNECT
                             {
                                 Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                             }
-                            bll.mviewVchID = "";
+                            bll.mViewMode = "";
                             bll.mParentID = "";
                         }
                         catch (Exception ex)
@@ -394,7 +394,7 @@ namespace ERP_CONNECT
                     }
 
                     //Offline Sale
-                    else if (bll.mviewVchID=="offlinesale")
+                    else if (bll.mViewMode=="offlinesale")
                     {
                         // For offline sales the row fields also carry header data: itemid holds
                         // the mode of payment, TaxPer the invoice id and TaxAmount the cash
@@ -419,16 +419,16 @@ namespace ERP_CONNECT
                         }
                         txtviewHeading.Visibility = ViewStates.Gone;
                        
-                        // mviewVchID is cleared before getAllList() and set to "offlinesaleedit"
+                        // mViewMode is cleared before getAllList() and set to "offlinesaleedit"
                         // afterwards, so the next tap enters the edit/delete branch. An empty cart
-                        // returns early and leaves mviewVchID empty.
+                        // returns early and leaves mViewMode empty.
                         flag = 1;
                         txteditcustomername.Text = bll.mLname;
                         flag = 0;
                         try
                         {
                             bll.msyncsale = "2";
-                            bll.mviewVchID = "";
+                            bll.mViewMode = "";
                             
 
                             try
@@ -449,14 +449,14 @@ namespace ERP_CONNECT
                                 Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                             }
                             bll.mParentID = "";
-                            bll.mviewVchID = "offlinesaleedit";
+                            bll.mViewMode = "offlinesaleedit";
                         }
                         catch (Exception ex)
                         {
                             Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                         }
                     }
-                    else if (bll.mviewVchID=="offlinesaleedit")
+                    else if (bll.mViewMode=="offlinesaleedit")
                     {
                         // In edit mode a tap asks to delete the line unless addEdit is "1", which
                         // means new items are being added to the saved invoice.

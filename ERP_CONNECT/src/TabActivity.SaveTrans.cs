@@ -368,7 +368,7 @@ namespace ERP_CONNECT
                             printAsync();
                             Intent intent = new Intent(this, typeof(TabActivity));
                             bll.mParentID = "14";
-                            bll.mviewVchID = "";
+                            bll.mViewMode = "";
                             bll.msetspinnerposition = -2;
                             bll.mview = 0;
                             bll.mPrint = "";
@@ -404,7 +404,7 @@ namespace ERP_CONNECT
                         bll.mParentID = "1";
                         printAsync();
                         Intent intent = new Intent(this, typeof(TabActivity));
-                        bll.mviewVchID = "offlinesale";
+                        bll.mViewMode = "offlinesale";
                         bll.mPrint = "offlinesale";
                         Finish();
                         StartActivity(intent);
@@ -413,7 +413,7 @@ namespace ERP_CONNECT
                     {
                         Intent intent = new Intent(this, typeof(TabActivity));
                         bll.mParentID = "1";
-                        bll.mviewVchID = "offlinesale";
+                        bll.mViewMode = "offlinesale";
                         bll.mPrint = "offlinesale";
                         Finish();
                         StartActivity(intent);
@@ -502,7 +502,7 @@ namespace ERP_CONNECT
                 {
                     Intent intent = new Intent(this, typeof(TabActivity));
                     bll.mParentID = "1";
-                    bll.mviewVchID = "offlinesale";
+                    bll.mViewMode = "offlinesale";
                     bll.mPrint = "offlinesale";
                     Finish();
                     StartActivity(intent);
@@ -530,7 +530,7 @@ namespace ERP_CONNECT
                         }
                         Intent intent = new Intent(this, typeof(TabActivity));
                         bll.mParentID = "14";
-                        bll.mviewVchID = "offlineorder";
+                        bll.mViewMode = "offlineorder";
                         bll.mPrint = "offlineorder";
                         Finish();
                         StartActivity(intent);

@@ -183,7 +183,7 @@ namespace ERP_CONNECT
             else
                 idswitch.Visibility = Android.Views.ViewStates.Gone;
 
-            if (bll.mviewVchID == "onlinesale" || bll.mviewVchID == "onlinesalereturn" || bll.mviewVchID == "onlineorder" || bll.mviewVchID == "onlinereceipt" || bll.mviewVchID == "closingreport")
+            if (bll.mViewMode == "onlinesale" || bll.mViewMode == "onlinesalereturn" || bll.mViewMode == "onlineorder" || bll.mViewMode == "onlinereceipt" || bll.mViewMode == "closingreport")
             {
                 
                 // Online modes need the server; without it the screen closes and returns to the
@@ -207,7 +207,7 @@ namespace ERP_CONNECT
                 
             }
          
-            else if (bll.mviewVchID == "offlinesale" || bll.mviewVchID == "offlinesalereturn" || bll.mviewVchID == "offlineorder" || bll.mviewVchID == "offlinereceipt")
+            else if (bll.mViewMode == "offlinesale" || bll.mViewMode == "offlinesalereturn" || bll.mViewMode == "offlineorder" || bll.mViewMode == "offlinereceipt")
             {
                 bindOfflineSale();
             }
@@ -718,7 +718,7 @@ namespace ERP_CONNECT
                             bll.mParentID = "14";
                             bll.mview = 0;
                             bll.mPrint = "offlineorder";
-                            bll.mviewVchID = "offlineorder";
+                            bll.mViewMode = "offlineorder";
                             Finish();
                             StartActivity(i);
                         }
@@ -738,7 +738,7 @@ namespace ERP_CONNECT
                             bll.mParentID = "14";
                             bll.mview = 0;
                             bll.mPrint = "offlineorder";
-                            bll.mviewVchID = "offlineorder";
+                            bll.mViewMode = "offlineorder";
                             Finish();
                             StartActivity(i);
                         }

@@ -38,7 +38,7 @@ namespace ERP_CONNECT
         public static string mAccountsVchtypeIDs;
         public static string mPrivilage;
         public static string mParentID;
-        public static string mviewVchID;
+        public static string mViewMode;
         public static string mPrint;
         public static string selectedccid;
         public static string mPrimaryCCIDS;
@@ -431,23 +431,23 @@ namespace ERP_CONNECT
         public SqlDataReader viewonlinesale(string cloud,string code)
         {
             SqlDataReader dr=null;
-            if(mviewVchID== "onlinesale")
+            if(mViewMode== "onlinesale")
             {
                 dr = read3("select top 100 InvNo,convert(varchar(10),InvDate,103)as Date,BillAmt,LName,LedgerId,s.VchtypeId from tblAndroidSales s left join tblLedger l on s.LedgerId=l.LID inner join tblVchType v on s.VchTypeID=v.VchTypeID where v.vchtypeid=" + mSalesVchTypeIDs + " order by invid desc", cloud, code);
             }
-            else if (mviewVchID == "onlinesalereturn")
+            else if (mViewMode == "onlinesalereturn")
             {
                 dr = read3("select top 100 InvNo,convert(varchar(10),InvDate,103)as Date,BillAmt,LName,LedgerId,s.VchtypeId from tblAndroidSales s left join tblLedger l on s.LedgerId=l.LID inner join tblVchType v on s.VchTypeID=v.VchTypeID where v.vchtypeid=" + mSalesReturnVchtypeIDs + " order by invid desc", cloud, code);
             }
-            else if (mviewVchID == "onlineorder")
+            else if (mViewMode == "onlineorder")
             {
                 dr = read3("select top 50  invno as InvNo,convert(varchar(10),date,103)as Date,sum(qty*rate) as BillAmt,tblledger.lname as Lname,tblOrderAndtest.LID as LedgerID from tblOrderAndtest left outer join tblledger on tblOrderAndtest.lid=tblledger.lid where vchid="+mOrderVchTypeIDs+"  group by invno,date,Lname,tblOrderAndtest.LID order by date desc", cloud, code);
             }
-            else if (mviewVchID == "onlinereceipt")
+            else if (mViewMode == "onlinereceipt")
             {
                 dr = read3("select top 100 VchNo as InvNo,convert(varchar(10),Vchdate,103)as Date,Amount as BillAmt,tblledger.lname as Lname,tblAndroidNotes.crlid as LedgerID from tblAndroidNotes left outer join tblledger on tblAndroidNotes.crlid=tblledger.lid where vchtypeid=" + mAccountsVchtypeIDs + " order by vchid desc", cloud, code);
             }
-            else if (mviewVchID == "closingreport")
+            else if (mViewMode == "closingreport")
             {
                 dr = read3("SELECT  'CashSales' as Particulars,  isnull(SUM(BillAmt),0) AS Expr1 " +
                     "FROM tblAndroidSales WHERE (MOP = 'CASH') and vchtypeid="+mSalesVchTypeIDs+" AND (VchTypeID IN(SELECT VchTypeID FROM tblVchType WHERE (ParentID = 1))) " +

@@ -222,7 +222,7 @@ namespace ERP_CONNECT
         private void Imgbtnreport_Click(object sender, EventArgs e)
         {
             Intent intent = new Intent(this, typeof(ReportActivity));
-            bll.mviewVchID = "closingreport";
+            bll.mViewMode = "closingreport";
             bll.mview = 1;
             // Finish removes this screen from the back stack, so coming back means creating it
             // again.
@@ -235,7 +235,7 @@ namespace ERP_CONNECT
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "7";
             bll.mview = 1;
-            bll.mviewVchID = "offlinereceipt";
+            bll.mViewMode = "offlinereceipt";
             Finish();
             StartActivity(intent);
         }
@@ -750,7 +750,7 @@ namespace ERP_CONNECT
                 Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "7";
                 bll.mview = 1;
-                bll.mviewVchID = "onlinereceipt";
+                bll.mViewMode = "onlinereceipt";
                 Finish();
                 StartActivity(intent);
 
@@ -775,7 +775,7 @@ namespace ERP_CONNECT
             // mParentID values used on this screen: "1" for sales, "3" for returns, "7" for
             // receipts and online sales, and "14" for orders.
             bll.mParentID = "7";
-            bll.mviewVchID="";
+            bll.mViewMode="";
             bll.mview = 0;
             bll.mLname = "";
             Finish();
@@ -789,7 +789,7 @@ namespace ERP_CONNECT
             bll.mParentID = "14";
             bll.mview = 0;
             bll.mPrint= "offlineorder";
-            bll.mviewVchID = "offlineorder";
+            bll.mViewMode = "offlineorder";
             Finish();
             StartActivity(intent);
         }
@@ -801,7 +801,7 @@ namespace ERP_CONNECT
                 Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "14";
                 bll.mview = 1;
-                bll.mviewVchID = "onlineorder";
+                bll.mViewMode = "onlineorder";
                 Finish();
                 StartActivity(intent);
 
@@ -819,7 +819,7 @@ namespace ERP_CONNECT
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "3";
             bll.mview = 1;
-            bll.mviewVchID = "offlinesalereturn";
+            bll.mViewMode = "offlinesalereturn";
             Finish();
             StartActivity(intent);
 
@@ -833,7 +833,7 @@ namespace ERP_CONNECT
                 Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "3";
                 bll.mview = 1;
-                bll.mviewVchID = "onlinesalereturn";
+                bll.mViewMode = "onlinesalereturn";
                 Finish();
                 StartActivity(intent);
 
@@ -852,7 +852,7 @@ namespace ERP_CONNECT
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
             bll.mview = 0;
-            bll.mviewVchID = "offlinesale";
+            bll.mViewMode = "offlinesale";
             bll.mPrint = "offlinesale";
             Finish();
             StartActivity(intent);
@@ -866,7 +866,7 @@ namespace ERP_CONNECT
                 Intent intent = new Intent(this, typeof(TabActivity));
                 bll.mParentID = "7";
                 bll.mview = 1;
-                bll.mviewVchID = "onlinesale";
+                bll.mViewMode = "onlinesale";
                 Finish();
                 StartActivity(intent);
 
@@ -919,7 +919,7 @@ namespace ERP_CONNECT
             }
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "14";
-            bll.mviewVchID = "";
+            bll.mViewMode = "";
             // Sales, orders and returns reset msetspinnerposition to -2 here. Receipts leave it as
             // it was.
             bll.msetspinnerposition = -2;
@@ -941,7 +941,7 @@ namespace ERP_CONNECT
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "3";
             bll.mview = 0;
-            bll.mviewVchID = "";
+            bll.mViewMode = "";
             bll.mPrint = "";
             bll.msyncsale = "0";
             bll.msetspinnerposition = -2;
@@ -960,7 +960,7 @@ namespace ERP_CONNECT
             }
             Intent intent = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";
-            bll.mviewVchID = "";
+            bll.mViewMode = "";
             bll.mview = 0;
             bll.mPrint = "";
             // msyncsale is reset on the new-sale and sales-return paths.
