@@ -434,11 +434,11 @@ namespace ERP_CONNECT
                         else if (bll.mApplicationID == "101")
                         {
                             sqconnection objsqconnection = new sqconnection();
-                            encodedPassword = objsqconnection.Decrypt(pwd.Text);
+                            encodedPassword = objsqconnection.Encrypt(pwd.Text);
                         }
                         else
                         {
-                            decript(pwd.Text.ToUpper());
+                            encodePassword(pwd.Text.ToUpper());
                         }
 
                         using (SqliteCommand cmd = bll.connection.CreateCommand())
@@ -537,7 +537,7 @@ namespace ERP_CONNECT
             });
 
         }
-        public void decript(string word)
+        public void encodePassword(string word)
         {
             byte[] navi = System.Text.Encoding.ASCII.GetBytes(word);
             for (int n = 0; n < navi.Length; n++)

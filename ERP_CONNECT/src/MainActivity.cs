@@ -67,7 +67,7 @@ namespace ERP_CONNECT
             layout = FindViewById<LinearLayout>(Resource.Id.linearLayout1);
             delete = FindViewById<Button>(Resource.Id.delete);
 
-            save();
+            loadLogin();
             Window.SetSoftInputMode(SoftInput.StateHidden);
 
             // Two handlers are attached to ok. This anonymous one is added first, so it runs
@@ -273,7 +273,7 @@ namespace ERP_CONNECT
                     {
                         // The login row is written first, so the next start finds it in LOGINTABLE
                         // and goes straight to sign-in.
-                        save1();
+                        saveLogin();
 
 
                         objsqconnection.createusertable(bll.mCloudName, bll.mCompanyCode);
@@ -289,7 +289,7 @@ namespace ERP_CONNECT
                         readsettings();
 
 
-                        // The shared connection is closed here so the next Open in save or save1
+                        // The shared connection is closed here so the next Open in loadLogin or saveLogin
                         // starts from a closed state.
                         bll.connection.Close();
                     }
@@ -351,17 +351,17 @@ namespace ERP_CONNECT
 
                 Spinner mySpinner = (Spinner)sender;
                 // e.Position indexes obj.sdata directly, so the list order must match the
-                // adapter's. Select_Click and save fill both from the same list.
+                // adapter's. Select_Click and loadLogin fill both from the same list.
                 bll.mCompanyCode = obj.sdata.ElementAt(e.Position).Code.ToString();
                 bll.mCompanyName = obj.sdata.ElementAt(e.Position).Name.ToString();
-                bll.mApplicationID = obj.sdata.ElementAt(e.Position).last1.ToString();
+                bll.mApplicationID = obj.sdata.ElementAt(e.Position).ApplicationID.ToString();
 
                 bll.mCloudName = txtcloudname.Text;
                 bll.mClientID = txtclientid.Text;
                 bll.mCompnayMobile = txtmobile.Text;
 
-                // The position is stored in LOGINTABLE by save1 and restored into the spinner by
-                // save.
+                // The position is stored in LOGINTABLE by saveLogin and restored into the spinner by
+                // loadLogin.
                 bll.mcompposition = e.Position;
                 
 
@@ -425,7 +425,7 @@ namespace ERP_CONNECT
                         {
                             Name = dr["COMPANYNAME"].ToString(),
                             Code = dr["COMPANYCODE"].ToString(),
-                            last1 = dr["applicationid"].ToString()
+                            ApplicationID = dr["applicationid"].ToString()
                         });
                     }
                     layout.Visibility = ViewStates.Visible;
@@ -480,7 +480,7 @@ namespace ERP_CONNECT
         /// This replaces the saved login. The row is deleted first, so LOGINTABLE holds at most one
         /// row afterwards. A failure is passed on to sync, which stops and shows it.
         /// </summary>
-        public void save1()
+        public void saveLogin()
         {
             try
             {
@@ -518,7 +518,7 @@ namespace ERP_CONNECT
                     command.Parameters.AddWithValue("@clientid", txtclientid.Text);
                     command.Parameters.AddWithValue("@email", txtemail.Text);
                     command.Parameters.AddWithValue("@CompanyCode", bll.mCompanyCode);
-                    // The position is stored as text and read back in save with Convert.ToInt16.
+                    // The position is stored as text and read back in loadLogin with Convert.ToInt16.
                     // For example, "2" becomes 2.
                     command.Parameters.AddWithValue("@position", bll.mcompposition.ToString());
                     command.Parameters.AddWithValue("@ApplicationID", bll.mApplicationID);
@@ -560,7 +560,7 @@ namespace ERP_CONNECT
         /// This runs from OnCreate before any click handler is attached. When a saved login exists
         /// and mchangeclient is not 1, the activity finishes and sign-in opens at once.
         /// </summary>
-        public void save()
+        public void loadLogin()
         {
             try
             {
@@ -598,7 +598,7 @@ namespace ERP_CONNECT
                                     {
                                         Name = companyReader["COMPANYNAME"].ToString(),
                                         Code = companyReader["COMPANYCODE"].ToString(),
-                                        last1 = companyReader["applicationid"].ToString()
+                                        ApplicationID = companyReader["applicationid"].ToString()
                                     });
                                 }
                                 layout.Visibility = ViewStates.Visible;

@@ -122,14 +122,14 @@ namespace ERP_CONNECT
                             Imgclose.Click += Imgclose_Click;
 
                             image.SetImageBitmap(bll.bitmap);
-                            // bll.ImgId is set to 1 while a popup is open and reset to 0 when it
+                            // bll.ImgPopupOpen is set to 1 while a popup is open and reset to 0 when it
                             // closes in any way, so further taps do not stack dialogs.
-                            if (bll.ImgId != 1)
+                            if (bll.ImgPopupOpen != 1)
                             {
                                 dialog = builder.Create();
                                 dialog = builder.Show();
-                                dialog.DismissEvent += delegate { bll.ImgId = 0; };
-                                bll.ImgId = 1;
+                                dialog.DismissEvent += delegate { bll.ImgPopupOpen = 0; };
+                                bll.ImgPopupOpen = 1;
                             }
                         }
                     };
@@ -145,13 +145,13 @@ namespace ERP_CONNECT
             return v;
         }
         /// <summary>
-        /// Closes the popup and clears bll.ImgId so the next picture tap can open a new one.
+        /// Closes the popup and clears bll.ImgPopupOpen so the next picture tap can open a new one.
         /// </summary>
         void Imgclose_Click(object sender, EventArgs e)
         {
             dialog.Dismiss();
             dialog.Cancel();
-            bll.ImgId = 0;
+            bll.ImgPopupOpen = 0;
            
         }
         void Imgbutton_Click(object sender, EventArgs e)

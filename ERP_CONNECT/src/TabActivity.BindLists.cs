@@ -266,7 +266,7 @@ namespace ERP_CONNECT
         /// This does the same as the "Yes" handler in InsertAndSaveTask: print, then restart as a
         /// new offline sale.
         /// </summary>
-        void bg(object senderAlert, DialogClickEventArgs args)
+        void PrintAndStartOfflineSale(object senderAlert, DialogClickEventArgs args)
         {
             bll.mPrint = "";
             bll.mParentID = "1";
@@ -282,7 +282,7 @@ namespace ERP_CONNECT
         /// This does the same as the "Cancel" handler in InsertAndSaveTask: restart as a new
         /// offline sale without printing.
         /// </summary>
-        void bh(object senderAlert, DialogClickEventArgs args)
+        void StartOfflineSale(object senderAlert, DialogClickEventArgs args)
         {
             Intent ints = new Intent(this, typeof(TabActivity));
             bll.mParentID = "1";

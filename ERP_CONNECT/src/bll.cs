@@ -60,7 +60,7 @@ namespace ERP_CONNECT
         public static int mStockItem;
         public static int mZeroStock;
         public static int mLedger;
-        public static int ImgId;
+        public static int ImgPopupOpen;
         public static int decimalpoint;
         public static int mcompposition;
         public static int mindexspinner;

@@ -10,7 +10,7 @@ namespace ERP_CONNECT
         public string ccid { get; set; }
         public string Code { get; set; }
         public string balance { get; set; }
-        public string last1 { get; set; }
+        public string ApplicationID { get; set; }
         public string Prefix { get; set; }
         public string StateID { get; set; }
 

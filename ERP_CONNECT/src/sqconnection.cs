@@ -1278,9 +1278,9 @@ namespace ERP_CONNECT
             return obj.sdata;
 
         }
-        public string Decrypt(string pwd)
+        public string Encrypt(string pwd)
         {
-            New1("");
+            InitializeKey("");
             byte[] plaintextBytes = System.Text.Encoding.Unicode.GetBytes(pwd);
             MemoryStream ms = new MemoryStream();
             CryptoStream cs = new CryptoStream(ms, TripleDes.CreateEncryptor(), CryptoStreamMode.Write);
@@ -1288,7 +1288,7 @@ namespace ERP_CONNECT
             cs.FlushFinalBlock();
             return Convert.ToBase64String(ms.ToArray());
         }
-        public void New1(string key)
+        public void InitializeKey(string key)
         {
             // Initialize the crypto provider.
             int len = TripleDes.KeySize / 8;
