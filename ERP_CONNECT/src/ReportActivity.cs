@@ -116,14 +116,14 @@ namespace ERP_CONNECT
                 DatePickerDialog datePicker = new DatePickerDialog(this, OnDateSet, day.Year, day.Month - 1, day.Day);
                 // DateTime.Millisecond is the 0–999 part of the current second, and DateTime.Today
                 // has it set to 0, so MinDate is the epoch and earlier dates are not blocked.
-                datePicker.DatePicker.MinDate = (long)day.Millisecond;
+                datePicker.DatePicker.MinDate = day.Millisecond;
                 datePicker.Show();
             };
             txtToDate.Click += delegate
             {
                 DateTime day = DateTime.Today;
                 DatePickerDialog datePicker = new DatePickerDialog(this, OnToDateSet, day.Year, day.Month - 1, day.Day);
-                datePicker.DatePicker.MinDate = (long)day.Millisecond;
+                datePicker.DatePicker.MinDate = day.Millisecond;
                 datePicker.Show();
             };
 
